@@ -1,0 +1,9 @@
+namespace ZenraNor
+{
+    public class PowerPointCore
+    {
+        public PowerPointCore()
+        {
+        }
+    }
+}
