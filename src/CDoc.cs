@@ -16,6 +16,7 @@ using Core = Microsoft.Office.Core;
 using xls = Microsoft.Office.Interop.Excel;
 using ppt = Microsoft.Office.Interop.PowerPoint;
 using word = Microsoft.Office.Interop.Word;
+using ZenraNor.zhtw;
 
 
 
@@ -955,6 +956,42 @@ namespace ZenraNor
             thread_play.Start();
         }
 
+        /// <summary>
+        /// Shows the document full screen with a note board for each page. A PDF, Word or Excel
+        /// document goes through its page pictures; a PowerPoint file runs as a slide show whose
+        /// events open the note boards and follow the slides. In slide-show mode the program was
+        /// started by a running slide show, so that one is joined instead.
+        /// </summary>
+        public void Play()
+        {
+            CV.ProjectVar.IsFullScreen = true;
+            CV.ProjectVar.DocumentObject = this;
+            if (DocumentMode == DocumentType.PPT)
+            {
+                pptApp = new ppt.ApplicationClass();
+                pptApp.SlideShowBegin += pptApp_SlideShowBegin;
+                pptApp.SlideShowNextSlide += pptApp_SlideShowNextSlide;
+                pptApp.SlideShowEnd += pptApp_SlideShowEnd;
+                if (CV.ProjectVar.IsSlideShow)
+                {
+                    pptPres = pptApp.ActivePresentation;
+                    PPT_Load();
+                    PPT_Navigation();
+                }
+                else
+                {
+                    pptPres = pptApp.Presentations.Open(DocumentPath, Core.MsoTriState.msoTrue, Core.MsoTriState.msoFalse, Core.MsoTriState.msoFalse);
+                    pptWindow = pptPres.SlideShowSettings.Run();
+                }
+            }
+            else
+            {
+                PageIndex = 1;
+                PDF_Load();
+                PDF_Navigation();
+            }
+        }
+
         public void Stop()
         {
             if (DocumentMode == DocumentType.PDF || DocumentMode == DocumentType.Doc || DocumentMode == DocumentType.Excel)
@@ -1467,7 +1504,7 @@ namespace ZenraNor
             {
                 try
                 {
-                    ObneVexCore.TouchFreeHandCore((NXTouch)TouchManager.TouchPenList[loop1]);
+                    ObneVexCore.TouchFreeHandCore(TouchManager.TouchPenList[loop1]);
                 }
                 catch
                 {
@@ -1506,7 +1543,7 @@ namespace ZenraNor
             {
                 try
                 {
-                    ObneVexCore.TouchFreeHandCore((NXTouch)TouchManager.TouchPenList[loop1]);
+                    ObneVexCore.TouchFreeHandCore(TouchManager.TouchPenList[loop1]);
                 }
                 catch
                 {

@@ -7,9 +7,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System.Threading;
 using System.Collections.Generic;
-using base_CBox;
-using SolutionUtil;
-using NSNetInterfaceBoard;
+using ZenraNor.zhtw;
 
 
 

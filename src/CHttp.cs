@@ -11,6 +11,7 @@ using SevenZip;
 using System.Management;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using ZenraNor.zhtw;
 
 namespace ZenraNor
 {

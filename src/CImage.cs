@@ -10,6 +10,7 @@ using System.IO;
 
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using ZenraNor.zhtw;
 
 
 namespace ZenraNor

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using ZenraNor.Controls;
 using System.Threading;
 using C = ICSharpCode.SharpZipLib.Zip.Compression;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
+using IXDEVIO.WIB;
 
 namespace ZenraNor
 {

@@ -158,11 +158,11 @@ namespace ZenraNor
         public void Capture()
         {
             // Clear the old selection so only the new capture is active.
-            foreach (ImageViewer imageViewer in thumbnailFlowLayoutPanel1.Controls)
+            foreach (ImageViewer viewer in thumbnailFlowLayoutPanel1.Controls)
             {
-                if (imageViewer.IsActive)
+                if (viewer.IsActive)
                 {
-                    imageViewer.IsActive = false;
+                    viewer.IsActive = false;
                 }
             }
             

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Text;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
-using ZenraNor.Serializable;
 using Control = System.Windows.Forms.Control;
 using ProgressBar = System.Windows.Forms.ProgressBar;
 

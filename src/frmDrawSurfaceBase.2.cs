@@ -9,9 +9,6 @@ using System.Net;
 using System.IO;
 using System.Collections.Generic;
 using System.Threading;
-using NXTlib;
-using NXTlib.HardwareInput;
-using ZenraNor.Drawing;
 
 namespace ZenraNor
 {

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Collections;
 namespace ZenraNor
 {
-	public class frmDrawSurfaceBase : PerPixelAlphaForm
+	public partial class frmDrawSurfaceBase : PerPixelAlphaForm
 	{
 		#region Constant
 		private const Int32 GWL_EXSTYLE = -20;
@@ -289,7 +289,7 @@ namespace ZenraNor
                         TouchManager.TouchPenList[TouchPenID]._Stroke.PreLocation = MousePt;
                         CPoint P1 = new CPoint(MousePt.X - 1 , MousePt.Y);
                         TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P1);
-                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                     }
                     else
                     {
@@ -298,20 +298,20 @@ namespace ZenraNor
                         CPoint P3 = new CPoint(MousePt.X  , MousePt.Y);
                         CPoint P4 = new CPoint(MousePt.X + 1, MousePt.Y);
                         TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P1);
-                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                         TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P2);
-                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                         TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P3);
-                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                         TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P4);
-                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                        TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                     }
                 }
                 else
                 {
                     CPoint P1 = new CPoint(MousePt.X -1, MousePt.Y);
                     TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P1);
-                    TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                    TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                 }
                 // The start time is recorded for the pen's bezier timing.
                 TouchManager.TouchPenList[TouchPenID].BezierVar.bz_Ticks = Environment.TickCount;
@@ -375,13 +375,13 @@ namespace ZenraNor
                             PointF PrePt = TouchManager.TouchPenList[TouchPenID]._Stroke.StrokePoints[TouchManager.TouchPenList[TouchPenID]._Stroke.Count - 1].Point;
                             CPoint P1 = new CPoint(PrePt.X + 1, PrePt.Y + 1);
                             TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P1);
-                            TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                            TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                         }
                         else if (TouchManager.TouchPenList[TouchPenID]._Stroke.Count > 2 && !TouchManager.TouchPenList[TouchPenID]._Stroke.UseIdeaPen)
                         {
                             CPoint P1 = new CPoint(MousePt.X + 1, MousePt.Y + 1);
                             TouchManager.TouchPenList[TouchPenID]._Stroke.AddPoint(P1);
-                            TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null);
+                            TouchManager.TouchPenList[TouchPenID]._Stroke.drawQuickPoint(CV.s_frmSelectionSurface.bz_drawingSurface, null, null);
                         }
                         TouchManager.TouchPenList[TouchPenID]._Stroke.ticks = Environment.TickCount;
             

@@ -2768,7 +2768,7 @@ namespace ZenraNor
                                    {                                       
                                        try
                                         {
-                                            CObject apObj = ObneVexCore.RestoreObject_From_File(file1, true, null);
+                                            IObject apObj = ObneVexCore.RestoreObject_From_File(file1, true, null);
                                             if (apObj.LinkSound != null && File.Exists(apObj.LinkSound))
                                             {
                                                 buildinfiles.Add(apObj.LinkSound);

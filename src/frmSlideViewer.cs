@@ -3,7 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using NXInterface;
+using ZenraNor.zhtw;
 
 namespace ZenraNor
 {
@@ -370,7 +370,7 @@ namespace ZenraNor
             this.panel1.Name = "panel1";
             this.panel1.Size = new System.Drawing.Size(292, 533);
             this.panel1.TabIndex = 0;
-            this.panel2.BackgroundImage = global::ZenraNor.utils.SlideViewBar;
+            this.panel2.BackgroundImage = global::ZenraNor.zhtw.utils.SlideViewBar;
             this.panel2.Dock = System.Windows.Forms.DockStyle.Top;
             this.panel2.Location = new System.Drawing.Point(0, 0);
             this.panel2.Name = "panel2";

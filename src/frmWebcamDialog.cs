@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using ZenraNor.zhtw;
 
 namespace ZenraNor
 {

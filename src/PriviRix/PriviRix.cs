@@ -13,7 +13,6 @@ using System.Management; //Remember to add Reference->COM->Microsoft WMI Scripti
 using System.IO;
 using Microsoft.Win32;
 using ZenraNor;
-using ZenraNor.eBoard;
 using System.Linq;
 
 namespace PriviRix
@@ -145,7 +144,7 @@ namespace PriviRix
         /// <param name="m_RegisterDLL"></param>
         protected static void SaveRegisterDLL(RegisterDLL m_RegisterDLL)
         {
-            string installDir = FineTune.BasicClass.ProductCenterInfo.InstallDir;
+            string installDir = ProductCenterInfo.get_InstallDir();
             if (installDir == null || installDir == "")
             {
                 installDir = Application.StartupPath + "\\";
@@ -267,10 +266,10 @@ namespace PriviRix
         /// <returns></returns>
         public static string DataCheck(string validSN)
         {
-            string installKey = FineTune.BasicClass.ProductCenterInfo.InstallKey;
+            string installKey = ProductCenterInfo.get_InstallKey();
             try
             {
-                m_RegisterDLL = LoadRegisterDLL(FineTune.BasicClass.ProductCenterInfo.InstallDir, installKey);
+                m_RegisterDLL = LoadRegisterDLL(ProductCenterInfo.get_InstallDir(), installKey);
                 List<string> skey = m_RegisterDLL.Key.Split(',').ToList();
                 if (!m_RegisterDLL.Register)
                 {

@@ -22,7 +22,7 @@ namespace PriviRix
         static keyProject()
         { 
             #region 註冊DLL +> DBPath
-            registerFilePaht = ProductCenterInfo.InstallDir+@"\" + "Register.dll";
+            registerFilePaht = ProductCenterInfo.get_InstallDir()+@"\" + "Register.dll";
             #endregion
 
         }

@@ -1,0 +1,75 @@
+// Stand-in for the Shockwave Flash ActiveX wrapper (namespace AxShockwaveFlashObjects). It is
+// not the real library and plays nothing: Mono has no ActiveX and there is no Flash player, so
+// AxShockwaveFlash is a plain Control with a blank face in the movie's background colour. It
+// keeps the movie's name, takes variables without effect and never raises FSCommand by itself.
+// It holds only what frmWebcam and frmWebcamDialog use.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace AxShockwaveFlashObjects
+{
+    public delegate void _IShockwaveFlashEvents_FSCommandEventHandler(object sender, _IShockwaveFlashEvents_FSCommandEvent e);
+
+    /// <summary>
+    /// A command that the movie sends to its host, with its arguments.
+    /// </summary>
+    public class _IShockwaveFlashEvents_FSCommandEvent
+    {
+        public string command;
+
+        public string args;
+    }
+
+    public class AxShockwaveFlash : Control, ISupportInitialize
+    {
+        private int backgroundColor = 0xFFFFFF;
+
+        public AxShockwaveFlash()
+        {
+            BackColor = Color.White;
+        }
+
+        // Never raised: there is no movie to send commands.
+        public event _IShockwaveFlashEvents_FSCommandEventHandler FSCommand;
+
+        /// <summary>
+        /// The saved state of the ActiveX control from the designer's resources; only kept.
+        /// </summary>
+        public AxHost.State OcxState { get; set; }
+
+        /// <summary>
+        /// Path or address of the movie; only kept.
+        /// </summary>
+        public string Movie { get; set; }
+
+        /// <summary>
+        /// The movie's background colour as 0xRRGGBB; the control's face takes it.
+        /// </summary>
+        public int BackgroundColor
+        {
+            get { return backgroundColor; }
+            set
+            {
+                backgroundColor = value;
+                BackColor = Color.FromArgb(255, Color.FromArgb(value & 0xFFFFFF));
+            }
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+
+        /// <summary>
+        /// Sets a variable of the movie; with no movie playing it has no effect.
+        /// </summary>
+        public void SetVariable(string name, string value)
+        {
+        }
+    }
+}
