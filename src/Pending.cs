@@ -271,39 +271,6 @@ namespace ZenraNor
         public CCommand ActionCommand(ActionType type, List<IObject> list, Dictionary<string, object> myhashtable) { throw new NotImplementedException(PendingIssue.Engine); }
     }
 
-    // ---- issue 4: action scripts ----
-    public class CParserVars
-    {
-        public CParserVars(IObject owner) { throw new NotImplementedException(PendingIssue.Scripts); }
-        public Dictionary<string, double> Vars { get; set; }
-        public Dictionary<string, string> StrVars { get; set; }
-        public Dictionary<string, double[]> IntArray { get; set; }
-        public Dictionary<string, string[]> StrArray { get; set; }
-        public Dictionary<string, IObject> MyShapes { get; set; }
-        public List<string>[] script;
-        public int scnt;
-        public int step;
-        public int forStep;
-        public bool forMode;
-        public bool executeFor;
-        public List<string> actionListFor;
-        public bool whileMode;
-        public string whileCond;
-        public bool whileResult;
-        public bool executeWhile;
-        public List<string> actionListWhile;
-        public bool ifMode;
-        public bool ifResult;
-        public bool tweenMode;
-        public int ActionCommandSleepSecond;
-        public state staus;
-        public bool error;
-        public int errorline;
-        public void parseAction(CBoard board, string line) { throw new NotImplementedException(PendingIssue.Scripts); }
-        public bool checkCond(string cond) { throw new NotImplementedException(PendingIssue.Scripts); }
-        public bool checkCondStr(string cond) { throw new NotImplementedException(PendingIssue.Scripts); }
-    }
-
     // ---- issue 5: the surfaces and effects ----
     public class PerPixelAlphaForm : Form
     {
