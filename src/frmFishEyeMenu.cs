@@ -2902,6 +2902,8 @@ namespace ZenraNor
                             if (File.Exists(LoaderDll) && File.Exists(LoaderExe))
                             {
                                 SFXWrapper sfx = new SFXWrapper(LoaderDll);
+                                sfx.Compressor.FileCompressionStarted += szc_FileCompressionStarted;
+                                sfx.Compressor.Compressing += szc_Compressing;
                                 sfx.SetOutputFile(exepath);
                                 sfx.SetSFXLoader(LoaderExe);
 
