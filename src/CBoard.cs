@@ -29,7 +29,8 @@ namespace ZenraNor
         }
 
         /// <summary>
-        /// The picture a Screen background shows; one for the whole document, saved with it.
+        /// The picture a Screen background without a snapshot of its own shows; one for the whole
+        /// document, saved with it.
         /// </summary>
         public static Bitmap ParentImage;
 
@@ -158,14 +159,15 @@ namespace ZenraNor
 
         /// <summary>
         /// Draws the page's background over the whole of screen: white, under the picture of a
-        /// Custom background (BgBitmap) or a Screen background (ParentImage, else BgBitmap).
+        /// Custom background (BgBitmap) or a Screen background (its snapshot BgBitmap, else the
+        /// document's ParentImage).
         /// </summary>
         public void SetBackground(Bitmap screen)
         {
             using (Graphics g = Graphics.FromImage(screen))
             {
                 g.Clear(Color.White);
-                Bitmap picture = BgStyle == BackgroundStyle.Custom ? BgBitmap : BgStyle == BackgroundStyle.Screen ? (ParentImage ?? BgBitmap) : null;
+                Bitmap picture = BgStyle == BackgroundStyle.Custom ? BgBitmap : BgStyle == BackgroundStyle.Screen ? BgBitmap ?? ParentImage : null;
                 if (picture != null)
                 {
                     g.DrawImage(picture, new Rectangle(Point.Empty, screen.Size));
