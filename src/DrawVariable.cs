@@ -50,9 +50,10 @@ namespace ZenraNor
         public DrawingType F2Func { get; set; }
         public object F2_FuncObject { get; set; }
         /// <summary>
-        /// True while the whiteboard covers the screen; false leaves only the minimised button.
+        /// True while the whiteboard covers the screen, as it does from the start (a new
+        /// document starts with the pen); false leaves only the minimised button.
         /// </summary>
-        public bool CaptureMode { get; set; }
+        public bool CaptureMode { get; set; } = true;
         public CutType CutMode { get; set; }
         public List<Point> CutPoints { get; set; } = new List<Point>();
         public SelectionShapeMode SelectMode { get; set; }
