@@ -216,24 +216,35 @@ namespace ZenraNor
             }
             foreach (IObject obj in shapes)
             {
-                CDoc doc = obj as CDoc;
-                for (int i = 1; doc != null; i++)
+                if (obj is CDoc)
                 {
-                    CBoard note = doc.BoardList != null && i <= doc.BoardList.Count ? doc.BoardList[i - 1] : null;
-                    if (note == null && doc.OpenBoardPath != null && Directory.Exists(doc.OpenBoardPath + "\\Board" + i))
-                    {
-                        note = new CBoard(i) { OpenBoardPath = doc.OpenBoardPath + "\\Board" + i, MyBoardType = DrawVariable.BoardType.None };
-                    }
-                    if (note == null)
-                    {
-                        break;
-                    }
-                    note.SaveBoard(path + "\\" + doc.ID + "\\Board" + i, null, false, storagePath);
+                    SaveNotes((CDoc)obj, path + "\\" + obj.ID, storagePath);
                 }
             }
             if (addToZip)
             {
                 zip.AddFile(path, "", "");
+            }
+        }
+
+        /// <summary>
+        /// Writes the note pages of a document object into folder as Board1, Board2 ...: those it
+        /// holds, or, while it has not loaded them, those still in its OpenBoardPath.
+        /// </summary>
+        private static void SaveNotes(CDoc doc, string folder, string storagePath)
+        {
+            for (int i = 1; ; i++)
+            {
+                CBoard note = doc.BoardList != null && i <= doc.BoardList.Count ? doc.BoardList[i - 1] : null;
+                if (note == null && doc.OpenBoardPath != null && Directory.Exists(doc.OpenBoardPath + "\\Board" + i))
+                {
+                    note = new CBoard(i) { OpenBoardPath = doc.OpenBoardPath + "\\Board" + i, MyBoardType = DrawVariable.BoardType.None };
+                }
+                if (note == null)
+                {
+                    return;
+                }
+                note.SaveBoard(folder + "\\Board" + i, null, false, storagePath);
             }
         }
 
