@@ -17,14 +17,18 @@ namespace ZenraNor
     public class ObneVexCore
     {
         /// <summary>
-        /// Puts the finished strokes waiting in the current board's stroke buffer on the board,
-        /// each as an undoable new object.
+        /// Puts the finished strokes waiting in the current board's stroke buffer, and those of
+        /// the touch pens, on the current board, each as an undoable new object.
         /// </summary>
         public static void FreeHandCore()
         {
             if (CV.DrawVar.CurrentBoard != null)
             {
                 Commit(CV.DrawVar.CurrentBoard.ShapeList.StrokeBuffer);
+            }
+            for (int i = 0; i < TouchManager.TouchPenList.Count; i++)
+            {
+                Commit(TouchManager.TouchPenList[i].StrokeBuffer);
             }
         }
 
