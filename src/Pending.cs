@@ -254,23 +254,6 @@ namespace ZenraNor
         public Cursor StampCursor { get; set; }
     }
 
-    public partial class frmDrawSurfaceBase
-    {
-        public Point BeforePoint;
-        public bool DropWaiting;
-        public bool IsMouseDown;
-        public bool MultiSelectShape;
-        public bool autopaste;
-        public ColorDialog ColorDialog;
-        public void InvalidateEx() { throw new NotImplementedException(PendingIssue.Engine); }
-        public void frmSurface_MouseDown(object sender, MouseEventArgs e) { throw new NotImplementedException(PendingIssue.Engine); }
-        public void frmSurface_MouseMove(object sender, MouseEventArgs e) { throw new NotImplementedException(PendingIssue.Engine); }
-        public void MenuItemClick(IObject obj, string command, object arg) { throw new NotImplementedException(PendingIssue.Engine); }
-        public void ShapeMove(int left, int top) { throw new NotImplementedException(PendingIssue.Engine); }
-        public void SaveTextBox() { throw new NotImplementedException(PendingIssue.Engine); }
-        public CCommand ActionCommand(ActionType type, List<IObject> list, Dictionary<string, object> myhashtable) { throw new NotImplementedException(PendingIssue.Engine); }
-    }
-
     // ---- issue 4: action scripts ----
     public class CParserVars
     {

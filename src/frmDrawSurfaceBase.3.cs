@@ -16,14 +16,16 @@ namespace ZenraNor
 		public Point EndPoint;
 		/// <summary>
 		/// Builds an undoable command for the given action, registers it with the current board's
-		/// CommandManager and returns it. Returns null, with nothing registered, for other action
-		/// types or for objects that are not strokes, lines or shapes.
+		/// CommandManager and returns it. AddShape, a new object already on the board, shares the
+		/// NewObject command. Returns null, with nothing registered, for other action types or for
+		/// a ShapeProperty on an object that is not a stroke, line or shape.
 		/// </summary>
 		public CCommand ActionCommand(ActionType type, IObject obj, System.Collections.Generic.Dictionary<string,object> myhashtable)
 		{
 			Dictionary<string, object> Hashtable;
 			switch(type)
 			{
+				case ActionType.AddShape:
 				case ActionType.NewObject:
 					Hashtable = new Dictionary<string,object>();
 					Hashtable.Add("SelectionShape", obj);
