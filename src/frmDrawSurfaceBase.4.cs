@@ -113,7 +113,8 @@ namespace ZenraNor
         /// <summary>
         /// Starts the current tool's action. Nothing happens without a board or outside capture
         /// mode. A right press, including the long press that the fish-eye monitor turns into one,
-        /// opens the surface menu. Buffered strokes are committed first unless the pen is the tool.
+        /// opens the surface menu. A left press first ends an open text surface and commits the
+        /// buffered strokes, unless the pen is the tool.
         /// </summary>
         public void frmSurface_MouseDown(object sender, MouseEventArgs e)
         {
@@ -130,6 +131,7 @@ namespace ZenraNor
             // With multi-touch on, the touch handlers draw and mouse-up returns early.
             if (e.Button != MouseButtons.Left || (tool == DrawVariable.DrawingType.FreeHand && TouchManager.MultiTouchOnOff))
                 return;
+            SaveTextBox();
             if (tool != DrawVariable.DrawingType.FreeHand)
                 ObneVexCore.FreeHandCore();
             IsMouseDown = true;
@@ -190,7 +192,6 @@ namespace ZenraNor
                     }
                 case DrawVariable.DrawingType.Textbox:
                     // The text surface opens at the press; SaveTextBox puts the text on the board.
-                    SaveTextBox();
                     CV.s_frmTextSurface.Location = p;
                     CV.s_frmTextSurface.NewTextShape();
                     CV.s_frmTextSurface.ShowSurface();
@@ -584,6 +585,7 @@ namespace ZenraNor
             CBoard b = CV.DrawVar.CurrentBoard;
             if (b == null)
                 return;
+            ObneVexCore.FreeHandCore();
             switch (command)
             {
                 case "DeleteSelected":
