@@ -838,7 +838,7 @@ namespace ZenraNor
             if (!CV.FisheyeVar.RightUpMenu)
             {
                 CV.s_frmRightUpMenu.doCollapse(false);
-                CV.s_frmRightUpMenu.Top = CV.s_frmRightUpMenu.LastValue;
+                CV.s_frmFishEyeRightMenu.Top = CV.s_frmRightUpMenu.LastValue;
             }
             CV.s_frmFishEyeMenu.InitPage(args); //這個需要晚於InitDrawSurface DrawSurface會讀取
             CV.s_frmFishEyeMenu.ChangeMenu();
@@ -2608,8 +2608,8 @@ namespace ZenraNor
         }
 
         /// <summary>
-        /// Positions are saved as each icon window's Left and Top. When no icons are floating,
-        /// nothing is written and an earlier IconFunc.ini stays.
+        /// Positions are saved as each icon window's centre, where LoadIconFunc puts it back.
+        /// When no icons are floating, nothing is written and an earlier IconFunc.ini stays.
         /// </summary>
         private void SaveIconFunc()
         {
@@ -2630,7 +2630,7 @@ namespace ZenraNor
                 {
                     frmIconFunc item = de.Value;
                     funcList += item.fItem.Name + ",";
-                    place += item.Left + "_" + item.Top + ",";
+                    place += (item.Left + item.Width / 2) + "_" + (item.Top + item.Height / 2) + ",";
                 }
 
                 if (funcList.Length > 0)

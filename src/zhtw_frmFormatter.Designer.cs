@@ -39,6 +39,24 @@ namespace ZenraNor {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to 矩形剪取.
+        /// </summary>
+        internal static string CutRectangle {
+            get {
+                return ResourceManager.GetString("CutRectangle", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to 多邊形剪取.
+        /// </summary>
+        internal static string CutPolygon {
+            get {
+                return ResourceManager.GetString("CutPolygon", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap FlowerPen {
