@@ -34,7 +34,7 @@ namespace ZenraNor
         /// <summary>
         /// With update the buttons are chosen anew for the current board's effect and the face
         /// is repainted; without, the last face is shown again. With no button the window
-        /// shrinks to a pixel, so it covers nothing.
+        /// shrinks to the smallest size, so it covers nothing.
         /// </summary>
         public void InvalidateEx(bool update)
         {
