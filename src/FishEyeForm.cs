@@ -12,23 +12,14 @@ namespace ZenraNor
     /// frmFishEyeMenu's monitor pull the item off as an icon function (IsMouseDown,
     /// MouseClickTick and the item's StartPoint/EndPoint/DoDrag are what it reads).
     /// </summary>
-    public class FishEyeForm : PerPixelAlphaForm
+    public class FishEyeForm : frmFaceForm
     {
-        private Bitmap m_Face;
         private Point m_Pointer = Point.Empty;
 
         /// <summary>
         /// Whether the items grow near the pointer when CV.FisheyeVar.ShowFishEye is on.
         /// </summary>
         protected bool Magnify = true;
-
-        public FishEyeForm()
-        {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
-            TopMost = true;
-        }
 
         public CFishEyeList FishEyeList { get; set; }
 
@@ -64,26 +55,13 @@ namespace ZenraNor
         /// </summary>
         public void PaintBackGround(int x, int y)
         {
-            Bitmap old = m_Face;
-            m_Face = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
-            using (Graphics g = Graphics.FromImage(m_Face))
+            Bitmap face = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
+            using (Graphics g = Graphics.FromImage(face))
             {
                 g.SmoothingMode = SmoothingMode.AntiAlias;
                 FishEyeList.Paint(g, x, y);
             }
-            InvalidateEx();
-            if (old != null)
-            {
-                old.Dispose();
-            }
-        }
-
-        public void InvalidateEx()
-        {
-            if (m_Face != null)
-            {
-                SetBitmap(m_Face);
-            }
+            ShowFace(face);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace ZenraNor
         /// <summary>
         /// The colours offered beside the pens; a long press on one picks another colour.
         /// </summary>
-        private static readonly Color[] PenColors = { Color.Black, Color.Red, Color.Blue, Color.Green, Color.Yellow, Color.White };
+        private static readonly Color[] PenColors = { Color.Black, Color.Red, Color.Blue, Color.Green };
 
         public frmFishEyeRightMenu()
         {

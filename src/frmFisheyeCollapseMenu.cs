@@ -21,8 +21,7 @@ namespace ZenraNor
             m_Corner = corner;
             Name = "frmFisheyeCollapseMenu";
             Text = Name;
-            Size = new Size(Side, Side);
-            PaintFace();
+            Face = MakeFace();
         }
 
         public bool IsCollapse { get; set; }
@@ -72,8 +71,7 @@ namespace ZenraNor
                 }
             }
             MenuValue = LastValue;
-            PaintFace();
-            InvalidateEx();
+            ShowFace(MakeFace());
         }
 
         /// <summary>
@@ -94,7 +92,7 @@ namespace ZenraNor
             }
         }
 
-        private void PaintFace()
+        private Bitmap MakeFace()
         {
             Bitmap face = new Bitmap(Side, Side);
             using (Graphics g = Graphics.FromImage(face))
@@ -108,11 +106,7 @@ namespace ZenraNor
                     : new[] { new PointF(11.5f, toStart ? 7 : 15), new PointF(6, toStart ? 15 : 7), new PointF(17, toStart ? 15 : 7) };
                 g.FillPolygon(Brushes.White, arrow);
             }
-            if (Face != null)
-            {
-                Face.Dispose();
-            }
-            Face = face;
+            return face;
         }
 
         protected override void OnMouseUp(MouseEventArgs e)

@@ -11,23 +11,19 @@ namespace ZenraNor
     /// which the box is dragged. A click on an item runs it as the bar would. The items keep
     /// their Bounds on the bar; the box lays them out for itself.
     /// </summary>
-    public class frmFloatingTool : PerPixelAlphaForm
+    public class frmFloatingTool : frmFaceForm
     {
         private const int Grip = 14;
         private const int Columns = 2;
         private const int Gap = 4;
         private readonly List<CFishEyeItem> m_Items = new List<CFishEyeItem>();
         private readonly List<Rectangle> m_Places = new List<Rectangle>();
-        private Bitmap m_Face;
         private CFishEyeItem m_Over;
         private CFishEyeItem m_Pressed;
         private Point m_Down = new Point(-1, -1);
 
         public frmFloatingTool()
         {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
             Name = "frmFloatingTool";
             Text = Name;
             Location = new Point(20, Utilities.ScreenArea.Height / 4);
@@ -52,9 +48,8 @@ namespace ZenraNor
             }
             int rows = (m_Items.Count + Columns - 1) / Columns;
             Size = new Size(Gap + Columns * (side + Gap), Grip + rows * (side + Gap) + Gap);
-            Bitmap old = m_Face;
-            m_Face = new Bitmap(Width, Height);
-            using (Graphics g = Graphics.FromImage(m_Face))
+            Bitmap face = new Bitmap(Width, Height);
+            using (Graphics g = Graphics.FromImage(face))
             {
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 CFishEyeItem.DrawPlate(g, new Rectangle(0, 0, Width - 1, Height - 1), 8, Color.FromArgb(130, 20, 20, 20));
@@ -64,11 +59,7 @@ namespace ZenraNor
                     m_Items[i].DrawFace(g, m_Places[i], m_Items[i] == m_Over, m_Items[i] == m_Pressed);
                 }
             }
-            SetBitmap(m_Face);
-            if (old != null)
-            {
-                old.Dispose();
-            }
+            ShowFace(face);
         }
 
         private CFishEyeItem ItemAt(Point p)

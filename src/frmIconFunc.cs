@@ -10,9 +10,8 @@ namespace ZenraNor
     /// over a menu puts the item back there, over the trash throws it away. The floating icons
     /// live in frmFishEyeMenu.IconFuncTable, which SaveIconFunc keeps for the next start.
     /// </summary>
-    public class frmIconFunc : PerPixelAlphaForm
+    public class frmIconFunc : frmFaceForm
     {
-        private Bitmap m_Face;
         private bool m_Press;
         private bool m_Moved;
         private Point m_Down;
@@ -20,9 +19,6 @@ namespace ZenraNor
 
         public frmIconFunc()
         {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
             Name = "frmIconFunc";
             Text = Name;
         }
@@ -38,24 +34,13 @@ namespace ZenraNor
 
         private void Repaint()
         {
-            Bitmap old = m_Face;
-            m_Face = new Bitmap(Width, Height);
-            using (Graphics g = Graphics.FromImage(m_Face))
+            Bitmap face = new Bitmap(Width, Height);
+            using (Graphics g = Graphics.FromImage(face))
             {
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
                 fItem.DrawFace(g, new Rectangle(0, 0, Width - 1, Height - 1), false, m_Press);
             }
-            SetBitmap(m_Face);
-            if (old != null)
-            {
-                old.Dispose();
-            }
-        }
-
-        protected override void OnShown(EventArgs e)
-        {
-            base.OnShown(e);
-            Repaint();
+            ShowFace(face);
         }
 
         /// <summary>

@@ -1,26 +1,14 @@
-using System;
 using System.Drawing;
-using System.Windows.Forms;
 
 namespace ZenraNor
 {
     /// <summary>
-    /// A small always-on-top window that shows one picture (its face) and stays where the
-    /// program put it: while CheckLocation is on, ChangeLocation (which frmFishEyeMenu's monitor
-    /// thread calls every 500 ms) moves it back to LastLocation.
+    /// A face window that stays where the program put it: while CheckLocation is on,
+    /// ChangeLocation (which frmFishEyeMenu's monitor thread calls every 500 ms) moves it back to
+    /// LastLocation.
     /// </summary>
-    public class frmPinnedFace : PerPixelAlphaForm
+    public class frmPinnedFace : frmFaceForm
     {
-        public frmPinnedFace()
-        {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
-            TopMost = true;
-        }
-
-        protected Bitmap Face { get; set; }
-
         public bool CheckLocation { get; set; }
 
         public Point LastLocation { get; set; }
@@ -54,18 +42,6 @@ namespace ZenraNor
         protected virtual void Replace()
         {
             Location = LastLocation;
-        }
-
-        public void InvalidateEx()
-        {
-            Size = Face.Size;
-            SetBitmap(Face);
-        }
-
-        protected override void OnShown(EventArgs e)
-        {
-            base.OnShown(e);
-            InvalidateEx();
         }
     }
 }

@@ -19,7 +19,6 @@ namespace ZenraNor
             m_Normal = MakeFace("btn_trash1", Color.FromArgb(110, 20, 20, 20));
             m_Over = MakeFace("btn_trash2", Color.FromArgb(170, 200, 30, 30));
             CurrentBitmap = m_Normal;
-            Size = CurrentBitmap.Size;
         }
 
         public Bitmap CurrentBitmap
