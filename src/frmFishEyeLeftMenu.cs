@@ -7,7 +7,7 @@ namespace ZenraNor
     /// (CV.ProjectVar.UsingIRSFunc): its item opens the grading book, where the answers of the
     /// class are collected.
     /// </summary>
-    public class frmFishEyeLeftMenu : FishEyeForm
+    public class frmFishEyeLeftMenu : frmFishEyeForm
     {
         public frmFishEyeLeftMenu()
         {

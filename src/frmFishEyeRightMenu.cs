@@ -9,7 +9,7 @@ namespace ZenraNor
     /// all and the way to the shapes) or the shape list (back to the pens, line, the shapes,
     /// return). Every item's Tag is a command of frmFishEyeMenu.ButtonBaseClick.
     /// </summary>
-    public class frmFishEyeRightMenu : FishEyeForm
+    public class frmFishEyeRightMenu : frmFishEyeForm
     {
         /// <summary>
         /// The colours offered beside the pens; a long press on one picks another colour.

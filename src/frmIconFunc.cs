@@ -57,8 +57,8 @@ namespace ZenraNor
                 return;
             }
             frmFishEyeMenu bar = CV.s_frmFishEyeMenu;
-            FishEyeForm side = null;
-            foreach (FishEyeForm menu in new FishEyeForm[] { CV.s_frmFishEyeRightMenu, CV.s_frmFishEyeLeftMenu })
+            frmFishEyeForm side = null;
+            foreach (frmFishEyeForm menu in new frmFishEyeForm[] { CV.s_frmFishEyeRightMenu, CV.s_frmFishEyeLeftMenu })
             {
                 if (menu != null && menu.Bounds.Contains(p))
                 {

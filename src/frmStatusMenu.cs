@@ -8,7 +8,7 @@ namespace ZenraNor
     /// and pan while the board is zoomed, and a close button for the zoom, the spotlight or the
     /// screen shade. With no effect it shows nothing.
     /// </summary>
-    public class frmStatusMenu : FishEyeForm
+    public class frmStatusMenu : frmFishEyeForm
     {
         private const float ZoomStep = 0.2f;
         private const float MinZoom = 1.2f;

@@ -12,7 +12,7 @@ namespace ZenraNor
     /// frmFishEyeMenu's monitor pull the item off as an icon function (IsMouseDown,
     /// MouseClickTick and the item's StartPoint/EndPoint/DoDrag are what it reads).
     /// </summary>
-    public class FishEyeForm : frmFaceForm
+    public class frmFishEyeForm : frmFaceForm
     {
         private Point m_Pointer = Point.Empty;
 
