@@ -587,19 +587,5 @@ namespace ZenraNor
         public event EventHandler _doClick;
     }
 
-    // ---- issue 7: the wizard, the gallery and the dialogs ----
-    public class frmWizard : Form
-    {
-        public enum TabCategorys { Service, Printer }
-        public TabCategorys TabMode { get; set; }
-    }
-
-    public class frmArt : Form
-    {
-        public bool IsBackgroundNode { get; set; }
-        public static MediaType ValidateMediaType(FileInfo file) { throw new NotImplementedException(PendingIssue.Dialogs); }
-        public void DragDropShape(IObject obj) { throw new NotImplementedException(PendingIssue.Dialogs); }
-    }
-
 }
 

@@ -242,7 +242,7 @@ namespace ZenraNor
    ApplicationClass ppApp = null;
    _Presentation ppPres = null;
    Slides ppSlides = null;
-   string RTFGeneratorTemp = Path.GetTempPath() + "\\" + Utilities.NewGuid(); ;
+   string RTFGeneratorTemp = Path.Combine(Path.GetTempPath(), Utilities.NewGuid()) + Path.DirectorySeparatorChar;
    MyControlDelegate = () =>
    {
     try { if (CV.s_frmTextSurface.RtfGenerator != null) { CV.s_frmTextSurface.RtfGenerator.Close(); } }

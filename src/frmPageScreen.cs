@@ -696,6 +696,11 @@ namespace ZenraNor
                     PrevPage();
                     return;
                 }
+                if (lbl_Title.HitTest(e.Location))
+                {
+                    SlideView();
+                    return;
+                }
                 return;
             }
         }

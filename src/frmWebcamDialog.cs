@@ -84,7 +84,7 @@ namespace ZenraNor
 			string[] array = args.Split(new char[]
 			{
 				'\n'
-			});
+			}, StringSplitOptions.RemoveEmptyEntries);
 			int num = 0;
 			string a = null;
 			string[] array2 = array;

@@ -1,8 +1,9 @@
 // Stand-in for the Shockwave Flash ActiveX wrapper (namespace AxShockwaveFlashObjects). It is
 // not the real library and plays nothing: Mono has no ActiveX and there is no Flash player, so
 // AxShockwaveFlash is a plain Control with a blank face in the movie's background colour. It
-// keeps the movie's name, takes variables without effect and never raises FSCommand by itself.
-// It holds only what frmWebcam and frmWebcamDialog use.
+// keeps the movie's name and takes variables without effect. The only FSCommand it raises is the
+// camera list of the camera-list movie, which is empty: this machine has no camera. It holds
+// only what frmWebcam and frmWebcamDialog use.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -31,7 +32,7 @@ namespace AxShockwaveFlashObjects
             BackColor = Color.White;
         }
 
-        // Never raised: there is no movie to send commands.
+        // Raised only with the camera list of WebcamList.swf (see Movie).
         public event _IShockwaveFlashEvents_FSCommandEventHandler FSCommand;
 
         /// <summary>
@@ -39,10 +40,39 @@ namespace AxShockwaveFlashObjects
         /// </summary>
         public AxHost.State OcxState { get; set; }
 
+        private string movie;
+
         /// <summary>
-        /// Path or address of the movie; only kept.
+        /// Path or address of the movie. The camera-list movie (WebcamList.swf) reports the names
+        /// of the machine's cameras, one a line, through FSCommand; here there are none, so at the
+        /// first idle moment after it is loaded it reports an empty list. Other movies are only
+        /// kept.
         /// </summary>
-        public string Movie { get; set; }
+        public string Movie
+        {
+            get { return movie; }
+            set
+            {
+                movie = value;
+                if (value != null && value.Replace('\\', '/').EndsWith("/WebcamList.swf", StringComparison.OrdinalIgnoreCase))
+                {
+                    Application.Idle += ReportCameras;
+                }
+            }
+        }
+
+        private void ReportCameras(object sender, EventArgs e)
+        {
+            Application.Idle -= ReportCameras;
+            _IShockwaveFlashEvents_FSCommandEventHandler handler = FSCommand;
+            if (handler != null && !IsDisposed)
+            {
+                _IShockwaveFlashEvents_FSCommandEvent report = new _IShockwaveFlashEvents_FSCommandEvent();
+                report.command = "camlist";
+                report.args = "";
+                handler(this, report);
+            }
+        }
 
         /// <summary>
         /// The movie's background colour as 0xRRGGBB; the control's face takes it.
