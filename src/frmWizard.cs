@@ -106,7 +106,6 @@ namespace ZenraNor
             lst_language.Items.AddRange(CV.LanguageVar.nameList.ToArray());
             lst_language.SelectedIndex = CV.LanguageVar.langList.IndexOf(CV.LanguageVar.Language);
             lst_language.DoubleClick += delegate { AskLanguage(); };
-            lst_language.KeyDown += delegate(object s, KeyEventArgs e) { if (e.KeyCode == Keys.Enter) AskLanguage(); };
             pnl_language.Controls.Add(lst_language);
             pnl_language.Controls.Add(pic_language);
             foreach (Control page in new Control[] { ui_about, ui_recorder, pnl_language })
@@ -118,8 +117,8 @@ namespace ZenraNor
 
             pnl_service = NewPanel();
             pnl_service.Controls.Add(pnl_page);
-            pnl_service.Controls.Add(NewButton(zhtw_frmWizard.tab_aboutus0, "", 10, 10, delegate { ShowPage(ui_about); }));
-            pnl_service.Controls.Add(NewButton(zhtw_frmWizard.RecordSetting, GetString("frmWizard.btn_recorder"), 10, 100, delegate { ShowPage(ui_recorder); }));
+            pnl_service.Controls.Add(NewButton(GetBitmap("frmWizard_tab_aboutus0"), "", 10, 10, delegate { ShowPage(ui_about); }));
+            pnl_service.Controls.Add(NewButton(GetBitmap("frmWizard_tab_settingmedia0"), GetString("frmWizard.btn_recorder"), 10, 100, delegate { ShowPage(ui_recorder); }));
             pnl_service.Controls.Add(NewButton(zhtw_frmWizard.tab_settinglang, GetString("uiSetting.ChangeLanguageDialog"), 10, 190, delegate { ShowPage(pnl_language); }));
             pnl_service.Controls.Add(NewButton(zhtw_frmWizard.PowerPoint, GetString("frmDrawSurfaceBase.ImportPPT"), 10, 280, delegate { ImportPowerPoint(); }));
 
@@ -300,10 +299,11 @@ namespace ZenraNor
 
         private void ExportPng()
         {
-            CFolderDialog dialog = new CFolderDialog();
-            if (dialog.DisplayDialog(GetString("frmWizard.btn_expng")) == DialogResult.OK)
+            FolderBrowserDialog dialog = new FolderBrowserDialog();
+            dialog.Description = GetString("frmWizard.btn_expng");
+            if (dialog.ShowDialog(this) == DialogResult.OK)
             {
-                ExportPng(dialog.Path);
+                ExportPng(dialog.SelectedPath);
             }
         }
 
