@@ -305,65 +305,6 @@ namespace ZenraNor
     }
 
     // ---- issue 5: the surfaces and effects ----
-    public class PerPixelAlphaForm : Form
-    {
-        public void SetBitmap(Bitmap bitmap) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void SetBitmap(Bitmap bitmap, byte opacity) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmSelectionSurface : Form
-    {
-        public Graphics bz_drawingSurface;
-        public Rectangle FocusRectangle { get; set; }
-        public void InvalidateEx() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void SetDoubleBuffer(bool value) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmEffectSurface : Form
-    {
-        public void PageInit() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void UpdateScreen(IObject obj) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void InvalidateEx() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void FreeEffect() { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmScreenShade : Form
-    {
-        public void PageInit() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void InvalidateEx() { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmMediaSurface : Form
-    {
-        public void NewMedia(IObject obj) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void StartMedia(CBoard board) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void StopMedia(CBoard board) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void UpdateMediaOwner() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void ClearMediaOwner(CBoard board) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void ResizeFlash(IObject obj) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void ResizeFlash(List<IObject> list) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void RemoveFlash(IObject obj) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmMediaVideoSurface : Form
-    {
-        public Bitmap GetBitmap() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void SetMouseDown(MouseEventArgs e) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmMediaGifSurface : Form
-    {
-        public Bitmap GetBitmap() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void SetMouseDown(MouseEventArgs e) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
-    public class frmMediaFlashSurface : Form
-    {
-        public Bitmap GetBitmap() { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void SetMouseDown(MouseEventArgs e) { throw new NotImplementedException(PendingIssue.Surfaces); }
-        public void FlashMethod_SetVariable(string name, string value) { throw new NotImplementedException(PendingIssue.Surfaces); }
-    }
-
     public class frmTextSurface : Form
     {
         public RichTextBox RichTextBox { get; set; }

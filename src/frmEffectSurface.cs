@@ -1,0 +1,155 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace ZenraNor
+{
+    /// <summary>
+    /// Full-screen layer above the drawing and selection surfaces that shows the current board's
+    /// effect (CBoard.EffectMode). Spotlight darkens the screen but for an ellipse of
+    /// CBoard.Spotlight.Size centred on Spotlight.LastPoint, with a resize grip at the bottom
+    /// right of its bounds. FilmSlide darkens the screen but for the media object given to
+    /// UpdateScreen, so it can be used directly while the mouse surface is hidden. Zoom is drawn
+    /// by the background and drawing surfaces; this layer stays clear then, as with no effect.
+    /// </summary>
+    public class frmEffectSurface : PerPixelAlphaForm
+    {
+        private const int GWL_EXSTYLE = -20;
+        private const int WS_EX_TOOLWINDOW = 0x80;
+        private const int WS_EX_APPWINDOW = 0x40000;
+
+        /// <summary>Side of the square grip that resizes the spotlight.</summary>
+        public const int GripSize = 16;
+
+        private static readonly SolidBrush ShadeBrush = new SolidBrush(Color.FromArgb(204, Color.Black));
+        private static readonly SolidBrush ClearBrush = new SolidBrush(Color.Transparent);
+
+        private IObject m_FilmObject;
+
+        public frmEffectSurface()
+        {
+            StartPosition = FormStartPosition.Manual;
+            ShowInTaskbar = false;
+            Name = "frmEffectSurface";
+            Text = "frmEffectSurface";
+        }
+
+        /// <summary>The media object shown by the film-slide effect, null for none.</summary>
+        public IObject FilmObject
+        {
+            get { return m_FilmObject; }
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+        }
+
+        /// <summary>Shows the effect of the board just opened.</summary>
+        public void PageInit()
+        {
+            if (CV.DrawVar.CurrentBoard.EffectMode != DrawVariable.DrawingType.FilmSlide)
+            {
+                m_FilmObject = null;
+            }
+            InvalidateEx();
+        }
+
+        /// <summary>
+        /// Starts the film-slide view of a media object; the caller has set EffectMode to
+        /// FilmSlide.
+        /// </summary>
+        public void UpdateScreen(IObject obj)
+        {
+            m_FilmObject = obj;
+            InvalidateEx();
+        }
+
+        /// <summary>
+        /// Ends the current board's effect, whichever it is, and clears the layer: a zoom is
+        /// undone through the background surface, the spotlight and film slide just go.
+        /// </summary>
+        public void FreeEffect()
+        {
+            CBoard board = CV.DrawVar.CurrentBoard;
+            if (board.EffectMode == DrawVariable.DrawingType.ZoomIn)
+            {
+                CV.s_frmBackgroundSurface.FreeEffect();
+            }
+            board.EffectMode = DrawVariable.DrawingType.None;
+            m_FilmObject = null;
+            InvalidateEx();
+            if (CV.s_frmStatusMenu != null)
+            {
+                CV.s_frmStatusMenu.InvalidateEx(true);
+            }
+            CV.s_frmDrawSurface.InvalidateEx();
+        }
+
+        /// <summary>The spotlight's ellipse bounds on the screen; unset size and centre get defaults.</summary>
+        public Rectangle SpotlightBounds()
+        {
+            CSpotlight spot = CV.DrawVar.CurrentBoard.Spotlight;
+            if (spot.Size.Width <= 0 || spot.Size.Height <= 0)
+            {
+                int side = Math.Max(100, Height / 3);
+                spot.Size = new Size(side, side);
+            }
+            if (spot.LastPoint == Point.Empty)
+            {
+                spot.LastPoint = new Point(Width / 2, Height / 2);
+            }
+            return new Rectangle(spot.LastPoint.X - spot.Width / 2, spot.LastPoint.Y - spot.Height / 2, spot.Width, spot.Height);
+        }
+
+        /// <summary>The grip at the bottom right of the spotlight bounds that resizes it.</summary>
+        public Rectangle SpotlightGrip()
+        {
+            Rectangle r = SpotlightBounds();
+            return new Rectangle(r.Right - GripSize / 2, r.Bottom - GripSize / 2, GripSize, GripSize);
+        }
+
+        /// <summary>Draws the layer for the current board's effect.</summary>
+        public void InvalidateEx()
+        {
+            Size size = new Size(Math.Max(1, Width), Math.Max(1, Height));
+            using (Bitmap face = new Bitmap(size.Width, size.Height))
+            {
+                CBoard board = CV.DrawVar.CurrentBoard;
+                if (board != null)
+                {
+                    using (Graphics g = Graphics.FromImage(face))
+                    {
+                        g.SmoothingMode = SmoothingMode.AntiAlias;
+                        if (board.EffectMode == DrawVariable.DrawingType.Spotlight)
+                        {
+                            Rectangle r = SpotlightBounds();
+                            g.FillRectangle(ShadeBrush, 0, 0, size.Width, size.Height);
+                            g.CompositingMode = CompositingMode.SourceCopy;
+                            g.FillEllipse(ClearBrush, r);
+                            g.CompositingMode = CompositingMode.SourceOver;
+                            g.DrawEllipse(Pens.White, r);
+                            Rectangle grip = SpotlightGrip();
+                            g.FillRectangle(Brushes.White, grip);
+                            g.DrawRectangle(Pens.Gray, grip);
+                        }
+                        else if (board.EffectMode == DrawVariable.DrawingType.FilmSlide && m_FilmObject != null)
+                        {
+                            Rectangle r = m_FilmObject.Bound;
+                            ShapeEvent.ShiftRectangle(m_FilmObject, ObneVexCore.GetShiftValue(), ref r);
+                            g.FillRectangle(ShadeBrush, 0, 0, size.Width, size.Height);
+                            g.CompositingMode = CompositingMode.SourceCopy;
+                            g.FillRectangle(ClearBrush, r);
+                            g.CompositingMode = CompositingMode.SourceOver;
+                            r.Inflate(2, 2);
+                            g.DrawRectangle(Pens.White, r);
+                        }
+                    }
+                }
+                SetBitmap(face);
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace ZenraNor
+{
+    /// <summary>
+    /// Full-screen clear window above the drawing surface. Live strokes are drawn straight onto it
+    /// through bz_drawingSurface (a Graphics of the window that InitDrawSurface makes) while the pen
+    /// moves, and it shows the rubber band of a drag: the green FocusRectangle of an area selection
+    /// or a rectangular cut, and the outline of a polygon cut. A repaint (Invalidate, InvalidateEx)
+    /// wipes the live strokes and draws the rubber band again.
+    /// </summary>
+    public class frmSelectionSurface : Form
+    {
+        private const int GWL_EXSTYLE = -20;
+        private const int WS_EX_TOOLWINDOW = 0x80;
+        private const int WS_EX_APPWINDOW = 0x40000;
+
+        private static readonly Pen FocusPen = new Pen(Color.FromArgb(0, 200, 0), 2f) { DashStyle = DashStyle.Dash };
+
+        /// <summary>Graphics of this window that live strokes are drawn on.</summary>
+        public Graphics bz_drawingSurface;
+
+        private Rectangle m_FocusRectangle = Rectangle.Empty;
+
+        public frmSelectionSurface()
+        {
+            FormBorderStyle = FormBorderStyle.None;
+            StartPosition = FormStartPosition.Manual;
+            ShowInTaskbar = false;
+            Name = "frmSelectionSurface";
+            Text = "frmSelectionSurface";
+            BackColor = PerPixelAlphaForm.KeyColor;
+            TransparencyKey = PerPixelAlphaForm.KeyColor;
+            SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint, true);
+            SetDoubleBuffer(true);
+        }
+
+        /// <summary>
+        /// The rubber band of the drag in screen coordinates, Rectangle.Empty for none. Setting it
+        /// does not repaint; the caller invalidates.
+        /// </summary>
+        public Rectangle FocusRectangle
+        {
+            get { return m_FocusRectangle; }
+            set { m_FocusRectangle = value; }
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            // Kept off the taskbar and out of Alt+Tab, like the other surfaces.
+            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+        }
+
+        /// <summary>Wipes the live strokes and draws the rubber band at once.</summary>
+        public void InvalidateEx()
+        {
+            Invalidate();
+            Update();
+        }
+
+        /// <summary>
+        /// The half-transparent highlighter draws with double buffering off, so what is drawn on
+        /// bz_drawingSurface is not painted over by a buffered repaint.
+        /// </summary>
+        public void SetDoubleBuffer(bool value)
+        {
+            SetStyle(ControlStyles.OptimizedDoubleBuffer, value);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (m_FocusRectangle.Width > 0 || m_FocusRectangle.Height > 0)
+            {
+                e.Graphics.DrawRectangle(FocusPen, m_FocusRectangle);
+            }
+            DrawVariable dv = CV.DrawVar;
+            if (dv.MyDrawType == DrawVariable.DrawingType.Cut && dv.CutMode == DrawVariable.CutType.Polygon
+                && dv.CutPoints != null && dv.CutPoints.Count > 1)
+            {
+                e.Graphics.DrawLines(FocusPen, dv.CutPoints.ToArray());
+            }
+        }
+    }
+}
