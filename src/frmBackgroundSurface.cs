@@ -182,7 +182,7 @@ namespace ZenraNor
 				float num2 = (float)this.ScreenRectangle.Height;
 
                  float scale = width2 / (1f*num3);
-				num2 = height2 * scale;
+				num2 = height2 / scale;
 
                  RectangleF rect_s = new RectangleF(0f, 0f, width2, height2);
                  // The page is drawn at screen width, with its top taken from the document scroll
