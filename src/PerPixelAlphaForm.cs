@@ -176,6 +176,33 @@ namespace ZenraNor
             return face;
         }
 
+        /// <summary>
+        /// Without layered windows the host may also not keep owned windows above their owner
+        /// (X11 stacks by the order windows are shown), so a face shown after the layers it owns
+        /// would hide them: they are raised above it again, in the order they own each other.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Layered && Visible)
+            {
+                RaiseOwned(this);
+            }
+        }
+
+        /// <summary>Raises the visible windows owner owns, each followed by those it owns.</summary>
+        internal static void RaiseOwned(Form owner)
+        {
+            foreach (Form owned in owner.OwnedForms)
+            {
+                if (owned.Visible)
+                {
+                    owned.BringToFront();
+                    RaiseOwned(owned);
+                }
+            }
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

@@ -219,21 +219,8 @@ namespace ZenraNor
             }
             if (CV.s_frmDrawSurface != null && CV.s_frmDrawSurface.Visible)
             {
-                Raise(CV.s_frmDrawSurface);
-            }
-        }
-
-        /// <summary>
-        /// Brings a window to the top and then the visible windows it owns, in turn, so they keep
-        /// their order above it (where the host does not do that for owned windows itself).
-        /// </summary>
-        private static void Raise(Form form)
-        {
-            form.BringToFront();
-            foreach (Form owned in form.OwnedForms)
-            {
-                if (owned.Visible)
-                    Raise(owned);
+                CV.s_frmDrawSurface.BringToFront();
+                PerPixelAlphaForm.RaiseOwned(CV.s_frmDrawSurface);
             }
         }
 

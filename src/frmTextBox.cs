@@ -25,6 +25,7 @@ namespace ZenraNor
         {
             SuspendLayout();
             m_TextBox.BorderStyle = BorderStyle.FixedSingle;
+            m_TextBox.BackColor = Color.White;
             m_TextBox.Dock = DockStyle.Fill;
             m_TextBox.Font = new Font("Arial", 18f);
             m_TextBox.KeyDown += TextBox_KeyDown;
