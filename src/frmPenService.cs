@@ -38,7 +38,9 @@ namespace ZenraNor
         {
             if (!CV.ProjectVar.IsLoadProject)
             {
-                CV.ProjectVar.IsLoadProject = false;
+                // Set before Ready, whose ButtonBaseClick of the start tool is ignored while the
+                // project is not loaded.
+                CV.ProjectVar.IsLoadProject = true;
 
                 CV.s_frmFishEyeMenu = new frmFishEyeMenu();
                 CV.s_frmFishEyeRightMenu = new frmFishEyeRightMenu();

@@ -1,0 +1,39 @@
+using System.Drawing;
+using Xunit;
+using ZenraNor;
+
+namespace ZenraNor.Tests
+{
+    [Collection("Program")]
+    public class StartTests
+    {
+        private readonly ProgramFixture program;
+
+        public StartTests(ProgramFixture program)
+        {
+            this.program = program;
+        }
+
+        [Fact]
+        public void StartBuildsTheMenusAndSurfacesAndThePenDrawsOnTheBoard()
+        {
+            program.Run(() =>
+            {
+                Assert.True(CV.s_frmFishEyeMenu.Visible);
+                Assert.True(CV.s_frmFishEyeRightMenu.Visible);
+                Assert.True(CV.s_frmDrawSurface.Visible);
+                Assert.NotNull(CV.s_frmMouseSurface);
+                Assert.Equal(1, CV.DrawVar.BoardList.Count);
+                Assert.Equal(DrawVariable.DrawingType.FreeHand, CV.DrawVar.MyDrawType);
+            });
+            int before = program.Run(() => CV.DrawVar.CurrentBoard.ShapeList.Count);
+            program.Drag(new Point(300, 300), new Point(340, 320), new Point(380, 360), new Point(420, 380));
+            program.Run(() => ObneVexCore.FreeHandCore());
+            program.Run(() =>
+            {
+                Assert.Equal(before + 1, CV.DrawVar.CurrentBoard.ShapeList.Count);
+                Assert.IsType<CStroke>(CV.DrawVar.CurrentBoard.ShapeList[CV.DrawVar.CurrentBoard.ShapeList.Count - 1]);
+            });
+        }
+    }
+}
