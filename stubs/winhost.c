@@ -1,8 +1,10 @@
 /*
  * Stand-in for the Windows host calls (user32) that the program makes and Mono lacks. It is not
  * Windows: each entry point answers plainly so the program's code runs on. Windows have no
- * extended styles here but the ones the program sets, there is no touch or pointer device, no
- * key is down, the keyboard hook never calls back, and no other window can be found.
+ * extended styles here but the ones the program sets, there is no touch or pointer device, the
+ * keyboard hook never calls back, and no other window can be found. A key is down from when its
+ * press passes the hook chain (CallNextHookEx) until its release does, as Windows' key state
+ * follows the input the hooks let through.
  * Built by src/ZenraNor.csproj with gcc; src/App.config maps user32.dll to it.
  */
 #include <stdint.h>
@@ -64,9 +66,27 @@ int GetClassName(HANDLE hwnd, char *name, int max)
     return 0;
 }
 
-short GetKeyState(int key) { return 0; }
+static unsigned char key_down[256];
+
+/* The high bit tells a key that is down. */
+short GetKeyState(int key) { return key >= 0 && key < 256 && key_down[key] ? (short)0x8000 : 0; }
+
 HANDLE SetWindowsHookEx(int id, void *proc, HANDLE module, int thread) { return 1; }
 int UnhookWindowsHookEx(HANDLE hook) { return 1; }
-int CallNextHookEx(HANDLE hook, int code, HANDLE wparam, HANDLE lparam) { return 0; }
+
+/* lparam is the low-level hook's KBDLLHOOKSTRUCT, whose first field is the virtual key. The left
+ * and right Shift, Ctrl and Alt (0xA0..0xA5) also hold the plain key (0x10..0x12) down. */
+int CallNextHookEx(HANDLE hook, int code, HANDLE wparam, HANDLE lparam)
+{
+    int down = wparam == 0x100 || wparam == 0x104, up = wparam == 0x101 || wparam == 0x105;
+    if (code < 0 || !lparam || !(down || up))
+        return 0;
+    int vk = *(int *)lparam & 0xFF;
+    key_down[vk] = down;
+    if (vk >= 0xA0 && vk <= 0xA5)
+        key_down[0x10 + (vk - 0xA0) / 2] = down || key_down[vk ^ 1];
+    return 0;
+}
+
 HANDLE FindWindow(const void *klass, const void *name) { return 0; }
 int ShowWindow(HANDLE hwnd, int cmd) { return 0; }
