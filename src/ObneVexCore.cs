@@ -118,7 +118,8 @@ namespace ZenraNor
         /// <summary>
         /// The selected objects were dropped on the fish-eye item in CV.DragVar.DragItem: on the
         /// next, previous or new page item they move to that page, where they lie where the drag
-        /// began. Dropped elsewhere, or where there is no such page, they go back there.
+        /// began. Dropped elsewhere, or where there is no such page, they go back there. The page
+        /// they leave starts its undo history anew, as its old steps would put them back there too.
         /// </summary>
         public static void DragObject()
         {
@@ -146,6 +147,7 @@ namespace ZenraNor
                 {
                     from.ShapeList.Remove(obj);
                     to.ShapeList.Add(obj);
+                    from.CommandManager.ClearAll();
                 }
             }
             CV.s_frmDrawSurface.InvalidateEx();
