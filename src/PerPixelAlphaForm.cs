@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
@@ -12,7 +13,8 @@ namespace ZenraNor
     /// sizes the window to it and lets clicks through fully transparent pixels. Where it has none
     /// (Mono: user32 goes to the stand-in, which lacks UpdateLayeredWindow), the picture is painted
     /// as the form's face over the transparency key colour, and pixels that are (nearly) fully
-    /// transparent become that key, so the form is still seen.
+    /// transparent become that key, so the form is still seen; on X11 the window is then shaped to
+    /// the other pixels (XShape), so the key shows what lies below and lets clicks through there.
     /// </summary>
     public class PerPixelAlphaForm : Form
     {
@@ -27,6 +29,9 @@ namespace ZenraNor
 
         /// <summary>The picture painted as the face where there are no layered windows.</summary>
         private Bitmap m_face;
+
+        /// <summary>The face's visible pixels as rectangles, the window's shape on X11.</summary>
+        private List<Rectangle> m_shape = new List<Rectangle>();
 
         public PerPixelAlphaForm()
         {
@@ -94,13 +99,14 @@ namespace ZenraNor
                 SetLayeredBitmap(bitmap, opacity);
                 return;
             }
-            Bitmap face = MakeFace(bitmap, opacity);
+            Bitmap face = MakeFace(bitmap, opacity, out m_shape);
             Bitmap old = m_face;
             m_face = face;
             if (ClientSize != face.Size)
             {
                 ClientSize = face.Size;
             }
+            XShape.SetBounding(this, m_shape);
             Invalidate();
             if (old != null)
             {
@@ -140,9 +146,10 @@ namespace ZenraNor
         /// <summary>
         /// The face without layered windows: each pixel blended over the key colour, and those whose
         /// alpha after opacity is under 16 (about 6%) left as the key. So a layer drawn at opacity
-        /// 0 or 1 only to catch the mouse shows nothing.
+        /// 0 or 1 only to catch the mouse shows nothing (on X11 it lets the mouse through as well,
+        /// as a window there takes the mouse only where it is seen). shape gets the other pixels.
         /// </summary>
-        private static Bitmap MakeFace(Bitmap bitmap, byte opacity)
+        private static Bitmap MakeFace(Bitmap bitmap, byte opacity, out List<Rectangle> shape)
         {
             Bitmap face = new Bitmap(Math.Max(1, bitmap.Width), Math.Max(1, bitmap.Height), PixelFormat.Format32bppArgb);
             using (Graphics g = Graphics.FromImage(face))
@@ -173,6 +180,7 @@ namespace ZenraNor
             }
             Marshal.Copy(pixels, 0, data.Scan0, pixels.Length);
             face.UnlockBits(data);
+            shape = XShape.Runs(pixels, data.Stride / 4, face.Width, face.Height, key);
             return face;
         }
 
@@ -180,17 +188,27 @@ namespace ZenraNor
         /// Without layered windows the host may also not keep owned windows above their owner
         /// (X11 stacks by the order windows are shown), so a face shown after the layers it owns
         /// would hide them: they are raised above it again, in the order they own each other.
+        /// Mono maps a TopMost window raised after this event, so the raising waits for that.
         /// </summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
             if (!Layered && Visible)
             {
-                RaiseOwned(this);
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    if (!IsDisposed && Visible)
+                    {
+                        RaiseOwned(this);
+                    }
+                });
             }
         }
 
-        /// <summary>Raises the visible windows owner owns, each followed by those it owns.</summary>
+        /// <summary>
+        /// Raises the visible windows owner owns, each followed by the visible ones those own; a
+        /// clear window that takes the mouse then goes under its owners again (XShape.CatchInput).
+        /// </summary>
         internal static void RaiseOwned(Form owner)
         {
             foreach (Form owned in owner.OwnedForms)
@@ -198,8 +216,20 @@ namespace ZenraNor
                 if (owned.Visible)
                 {
                     owned.BringToFront();
-                    RaiseOwned(owned);
+                    XShape.CatchInput(owned);
                 }
+                // A hidden window's own windows still go above the layers under it.
+                RaiseOwned(owned);
+            }
+        }
+
+        /// <summary>Like a layered window, the window shows nothing before its first face.</summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (!Layered)
+            {
+                XShape.SetBounding(this, m_shape);
             }
         }
 

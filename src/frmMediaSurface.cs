@@ -49,6 +49,13 @@ namespace ZenraNor
             API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
         }
 
+        /// <summary>Without a colour key nothing of the surface itself is seen (XShape).</summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            XShape.SetBounding(this, new Rectangle[0]);
+        }
+
         /// <summary>The current board's media windows are shown and hidden with this surface.</summary>
         protected override void OnVisibleChanged(EventArgs e)
         {

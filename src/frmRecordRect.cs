@@ -34,7 +34,13 @@ namespace ZenraNor
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            e.Graphics.DrawRectangle(FramePen, 1, 1, ClientSize.Width - 3, ClientSize.Height - 3);
+            using (GraphicsPath frame = new GraphicsPath())
+            {
+                frame.AddRectangle(new Rectangle(1, 1, ClientSize.Width - 3, ClientSize.Height - 3));
+                e.Graphics.DrawPath(FramePen, frame);
+                // Without a colour key only the frame is seen.
+                XShape.SetBounding(this, frame, FramePen);
+            }
         }
     }
 }

@@ -74,15 +74,24 @@ namespace ZenraNor
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (m_FocusRectangle.Width > 0 || m_FocusRectangle.Height > 0)
+            using (GraphicsPath band = new GraphicsPath())
             {
-                e.Graphics.DrawRectangle(FocusPen, m_FocusRectangle);
-            }
-            DrawVariable dv = CV.DrawVar;
-            if (dv.MyDrawType == DrawVariable.DrawingType.Cut && dv.CutMode == DrawVariable.CutType.Polygon
-                && dv.CutPoints != null && dv.CutPoints.Count > 1)
-            {
-                e.Graphics.DrawLines(FocusPen, dv.CutPoints.ToArray());
+                if (m_FocusRectangle.Width > 0 || m_FocusRectangle.Height > 0)
+                {
+                    band.AddRectangle(m_FocusRectangle);
+                }
+                DrawVariable dv = CV.DrawVar;
+                if (dv.MyDrawType == DrawVariable.DrawingType.Cut && dv.CutMode == DrawVariable.CutType.Polygon
+                    && dv.CutPoints != null && dv.CutPoints.Count > 1)
+                {
+                    band.AddLines(dv.CutPoints.ToArray());
+                }
+                if (band.PointCount > 0)
+                {
+                    e.Graphics.DrawPath(FocusPen, band);
+                }
+                // Without a colour key only the band is seen (the live strokes are not).
+                XShape.SetBounding(this, band, FocusPen);
             }
         }
     }
