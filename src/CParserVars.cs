@@ -98,6 +98,10 @@ namespace ZenraNor
         public bool tweenMode;
         /// <summary>The seconds of the last sleep.</summary>
         public int ActionCommandSleepSecond;
+        /// <summary>
+        /// running from the start of a run; interrupted by an error or when the page is left
+        /// (ShapeList.OnLeave), which passes over every later line and ends the loops.
+        /// </summary>
         public state staus;
         /// <summary>A line failed; every later line of the run is passed over.</summary>
         public bool error;
@@ -128,7 +132,7 @@ namespace ZenraNor
         /// <param name="board">The board the script runs on; its objects come from MyShapes.</param>
         public void parseAction(CBoard board, string line)
         {
-            if (error)
+            if (error || staus == state.interrupted)
                 return;
             line = (line ?? "").Trim();
             int w = 0;
@@ -225,8 +229,8 @@ namespace ZenraNor
         }
 
         /// <summary>
-        /// Tests "expression op expression" on numbers. False once error is set, or when the
-        /// condition is bad (which sets error).
+        /// Tests "expression op expression" on numbers. False once error is set or the run is
+        /// interrupted, or when the condition is bad (which sets error).
         /// </summary>
         public bool checkCond(string cond)
         {
@@ -243,7 +247,7 @@ namespace ZenraNor
 
         private bool Check(string cond, bool text)
         {
-            if (error)
+            if (error || staus == state.interrupted)
                 return false;
             try
             {
