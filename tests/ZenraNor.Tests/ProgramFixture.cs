@@ -29,6 +29,12 @@ namespace ZenraNor.Tests
         private readonly Stopwatch m_Age = Stopwatch.StartNew();
         private Exception m_StartError;
 
+        /// <summary>
+        /// The tool and page count the program started with, taken before any test ran.
+        /// </summary>
+        public DrawVariable.DrawingType ToolAtStart;
+        public int PagesAtStart;
+
         public ProgramFixture()
         {
             Directory.CreateDirectory(Folder);
@@ -69,7 +75,11 @@ namespace ZenraNor.Tests
             {
                 throw new InvalidOperationException("The program did not start", m_StartError);
             }
-            Run(() => { });
+            Run(() =>
+            {
+                ToolAtStart = CV.DrawVar.MyDrawType;
+                PagesAtStart = CV.DrawVar.BoardList.Count;
+            });
         }
 
         /// <summary>

@@ -23,9 +23,11 @@ namespace ZenraNor.Tests
                 Assert.True(CV.s_frmFishEyeRightMenu.Visible);
                 Assert.True(CV.s_frmDrawSurface.Visible);
                 Assert.NotNull(CV.s_frmMouseSurface);
-                Assert.Equal(1, CV.DrawVar.BoardList.Count);
-                Assert.Equal(DrawVariable.DrawingType.FreeHand, CV.DrawVar.MyDrawType);
             });
+            // A new document starts on one page with the pen.
+            Assert.Equal(1, program.PagesAtStart);
+            Assert.Equal(DrawVariable.DrawingType.FreeHand, program.ToolAtStart);
+            program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand"));
             int before = program.Run(() => CV.DrawVar.CurrentBoard.ShapeList.Count);
             program.Drag(new Point(300, 300), new Point(340, 320), new Point(380, 360), new Point(420, 380));
             program.Run(() => ObneVexCore.FreeHandCore());
