@@ -300,7 +300,9 @@ namespace ZenraNor.Tests
             Stroke(300);
             string[] pages = Pages();
             string file = Path.Combine(program.Folder, "pages.nxb");
+            Assert.True(program.Run(() => CV.DrawVar.IsDirty));
             Save(file);
+            Assert.False(program.Run(() => CV.DrawVar.IsDirty));
             program.Run(() => CV.s_frmFishEyeMenu.InitPage(null));
             Open(file);
             Assert.Equal(0, Index);
