@@ -35,7 +35,7 @@ namespace ZenraNor
 					{
 						// When the art panel has a background node selected, the image replaces
 						// the page background instead of becoming a shape.
-						if (CV.s_frmArt.IsBackgroundNode)
+						if (CV.s_frmArt != null && CV.s_frmArt.IsBackgroundNode)
 						{
 							CV.DrawVar.CurrentBoard.WBMode = true;
 							CV.DrawVar.CurrentBoard.BgStyle = CBoard.BackgroundStyle.Custom;
