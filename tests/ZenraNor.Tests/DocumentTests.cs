@@ -67,29 +67,11 @@ namespace ZenraNor.Tests
         }
 
         /// <summary>
-        /// Runs step and answers the form of Mono's internal type name nested in owner that it opens.
-        /// </summary>
-        private void Answering(Type owner, string form, Action step, Action<Form> answer)
-        {
-            typeof(ProgramFixture).GetMethod("RunAnswering").MakeGenericMethod(owner.GetNestedType(form, BindingFlags.NonPublic))
-                .Invoke(program, new object[] { step, answer });
-        }
-
-        private static Control[] All(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c))).ToArray();
-        }
-
-        /// <summary>
         /// The Save button, with the file name typed into the save dialog (a managed form under Mono).
         /// </summary>
         private void Save(string file)
         {
-            Answering(typeof(CommonDialog), "DialogForm", () => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), dialog =>
-            {
-                All(dialog).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                ((Button)dialog.AcceptButton).PerformClick();
-            });
+            program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), ProgramFixture.FileDialogAnswer(file));
             Assert.True(File.Exists(file));
         }
 
@@ -153,7 +135,7 @@ namespace ZenraNor.Tests
                     step();
                     return;
                 }
-                Answering(typeof(MessageBox), "MessageBoxForm", step, box => All(box).OfType<Button>().Single(b => b.Text == "OK").PerformClick());
+                program.RunAnswering(step, ProgramFixture.MessageBoxAnswer("OK"));
                 if (!sorter.IsDisposed)
                 {
                     sorter.Close();

@@ -24,7 +24,7 @@ namespace ZenraNor.Tests
     /// </summary>
     public class ProgramFixture : IDisposable
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "zenranor-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly string Folder;
         private readonly Thread m_UiThread;
         private readonly Stopwatch m_Age = Stopwatch.StartNew();
         private Exception m_StartError;
@@ -35,8 +35,13 @@ namespace ZenraNor.Tests
         public DrawVariable.DrawingType ToolAtStart;
         public int PagesAtStart;
 
-        public ProgramFixture()
+        public ProgramFixture() : this(Path.Combine(Path.GetTempPath(), "zenranor-tests-" + Guid.NewGuid().ToString("N")))
         {
+        }
+
+        internal ProgramFixture(string folder)
+        {
+            Folder = folder;
             Directory.CreateDirectory(Folder);
             CV.RuntimeVar.ObneVexData = Path.Combine(Folder, "data");
             CV.RuntimeVar.ObneVexTemp = Path.Combine(Folder, "temp") + Path.DirectorySeparatorChar;
@@ -122,23 +127,26 @@ namespace ZenraNor.Tests
         }
 
         /// <summary>
-        /// Answers the next form of type T that opens (a dialog the step below shows modally),
-        /// on the UI thread, while the step runs. Returns after the step has returned.
+        /// Runs the step on the UI thread while the dialogs it opens modally are answered there:
+        /// each visible form that one of the answers takes (the answer returns true) is answered
+        /// once. Returns after the step has returned.
         /// </summary>
-        public void RunAnswering<T>(Action step, Action<T> answer) where T : Form
+        public void RunAnswering(Action step, params Func<Form, bool>[] answers)
         {
             System.Windows.Forms.Timer watch = null;
             Run(() =>
             {
+                var answered = new System.Collections.Generic.HashSet<Form>();
                 watch = new System.Windows.Forms.Timer();
                 watch.Interval = 100;
                 watch.Tick += (s, e) =>
                 {
-                    T dialog = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                    if (dialog != null)
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToArray())
                     {
-                        watch.Stop();
-                        answer(dialog);
+                        if (answers.Any(answer => answer(dialog)))
+                        {
+                            answered.Add(dialog);
+                        }
                     }
                 };
                 watch.Start();
@@ -151,6 +159,58 @@ namespace ZenraNor.Tests
             {
                 Run(() => watch.Dispose());
             }
+        }
+
+        public void RunAnswering<T>(Action step, Action<T> answer) where T : Form
+        {
+            RunAnswering(step, form =>
+            {
+                if (!(form is T))
+                {
+                    return false;
+                }
+                answer((T)form);
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Mono shows a file dialog as its internal CommonDialog+DialogForm: the name goes in its
+        /// one editable combo box and the accept button saves or opens.
+        /// </summary>
+        public static Func<Form, bool> FileDialogAnswer(string file)
+        {
+            return form =>
+            {
+                if (form.GetType().Name != "DialogForm")
+                {
+                    return false;
+                }
+                AllControls(form).OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                ((Button)form.AcceptButton).PerformClick();
+                return true;
+            };
+        }
+
+        /// <summary>
+        /// Mono shows a message box as its internal MessageBox+MessageBoxForm.
+        /// </summary>
+        public static Func<Form, bool> MessageBoxAnswer(string button)
+        {
+            return form =>
+            {
+                if (form.GetType().Name != "MessageBoxForm")
+                {
+                    return false;
+                }
+                AllControls(form).OfType<Button>().Single(b => b.Text == button).PerformClick();
+                return true;
+            };
+        }
+
+        public static Control[] AllControls(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c))).ToArray();
         }
 
         /// <summary>
