@@ -23,30 +23,19 @@ namespace ZenraNor.Tests
     public class MenuTests : IDisposable
     {
         private readonly ProgramFixture program;
-        private readonly List<CBoard> m_Pages;
 
         public MenuTests(ProgramFixture program)
         {
             this.program = program;
-            m_Pages = program.Run(() => CV.DrawVar.BoardList.ToList());
             program.Run(() => CV.DrawVar.NewPage(true));
         }
 
         /// <summary>
-        /// Leaves the pages as they were and the pen chosen, as the start test expects. Showing the
-        /// mouse surface again (desktop, monitor) starts the touch-device check anew, whose thread
-        /// calls into the surface for five seconds: the windows must outlive it.
+        /// Showing the mouse surface again (desktop, monitor) starts the touch-device check anew,
+        /// whose thread calls into the surface for five seconds: the windows must outlive it.
         /// </summary>
         public void Dispose()
         {
-            program.Run(() =>
-            {
-                foreach (CBoard page in CV.DrawVar.BoardList.Except(m_Pages).ToList())
-                {
-                    CV.DrawVar.DelPage(page, true);
-                }
-                CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand");
-            });
             int left = 5600 - (Environment.TickCount - TouchManager.CheckTick);
             if (left > 0)
             {
@@ -55,35 +44,23 @@ namespace ZenraNor.Tests
         }
 
         /// <summary>
-        /// Runs the step while a timer waits for a visible window that which picks, checks it and
-        /// closes it (a modal one the step opens, or one it leaves open).
+        /// Clicks the bar item while the modal window it opens, the one which picks, is closed;
+        /// whether one opened.
         /// </summary>
-        private void Closing(Action step, Func<Form, bool> which)
+        private bool Closes(string item, Func<Form, bool> which)
         {
-            Form found = null;
-            System.Windows.Forms.Timer watch = null;
-            program.Run(() =>
+            bool opened = false;
+            program.RunAnswering(Bar(item), f =>
             {
-                watch = new System.Windows.Forms.Timer { Interval = 100 };
-                watch.Tick += (s, e) =>
+                if (!which(f))
                 {
-                    found = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && which(f));
-                    if (found != null)
-                    {
-                        watch.Dispose();
-                        found.Close();
-                    }
-                };
-                watch.Start();
+                    return false;
+                }
+                opened = true;
+                f.Close();
+                return true;
             });
-            program.Run(step);
-            for (int i = 0; i < 50 && found == null; i++)
-            {
-                program.Settle(100);
-            }
-            Assert.NotNull(found);
-            program.Settle(100);
-            Assert.False(found.Visible);
+            return opened;
         }
 
         private static Point Centre(Rectangle r)
@@ -194,7 +171,7 @@ namespace ZenraNor.Tests
                 Assert.Equal(1, Shapes);
                 Right("btn_clearall");
                 Assert.Equal(0, Shapes);
-                string[] tools = { "btn_pointer", "btn_fill", "btn_textbox", "btn_stamp", "btn_cutting", "btn_Eraser" + CV.DrawVar.CurrentEraser.EraserBold };
+                string[] tools = { "btn_pointer", "btn_fill", "btn_textbox", "btn_stamp", "btn_cutting", Eraser };
                 DT[] types = { DT.Selection, DT.FloodFill, DT.Textbox, DT.Stamp, DT.Cut, DT.Eraser };
                 for (int i = 0; i < tools.Length; i++)
                 {
@@ -354,22 +331,40 @@ namespace ZenraNor.Tests
         [Fact]
         public void BottomBarItemsOpenTheirWindows()
         {
-            Closing(Bar("btn_shape"), f => f is frmArt);
-            Assert.Null(CV.s_frmArt);
-            Closing(Bar("btn_printer"), f => f is frmWizard && ((frmWizard)f).TabMode == frmWizard.TabCategorys.Printer);
-            Closing(Bar("btn_wizard"), f => f is frmWizard && ((frmWizard)f).TabMode == frmWizard.TabCategorys.Service);
-            Assert.Null(CV.s_frmWizard);
-            Closing(Bar("btn_webcam"), f => f is frmWebcamDialog);
-            Closing(Bar("btn_pagesorter"), f => f is frmPageScreen);
-            Assert.Null(CV.s_frmPageScreen);
-            // The save dialog is the host's own form.
-            Closing(Bar("btn_save"), f => f.GetType().Assembly == typeof(Form).Assembly);
+            program.Run(() =>
+            {
+                Bar("btn_shape")();
+                Assert.True(CV.s_frmArt.Visible);
+                CV.s_frmArt.Close();
+                Assert.Null(CV.s_frmArt);
+                foreach (string item in new[] { "btn_printer", "btn_wizard" })
+                {
+                    Bar(item)();
+                    Assert.True(CV.s_frmWizard.Visible);
+                    Assert.Equal(item == "btn_printer" ? frmWizard.TabCategorys.Printer : frmWizard.TabCategorys.Service, CV.s_frmWizard.TabMode);
+                    CV.s_frmWizard.Close();
+                    Assert.Null(CV.s_frmWizard);
+                }
+            });
+            Assert.True(Closes("btn_webcam", f => f is frmWebcamDialog));
+            Assert.True(Closes("btn_pagesorter", f => f is frmPageScreen));
+            Assert.Null(program.Run(() => CV.s_frmPageScreen));
+            // The save dialog is Mono's own form.
+            Assert.True(Closes("btn_save", f => f.GetType().Name == "DialogForm"));
             program.Run(() =>
             {
                 CFishEyeList bar = CV.s_frmFishEyeMenu.FishEyeList;
                 Assert.Equal("Record", bar.FindByName("btn_record1").Tag);
                 Assert.Equal("Logout", bar.FindByName("btn_logout").Tag);
             });
+        }
+
+        /// <summary>
+        /// The one eraser item shown, btn_Eraser1 to 3.
+        /// </summary>
+        private static string Eraser
+        {
+            get { return CV.s_frmFishEyeRightMenu.FishPenList.Single(t => t.Tag == "Eraser" && t.Visible).Name; }
         }
 
         [Fact]
@@ -379,16 +374,15 @@ namespace ZenraNor.Tests
             {
                 int bold = CV.DrawVar.CurrentEraser.EraserBold;
                 Right("btn_pointer");
-                Right("btn_Eraser" + bold);
+                Right(Eraser);
                 Assert.Equal(DT.Eraser, CV.DrawVar.MyDrawType);
                 Assert.Equal(bold, CV.DrawVar.CurrentEraser.EraserBold);
-                for (int i = 1; i <= 3; i++)
+                for (int i = 0; i < 3; i++)
                 {
-                    int next = (bold + i - 1) % 3 + 1;
-                    Right("btn_Eraser" + ((bold + i - 2) % 3 + 1));
+                    int next = int.Parse(Eraser.Substring(10)) % 3 + 1;
+                    Right(Eraser);
                     Assert.Equal(next, CV.DrawVar.CurrentEraser.EraserBold);
-                    List<string> shown = CV.s_frmFishEyeRightMenu.FishPenList.Where(t => t.Tag == "Eraser" && t.Visible).Select(t => t.Name).ToList();
-                    Assert.Equal(new[] { "btn_Eraser" + next }, shown);
+                    Assert.Equal("btn_Eraser" + next, Eraser);
                 }
             });
         }
@@ -406,13 +400,14 @@ namespace ZenraNor.Tests
             });
             try
             {
-                // Pressed on the zoom item, held and pulled off the bar to (400, 400): the monitor
-                // timer makes the icon.
+                // Pressed on the zoom item, held and pulled 300 px away: the monitor timer, which
+                // follows the real pointer, makes the icon. The pointer keeps off the bar, whose own
+                // hover would take another item under the magnified icons.
                 Point p = program.Run(() => Centre(CV.s_frmFishEyeMenu.FishEyeList.FindByName("btn_zoom").Bounds));
                 program.Run(() =>
                 {
                     frmFishEyeMenu bar = CV.s_frmFishEyeMenu;
-                    Cursor.Position = new Point(bar.Left + p.X, bar.Top + p.Y);
+                    Cursor.Position = new Point(400, 700);
                     bar.HitTest(p, MouseButtons.None, 0);
                     bar.HitTest(p, MouseButtons.Left, 1);
                 });
