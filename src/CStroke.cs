@@ -1279,9 +1279,12 @@ namespace ZenraNor
                 return false;
             }
         }
+        /// <summary>
+        /// Draws the stroke again, unerased, in its current bound: a resized stroke keeps its size.
+        /// </summary>
         public void RecoverEraser()
         {
-            UpdateImage(Rectangle.Empty);
+            UpdateImage(Bound);
             return;
         }
         public virtual void Flip(string type)

@@ -53,8 +53,8 @@ namespace ZenraNor.Tests
             program.Drag(new Point(x, y), new Point(x + dx / 2, y + dy / 2), new Point(x + dx, y + dy));
         }
 
-        /// <summary>The alpha of the draw surface's face at x, y: 255 where it shows ink.</summary>
-        private bool Shows(int x, int y)
+        /// <summary>Whether the draw surface's face shows anything at x from y down h pixels.</summary>
+        private bool Shows(int x, int y, int h = 1)
         {
             return program.Run(() =>
             {
@@ -62,7 +62,7 @@ namespace ZenraNor.Tests
                 using (Bitmap face = new Bitmap(surface.ClientSize.Width, surface.ClientSize.Height))
                 {
                     surface.DrawToBitmap(face, new Rectangle(Point.Empty, face.Size));
-                    return face.GetPixel(x, y).ToArgb() != PerPixelAlphaForm.KeyColor.ToArgb();
+                    return Enumerable.Range(y, h).Any(i => face.GetPixel(x, i).ToArgb() != PerPixelAlphaForm.KeyColor.ToArgb());
                 }
             });
         }
@@ -130,6 +130,27 @@ namespace ZenraNor.Tests
             Assert.Single(Get(() => Shapes.ToList()));
             Assert.True(Shows(200, 300));
             Assert.False(Shows(300, 300));
+        }
+
+        [Fact]
+        public void TheEraserLeavesAResizedStrokeItsSize()
+        {
+            Click("btn_pen1");
+            program.Drag(new Point(100, 300), new Point(300, 300), new Point(500, 300));
+            Click("Pointer");
+            Drag(300, 300, 0, 0);
+            IObject stroke = Get(() => Shapes[0]);
+            Point corner = Handle(stroke, 5);
+            Drag(corner.X, corner.Y, 400, 0);
+            Rectangle stretched = Get(() => stroke.Bound);
+            Click("Eraser1");
+            Drag(700, 250, 0, 100);
+            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
+            Assert.False(Shows(700, 285, 20));
+            Assert.True(Shows(850, 285, 20));
+            Click("Undo");
+            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
+            Assert.True(Shows(700, 285, 20));
         }
 
         [Fact]
