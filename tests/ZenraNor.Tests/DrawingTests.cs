@@ -10,20 +10,34 @@ namespace ZenraNor.Tests
     /// <summary>
     /// The drawing jobs on the running program: tools chosen through the menus' ButtonBaseClick,
     /// drawn with presses and drags on the mouse surface, undone and redone through the menu.
-    /// Each test starts on a new page.
+    /// Each test starts on a new page with the pointer and ends with its pages deleted and the
+    /// first pen chosen, as the program starts.
     /// </summary>
     [Collection("Program")]
-    public class DrawingTests
+    public class DrawingTests : IDisposable
     {
         private readonly ProgramFixture program;
+        private readonly List<CBoard> m_Pages;
 
         public DrawingTests(ProgramFixture program)
         {
             this.program = program;
-            program.Run(() =>
+            m_Pages = program.Run(() =>
             {
+                List<CBoard> pages = CV.DrawVar.BoardList.ToList();
                 CV.DrawVar.NewPage(true);
                 CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
+                return pages;
+            });
+        }
+
+        public void Dispose()
+        {
+            program.Run(() =>
+            {
+                foreach (CBoard page in CV.DrawVar.BoardList.Except(m_Pages).ToList())
+                    CV.DrawVar.DelPage(page, true);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand");
             });
         }
 
@@ -130,27 +144,6 @@ namespace ZenraNor.Tests
             Assert.Single(Get(() => Shapes.ToList()));
             Assert.True(Shows(200, 300));
             Assert.False(Shows(300, 300));
-        }
-
-        [Fact]
-        public void TheEraserLeavesAResizedStrokeItsSize()
-        {
-            Click("btn_pen1");
-            program.Drag(new Point(100, 300), new Point(300, 300), new Point(500, 300));
-            Click("Pointer");
-            Drag(300, 300, 0, 0);
-            IObject stroke = Get(() => Shapes[0]);
-            Point corner = Handle(stroke, 5);
-            Drag(corner.X, corner.Y, 400, 0);
-            Rectangle stretched = Get(() => stroke.Bound);
-            Click("Eraser1");
-            Drag(700, 250, 0, 100);
-            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
-            Assert.False(Shows(700, 285, 20));
-            Assert.True(Shows(850, 285, 20));
-            Click("Undo");
-            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
-            Assert.True(Shows(700, 285, 20));
         }
 
         [Fact]
@@ -395,6 +388,28 @@ namespace ZenraNor.Tests
             });
             Assert.False(Shows(100, 200));
             Assert.True(Shows(200, 100));
+        }
+
+        [Fact]
+        public void TheEraserLeavesAResizedStrokeItsSize()
+        {
+            Click("btn_pen1");
+            program.Drag(new Point(100, 300), new Point(300, 300), new Point(500, 300));
+            Click("Pointer");
+            Drag(300, 300, 0, 0);
+            IObject stroke = Get(() => Shapes[0]);
+            Point corner = Handle(stroke, 5);
+            // Stretched to twice its width, the stroke reaches past x 850; the eraser cuts it at 700.
+            Drag(corner.X, corner.Y, 400, 0);
+            Rectangle stretched = Get(() => stroke.Bound);
+            Click("Eraser1");
+            Drag(700, 250, 0, 100);
+            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
+            Assert.False(Shows(700, 285, 20));
+            Assert.True(Shows(850, 285, 20));
+            Click("Undo");
+            Assert.Equal(stretched, Get(() => Shapes[0].Bound));
+            Assert.True(Shows(700, 285, 20));
         }
     }
 }
