@@ -10,34 +10,20 @@ namespace ZenraNor.Tests
     /// <summary>
     /// The drawing jobs on the running program: tools chosen through the menus' ButtonBaseClick,
     /// drawn with presses and drags on the mouse surface, undone and redone through the menu.
-    /// Each test starts on a new page with the pointer and ends with its pages deleted and the
-    /// first pen chosen, as the program starts.
+    /// Each test starts on a new page with the pointer.
     /// </summary>
     [Collection("Program")]
-    public class DrawingTests : IDisposable
+    public class DrawingTests
     {
         private readonly ProgramFixture program;
-        private readonly List<CBoard> m_Pages;
 
         public DrawingTests(ProgramFixture program)
         {
             this.program = program;
-            m_Pages = program.Run(() =>
-            {
-                List<CBoard> pages = CV.DrawVar.BoardList.ToList();
-                CV.DrawVar.NewPage(true);
-                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
-                return pages;
-            });
-        }
-
-        public void Dispose()
-        {
             program.Run(() =>
             {
-                foreach (CBoard page in CV.DrawVar.BoardList.Except(m_Pages).ToList())
-                    CV.DrawVar.DelPage(page, true);
-                CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand");
+                CV.DrawVar.NewPage(true);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
             });
         }
 
