@@ -20,7 +20,7 @@ namespace ZenraNor.Tests
     /// the saved layout, icons dragged off the bar, the trash and the Ctrl+Alt hotkeys.
     /// </summary>
     [Collection("Program")]
-    public class MenuTests : IDisposable
+    public class MenuTests
     {
         private readonly ProgramFixture program;
 
@@ -28,19 +28,6 @@ namespace ZenraNor.Tests
         {
             this.program = program;
             program.Run(() => CV.DrawVar.NewPage(true));
-        }
-
-        /// <summary>
-        /// Showing the mouse surface again (desktop, monitor) starts the touch-device check anew,
-        /// whose thread calls into the surface for five seconds: the windows must outlive it.
-        /// </summary>
-        public void Dispose()
-        {
-            int left = 5600 - (Environment.TickCount - TouchManager.CheckTick);
-            if (left > 0)
-            {
-                Thread.Sleep(left);
-            }
         }
 
         /// <summary>

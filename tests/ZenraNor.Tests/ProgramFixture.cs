@@ -26,7 +26,6 @@ namespace ZenraNor.Tests
     {
         public readonly string Folder;
         private readonly Thread m_UiThread;
-        private readonly Stopwatch m_Age = Stopwatch.StartNew();
         private Exception m_StartError;
 
         /// <summary>
@@ -250,9 +249,10 @@ namespace ZenraNor.Tests
             // Closing a window logs out, which ends the whole process (and the test run with it).
             // Marking the logout as begun makes those calls return, so the windows just close.
             CV.ProjectVar.IsClose = true;
-            // The start's touch-device check repeats for five seconds on a thread of its own that
-            // calls into the mouse surface, so the windows must outlive it.
-            Thread.Sleep((int)Math.Max(0, 8000 - m_Age.ElapsedMilliseconds));
+            // The touch-device check (at the start, and again whenever the mouse surface is shown)
+            // repeats for five seconds on a thread of its own that calls into the mouse surface,
+            // so the windows must outlive it.
+            Thread.Sleep(Math.Max(0, 5600 - (Environment.TickCount - TouchManager.CheckTick)));
             Run(() =>
             {
                 typeof(frmFishEyeMenu).GetField("logout", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(CV.s_frmFishEyeMenu, true);
