@@ -39,7 +39,7 @@ namespace ZenraNor
         private Bitmap m_Still;
         private Bitmap m_Face;
         private bool m_OverTrash;
-        private ContextMenuStrip m_Menu;
+        private PopupControl.Popup m_Menu;
 
         public frmDrawSurfaceBase()
         {
@@ -558,18 +558,23 @@ namespace ZenraNor
 
         #region Menu and keys
 
+        /// <summary>
+        /// The surface menu: a uiNXTutor list in a popup, one item a command (its Tag).
+        /// </summary>
         private void ShowMenu(Point p)
         {
             if (m_Menu == null)
             {
-                m_Menu = new ContextMenuStrip();
-                string[] items = { "Delete", "DeleteSelected", "SelectAll", "SelectAll", "Merge", "Merge", "ClearAll", "DeleteAll", "RefreshScreen", "BackgroundStyle.Screen" };
+                uiNXTutor list = new uiNXTutor();
+                string[] items = { "Delete", "DeleteSelected", "SelectAll", "SelectAll", "Merge", "Merge", "ClearAll", "DeleteAll", "RefreshScreen", "BackgroundStyle.Screen", "ImportVideo", "ImportVideo" };
                 for (int i = 0; i < items.Length; i += 2)
                 {
-                    string command = items[i + 1];
-                    m_Menu.Items.Add(CV.LanguageVar.GetString("frmDrawSurfaceBase." + items[i]), null,
-                        (s, a) => MenuItemClick(CV.DrawVar.CurrentBoard.Shape, command, null));
+                    list.AddItem(uiQuickItem.QuickItemType.String, CV.LanguageVar.GetString("frmDrawSurfaceBase." + items[i]), items[i + 1]);
                 }
+                list.Height = list.GetHeight();
+                list.OnItemClickEvent += (s, a) => MenuItemClick(CV.DrawVar.CurrentBoard.Shape, (string)((uiQuickItem)s).Tag, null);
+                m_Menu = new PopupControl.Popup(list);
+                Disposed += (s, a) => m_Menu.Dispose();
             }
             m_Menu.Show(p);
         }
@@ -578,7 +583,8 @@ namespace ZenraNor
         /// The surface commands. DeleteSelected and DeleteAll delete through one undo step, taking
         /// the magnetic children along. SelectAll frames every object that is neither locked nor a
         /// clone. Merge groups the selected objects into one CGroup (one undo step).
-        /// BackgroundStyle.Screen makes a snapshot of the screen the page background.
+        /// BackgroundStyle.Screen makes a snapshot of the screen the page background. ImportVideo
+        /// puts a video on the board.
         /// </summary>
         public void MenuItemClick(IObject obj, string command, object arg)
         {
@@ -616,7 +622,32 @@ namespace ZenraNor
                     b.WBMode = true;
                     CV.s_frmFishEyeMenu.ChangePage(true);
                     break;
+                case "ImportVideo":
+                    ImportVideo();
+                    break;
             }
+        }
+
+        /// <summary>
+        /// Puts a chosen video on the board through the drop code. Any video but an FLV is first
+        /// converted to one (frmConvert) for the Flash player; a failed conversion adds nothing.
+        /// </summary>
+        private void ImportVideo()
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = CV.LanguageVar.GetString("frmDrawSurfaceBase.ImportVideo") + "|*.flv;*.avi;*.mpg;*.mp4;*.wmv;*.asf;*.rmvb";
+            if (dialog.ShowDialog(this) != DialogResult.OK)
+                return;
+            string file = dialog.FileName;
+            if (!file.ToLower().EndsWith(".flv"))
+            {
+                frmConvert convert = new frmConvert(new FileInfo(file));
+                convert.TopMost = true;
+                convert.ShowDialog(this);
+                file = convert.FlvFile;
+            }
+            if (file != null)
+                frmSurface_DragDrop(this, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
         }
 
         /// <summary>

@@ -1,28 +1,25 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
-using f_in_box__lib;
 
 namespace ZenraNor
 {
     /// <summary>
-    /// The window that plays a CFlash: a Flash movie in the form. A .swf file is the movie itself;
-    /// an .flv video plays in the program's embedded FLV player movie, which takes the file in
-    /// videoURL2 and is started and paused through videoState, as CFlash.GoPlay does. A click
-    /// (a release that ends no drag) is passed on to the movie at its place.
+    /// The window that plays a CFlash: the embedded FLV player (frmFlvPlayer), which takes an .flv
+    /// video in videoURL2 when it is shown and is started and paused through videoState, as
+    /// CFlash.GoPlay does; a .swf file replaces the player as the movie. A click (a release that
+    /// ends no drag) is passed on to the movie at its place.
     /// </summary>
-    public class frmMediaFlashSurface : f_in_box__form, IMediaSurface
+    public class frmMediaFlashSurface : frmFlvPlayer, IMediaSurface
     {
         private readonly CFlash m_Flash;
         private Stream m_MovieStream;
         private TakeOver m_TakeOver;
 
-        public frmMediaFlashSurface(CFlash flash)
+        public frmMediaFlashSurface(CFlash flash) : base(flash.FlashPath)
         {
             m_Flash = flash;
-            this.Context = "90eb2a6c-4fc6-4d10-9d68-63b6cf2e3927";
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;
             ShowInTaskbar = false;
@@ -31,14 +28,7 @@ namespace ZenraNor
             Text = "frmMediaFlashSurface";
             try
             {
-                if (flash.IsFlv)
-                {
-                    m_MovieStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("ZenraNor.EmbeddedPlayer.FlvPlayer.swf");
-                    PutMovieFromStream(m_MovieStream);
-                    FlashMethod_SetVariable("videoURL2", flash.FlashPath);
-                    FlashMethod_SetVariable("skinURL2", "Show");
-                }
-                else
+                if (!flash.IsFlv)
                 {
                     m_MovieStream = flash.FlashStream ?? File.OpenRead(flash.FlashPath);
                     PutMovieFromStream(m_MovieStream);
@@ -67,7 +57,7 @@ namespace ZenraNor
             FlashMethod_Play();
         }
 
-        public void Stop()
+        public new void Stop()
         {
             if (m_Flash.IsFlv)
                 FlashMethod_SetVariable("videoState", "pause");

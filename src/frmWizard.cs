@@ -297,13 +297,29 @@ namespace ZenraNor
             }
         }
 
+        /// <summary>
+        /// Asks for the folder through the program's own folder browser (CFolderDialog). Mono has
+        /// no shell folder browser behind it (it throws NotImplementedException), so there the
+        /// Windows Forms folder dialog asks instead.
+        /// </summary>
         private void ExportPng()
         {
-            FolderBrowserDialog dialog = new FolderBrowserDialog();
-            dialog.Description = GetString("frmWizard.btn_expng");
-            if (dialog.ShowDialog(this) == DialogResult.OK)
+            string description = GetString("frmWizard.btn_expng");
+            string folder;
+            try
             {
-                ExportPng(dialog.SelectedPath);
+                CFolderDialog dialog = new CFolderDialog();
+                folder = dialog.DisplayDialog(description) == DialogResult.OK ? dialog.Path : null;
+            }
+            catch (NotImplementedException)
+            {
+                FolderBrowserDialog dialog = new FolderBrowserDialog();
+                dialog.Description = description;
+                folder = dialog.ShowDialog(this) == DialogResult.OK ? dialog.SelectedPath : null;
+            }
+            if (folder != null)
+            {
+                ExportPng(folder);
             }
         }
 

@@ -1,0 +1,176 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using ZenraNor;
+
+namespace ZenraNor.Tests
+{
+    /// <summary>
+    /// The first commit's classes joined where the code implies them: the surface menu (a
+    /// uiNXTutor in a popup), the video import through frmConvert into the FLV player
+    /// (frmFlvPlayer), the wizard's folder chooser (CFolderDialog) and the page sorter's slide
+    /// viewer (CapturePanel). Each test starts on a new page with the pointer.
+    /// </summary>
+    [Collection("Program")]
+    public class JoinTests
+    {
+        private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+        private readonly ProgramFixture program;
+
+        public JoinTests(ProgramFixture program)
+        {
+            this.program = program;
+            program.Run(() =>
+            {
+                CV.DrawVar.NewPage(true);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
+            });
+        }
+
+        private static ShapeList Shapes
+        {
+            get { return CV.DrawVar.CurrentBoard.ShapeList; }
+        }
+
+        private static void Invoke(Control control, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, Hidden).Invoke(control, new object[] { e });
+        }
+
+        /// <summary>
+        /// A right press on the mouse surface opens the surface menu; returns its list, shown.
+        /// </summary>
+        private uiNXTutor OpenMenu(Point at)
+        {
+            return program.Run(() =>
+            {
+                CV.s_frmMouseSurface.frmMouseSurface_MouseDown(CV.s_frmMouseSurface, new MouseEventArgs(MouseButtons.Right, 1, at.X, at.Y, 0));
+                PopupControl.Popup popup = (PopupControl.Popup)typeof(frmDrawSurfaceBase).GetField("m_Menu", Hidden).GetValue(CV.s_frmDrawSurface);
+                Assert.True(popup.Visible);
+                return (uiNXTutor)((ToolStripControlHost)popup.Items[0]).Control;
+            });
+        }
+
+        /// <summary>Clicks the menu item of the command, after the pointer has entered it.</summary>
+        private static void Choose(uiNXTutor menu, string command)
+        {
+            uiQuickItem item = menu.FindItem(command);
+            Invoke(item, "OnMouseEnter", EventArgs.Empty);
+            Invoke(item, "OnClick", EventArgs.Empty);
+        }
+
+        [Fact]
+        public void ARightPressOpensTheSurfaceMenuAndItsItemsRunTheirCommands()
+        {
+            foreach (int x in new[] { 200, 500 })
+            {
+                program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick(CV.s_frmFishEyeRightMenu.FishShapeList.FindByName("btn_Shape_Rectangle")));
+                program.Drag(new Point(x, 200), new Point(x + 50, 250), new Point(x + 100, 300));
+            }
+            program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer"));
+            uiNXTutor menu = OpenMenu(new Point(700, 400));
+            program.Settle();
+            using (Bitmap shot = program.Screenshot())
+            {
+                // The first item's light grey face, under the press and right of it.
+                Assert.Equal(Color.FromArgb(230, 230, 230).ToArgb(), shot.GetPixel(720, 410).ToArgb());
+            }
+            program.Run(() =>
+            {
+                Assert.Equal(6, menu.IPAddressList.Count);
+                Assert.Equal(menu.GetHeight(), menu.Height);
+                Choose(menu, "SelectAll");
+                Assert.False(menu.Parent.Visible);
+                Assert.True(Shapes.All(o => o.Selected));
+            });
+            menu = OpenMenu(new Point(700, 400));
+            program.Run(() =>
+            {
+                Choose(menu, "DeleteAll");
+                Assert.True(Shapes.All(o => o.Deleted));
+            });
+        }
+
+        [Fact]
+        public void ImportVideoPutsAnFlvInThePlayerAndSendsOtherVideosThroughTheConverter()
+        {
+            string flv = Path.Combine(program.Folder, "clip.flv");
+            string avi = Path.Combine(program.Folder, "clip.avi");
+            File.WriteAllBytes(flv, new byte[16]);
+            File.WriteAllBytes(avi, new byte[16]);
+            uiNXTutor menu = OpenMenu(new Point(600, 400));
+            program.RunAnswering(() => Choose(menu, "ImportVideo"), ProgramFixture.FileDialogAnswer(flv));
+            program.Run(() =>
+            {
+                CFlash flash = Assert.Single(Shapes.OfType<CFlash>());
+                Assert.Equal(flv, flash.FlashPath);
+                frmFlvPlayer player = Assert.IsAssignableFrom<frmFlvPlayer>(flash.FlashSurfaceForm);
+                Assert.True(player.Visible && flash.FlashSurfaceForm.IsPlaying);
+            });
+            // ffmpeg.exe is not beside the program here, so the conversion ends with no FLV.
+            menu = OpenMenu(new Point(600, 400));
+            program.RunAnswering(() => Choose(menu, "ImportVideo"), ProgramFixture.FileDialogAnswer(avi));
+            program.Run(() =>
+            {
+                Assert.Null(CV.s_frmConvert);
+                Assert.Single(Shapes);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("ClearAll");
+            });
+        }
+
+        [Fact]
+        public void PngExportWritesThePagesIntoTheFolderChosen()
+        {
+            string folder = Path.Combine(program.Folder, "chosen");
+            Directory.CreateDirectory(folder);
+            int pages = program.Run(() => CV.DrawVar.BoardList.Count);
+            program.RunAnswering(() =>
+            {
+                CV.s_frmFishEyeMenu.ButtonBaseClick("Printer");
+                Control button = ((Panel)typeof(frmWizard).GetField("pnl_printer", Hidden).GetValue(CV.s_frmWizard)).Controls[1];
+                foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
+                {
+                    Invoke(button, name, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                }
+                CV.s_frmWizard.Close();
+            }, form =>
+            {
+                FolderBrowserDialog dialog = form.GetType().GetField("owner", Hidden)?.GetValue(form) as FolderBrowserDialog;
+                if (dialog == null)
+                {
+                    return false;
+                }
+                dialog.SelectedPath = folder;
+                ((Button)form.AcceptButton).PerformClick();
+                return true;
+            });
+            Assert.Equal(pages, Directory.GetFiles(folder, "Page*.png").Length);
+        }
+
+        [Fact]
+        public void ThePageSortersTitleOpensTheSlideViewerWhereAClickSelectsAThumbnail()
+        {
+            program.RunAnswering<frmPageScreen>(() => CV.s_frmFishEyeMenu.ButtonBaseClick("PageSorter"), sorter =>
+            {
+                Rectangle title = ((DrawButton)typeof(frmPageScreen).GetField("lbl_Title", Hidden).GetValue(sorter)).Bounds;
+                Point at = new Point(title.X + title.Width / 2, title.Y + title.Height / 2);
+                program.RunAnswering<frmSlideViewer>(() => Invoke(sorter, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0)), viewer =>
+                {
+                    Control panel = (Control)typeof(frmSlideViewer).GetField("capturePanel1", Hidden).GetValue(viewer);
+                    IList screens = (IList)typeof(frmSlideViewer).GetField("ScreenList", Hidden).GetValue(viewer);
+                    Assert.Equal(10, screens.Count);
+                    panel.Refresh();
+                    Invoke(panel, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 200, 0));
+                    Assert.True((bool)screens[1].GetType().GetField("Selected").GetValue(screens[1]));
+                    viewer.Close();
+                });
+                sorter.Close();
+            });
+        }
+    }
+}
