@@ -1,7 +1,7 @@
 // Stand-in for the PopupControl library (namespace PopupControl). It is not the real library:
 // a small drop-down made of Windows Forms' own ToolStripDropDown and ToolStripControlHost that
-// shows one control as its whole content. It holds only what uiNXTutor uses (besides what
-// ToolStripDropDown already has, such as Show and Close).
+// shows one control as its whole content. It holds only what uiNXTutor and the draw surface's
+// menu use (besides what ToolStripDropDown already has, such as Show and Close).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,12 +14,15 @@ namespace PopupControl
         /// Makes a popup whose only item is content, at content's size. The content's Parent
         /// becomes the popup once it is shown.
         /// </summary>
+        private Control m_Content;
+
         public Popup(Control content)
         {
             if (content == null)
             {
                 throw new ArgumentNullException("content");
             }
+            m_Content = content;
             AutoSize = false;
             Padding = Padding.Empty;
             Margin = Padding.Empty;
@@ -31,6 +34,20 @@ namespace PopupControl
             host.Size = size;
             Items.Add(host);
             Size = size;
+        }
+
+        /// <summary>
+        /// Disposes the content first, while the popup is still its parent (its window procedure
+        /// may ask for it to the last message).
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_Content != null)
+            {
+                m_Content.Dispose();
+                m_Content = null;
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

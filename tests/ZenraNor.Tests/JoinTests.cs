@@ -75,10 +75,12 @@ namespace ZenraNor.Tests
             program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer"));
             uiNXTutor menu = OpenMenu(new Point(700, 400));
             program.Settle();
+            Rectangle face = program.Run(() => menu.Parent.Bounds);
+            Assert.Equal(new Point(700, 400), face.Location);
             using (Bitmap shot = program.Screenshot())
             {
-                // The first item's light grey face, under the press and right of it.
-                Assert.Equal(Color.FromArgb(230, 230, 230).ToArgb(), shot.GetPixel(720, 410).ToArgb());
+                // The first item's light grey face, left of its caption.
+                Assert.Equal(Color.FromArgb(230, 230, 230).ToArgb(), shot.GetPixel(720, 415).ToArgb());
             }
             program.Run(() =>
             {
