@@ -641,10 +641,12 @@ namespace ZenraNor
             string file = dialog.FileName;
             if (!file.ToLower().EndsWith(".flv"))
             {
-                frmConvert convert = new frmConvert(new FileInfo(file));
-                convert.TopMost = true;
-                convert.ShowDialog(this);
-                file = convert.FlvFile;
+                using (frmConvert convert = new frmConvert(new FileInfo(file)))
+                {
+                    convert.TopMost = true;
+                    convert.ShowDialog(this);
+                    file = convert.FlvFile;
+                }
             }
             if (file != null)
                 frmSurface_DragDrop(this, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));

@@ -10,12 +10,12 @@ namespace PopupControl
 {
     public class Popup : ToolStripDropDown
     {
+        private Control m_Content;
+
         /// <summary>
         /// Makes a popup whose only item is content, at content's size. The content's Parent
         /// becomes the popup once it is shown.
         /// </summary>
-        private Control m_Content;
-
         public Popup(Control content)
         {
             if (content == null)
