@@ -136,7 +136,28 @@ namespace ZenraNor
                 // Hooked once: a handler not yet added is removed without error.
                 form.VisibleChanged -= OnCatcherVisibleChanged;
                 form.VisibleChanged += OnCatcherVisibleChanged;
+                ShowDesktop(form);
                 PutUnder(form);
+            }
+        }
+
+        /// <summary>
+        /// On Windows the catcher paints nothing and shows what is under it. An X11 window that
+        /// paints nothing keeps whatever was last drawn where it is seen (a cleared board would
+        /// still show its strokes there), so the X server fills it with the desktop's own
+        /// background instead (the root window's: ParentRelative for it and its client window).
+        /// </summary>
+        private static void ShowDesktop(Form catcher)
+        {
+            object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { catcher.Handle });
+            foreach (string name in new[] { "WholeWindow", "ClientWindow" })
+            {
+                IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
+                Run(display =>
+                {
+                    XSetWindowBackgroundPixmap(display, window, (IntPtr)1);
+                    XClearWindow(display, window);
+                });
             }
         }
 
@@ -248,5 +269,11 @@ namespace ZenraNor
 
         [DllImport("libX11.so.6")]
         private static extern int XFlush(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XSetWindowBackgroundPixmap(IntPtr display, IntPtr window, IntPtr pixmap);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XClearWindow(IntPtr display, IntPtr window);
     }
 }

@@ -88,7 +88,11 @@ namespace ZenraNor
             CV.s_frmDrawSurface.InvalidateEx();
         }
 
-        /// <summary>The spotlight's ellipse bounds on the screen; unset size and centre get defaults.</summary>
+        /// <summary>
+        /// The spotlight's ellipse bounds on the screen; unset size and centre get defaults. While
+        /// its rim is dragged it is shown as the release will leave it (frmDrawSurfaceBase's
+        /// mouse-up): grown by the drag, its centre moved by half of it.
+        /// </summary>
         public Rectangle SpotlightBounds()
         {
             CSpotlight spot = CV.DrawVar.CurrentBoard.Spotlight;
@@ -101,7 +105,16 @@ namespace ZenraNor
             {
                 spot.LastPoint = new Point(Width / 2, Height / 2);
             }
-            return new Rectangle(spot.LastPoint.X - spot.Width / 2, spot.LastPoint.Y - spot.Height / 2, spot.Width, spot.Height);
+            Size size = spot.Size;
+            Point centre = spot.LastPoint;
+            frmDrawSurfaceBase surface = CV.s_frmDrawSurface;
+            if (spot.Resize && surface != null && surface.IsMouseDown)
+            {
+                int dx = surface.EndPoint.X - surface.StartPoint.X, dy = surface.EndPoint.Y - surface.StartPoint.Y;
+                size = new Size(size.Width + dx, size.Height + dy);
+                centre = new Point(spot.ResizePoint.X + dx / 2, spot.ResizePoint.Y + dy / 2);
+            }
+            return new Rectangle(centre.X - size.Width / 2, centre.Y - size.Height / 2, size.Width, size.Height);
         }
 
         /// <summary>The grip at the bottom right of the spotlight bounds that resizes it.</summary>

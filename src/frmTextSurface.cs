@@ -26,6 +26,7 @@ namespace ZenraNor
         private bool m_IsShowSurface;
         private bool m_AutoResizeText = true;
         private CTextBox m_TextShape;
+        private frmRTFGenerator m_RtfGenerator;
 
         public frmTextSurface()
         {
@@ -57,9 +58,22 @@ namespace ZenraNor
 
         /// <summary>
         /// The form that renders the text, opened by the callers around an edit or an import;
-        /// without it the box renders the text itself.
+        /// without it the box renders the text itself. The callers show it at opacity 0; where
+        /// a window has no opacity (X11 without a compositor) it is shaped to nothing instead, so
+        /// it hides no part of the box.
         /// </summary>
-        public frmRTFGenerator RtfGenerator { get; set; }
+        public frmRTFGenerator RtfGenerator
+        {
+            get { return m_RtfGenerator; }
+            set
+            {
+                m_RtfGenerator = value;
+                if (value != null)
+                {
+                    value.HandleCreated += delegate { XShape.SetBounding(value, new Rectangle[0]); };
+                }
+            }
+        }
 
         /// <summary>True while the text is new, from NewTextShape until OpenTextShape.</summary>
         public bool IsNew { get; set; }

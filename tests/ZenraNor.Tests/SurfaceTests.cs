@@ -9,6 +9,10 @@ using ZenraNor;
 
 namespace ZenraNor.Tests
 {
+    /// <summary>
+    /// The surfaces and effects over the screen, through the program's commands and the mouse
+    /// surface, each checked on the screen as well (Xvfb, the desktop's root window black).
+    /// </summary>
     [Collection("Program")]
     public class SurfaceTests
     {
@@ -20,8 +24,15 @@ namespace ZenraNor.Tests
             program.Run(() =>
             {
                 CV.DrawVar.NewPage(true);
+                if (!CV.DrawVar.CurrentBoard.WBMode)
+                    CV.s_frmFishEyeMenu.ButtonBaseClick("WB");
                 CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
             });
+        }
+
+        private CBoard Board
+        {
+            get { return program.Run(() => CV.DrawVar.CurrentBoard); }
         }
 
         private void Command(string name)
@@ -29,37 +40,89 @@ namespace ZenraNor.Tests
             program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick(name));
         }
 
-        private void Shot(string name)
+        private Bitmap Look()
         {
-            program.Settle(500);
-            program.Screenshot().Save("/tmp/st/" + name + ".png");
+            program.Settle(400);
+            return program.Screenshot();
         }
 
-        /// <summary>Calls a protected mouse handler (OnMouseDown ...) of a window.</summary>
-        private static void Mouse(Control c, string handler, int x, int y, int clicks = 1)
+        private static bool Red(Color c)
+        {
+            return c.R > 200 && c.G < 80 && c.B < 80;
+        }
+
+        private static bool Dark(Color c)
+        {
+            return c.R < 40 && c.G < 40 && c.B < 40;
+        }
+
+        private static int Count(Bitmap shot, Rectangle area, Func<Color, bool> match)
+        {
+            int n = 0;
+            for (int x = area.Left; x < area.Right; x++)
+                for (int y = area.Top; y < area.Bottom; y++)
+                    n += match(shot.GetPixel(x, y)) ? 1 : 0;
+            return n;
+        }
+
+        /// <summary>Calls a protected handler of a control (OnMouseDown ...) with a left button event.</summary>
+        private static void Mouse(Control c, string handler, Point p, int clicks = 1)
         {
             c.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
-                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, clicks, x, y, 0) });
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0) });
+        }
+
+        private static void Click(Control c, Point p)
+        {
+            Mouse(c, "OnMouseDown", p);
+            Mouse(c, "OnMouseUp", p);
+        }
+
+        /// <summary>A click on the status menu's button with the tag (ZoomIn, ZoomOut, Close).</summary>
+        private void Status(string tag)
+        {
+            program.Run(() =>
+            {
+                Rectangle r = CV.s_frmStatusMenu.FishEyeList.First(i => i.Tag == tag && i.Visible).Bounds;
+                Click(CV.s_frmStatusMenu, new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+            });
+        }
+
+        /// <summary>A red line on the board with the second pen, from (300, 300) to (500, 300).</summary>
+        private void RedLine()
+        {
+            Command("FreeHand2");
+            program.Drag(new Point(300, 300), new Point(400, 300), new Point(500, 300));
+            program.Run(() => ObneVexCore.FreeHandCore());
         }
 
         [Fact]
-        public void WhiteboardAndDesktopModes()
+        public void WhiteboardShowsTheBoardOnWhiteAndDesktopModesOverTheDesktop()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
-            bool wb = board.WBMode;
-            Command("WB");
-            Assert.Equal(!wb, board.WBMode);
-            if (!board.WBMode) Command("WB");
-            program.Drag(new Point(300, 300), new Point(400, 380));
-            Shot("wb");
+            CBoard board = Board;
+            RedLine();
+            Bitmap shot = Look();
+            Assert.True(Red(shot.GetPixel(400, 300)));
+            Assert.Equal(Color.White.ToArgb(), shot.GetPixel(400, 500).ToArgb());
+
             Command("WB");
             Assert.False(board.WBMode);
-            Shot("nowb");
+            shot = Look();
+            Assert.True(Red(shot.GetPixel(400, 300)));
+            Assert.Equal(Color.Black.ToArgb(), shot.GetPixel(400, 500).ToArgb());
+            // What is taken off the board goes from the screen too.
+            Command("Undo");
+            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(400, 300).ToArgb());
+            Command("Redo");
+
+            // Desktop mode: the clicks go to the desktop, the board stays on the screen.
             Command("Monitor");
             program.Run(() => Assert.False(CV.s_frmMouseSurface.Visible));
-            Shot("monitor");
+            Assert.True(Red(Look().GetPixel(400, 300)));
             Command("Monitor");
             program.Run(() => Assert.True(CV.s_frmMouseSurface.Visible));
+
+            // Out of capture mode only the button that brings the board back is left.
             Command("Desktop");
             program.Run(() =>
             {
@@ -67,21 +130,22 @@ namespace ZenraNor.Tests
                 Assert.False(CV.s_frmDrawSurface.Visible);
                 Assert.True(CV.s_frmMinimum.Visible);
             });
-            Shot("desktop");
-            Command("Desktop");
+            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(400, 300).ToArgb());
+            program.Run(() => Click(CV.s_frmMinimum, new Point(20, 20)));
             program.Run(() =>
             {
                 Assert.True(CV.DrawVar.CaptureMode);
-                Assert.True(CV.s_frmDrawSurface.Visible);
                 Assert.False(CV.s_frmMinimum.Visible);
             });
+            Assert.True(Red(Look().GetPixel(400, 300)));
             Command("WB");
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(400, 500).ToArgb());
         }
 
         [Fact]
-        public void ZoomInOutAndMove()
+        public void ZoomMagnifiesTheBoardStepsInAndOutAndADragMovesIt()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
+            CBoard board = Board;
             program.Run(() =>
             {
                 Bitmap bg = new Bitmap(Utilities.ScreenArea.Width, Utilities.ScreenArea.Height);
@@ -92,169 +156,210 @@ namespace ZenraNor.Tests
                 }
                 board.BgStyle = CBoard.BackgroundStyle.Custom;
                 board.BgBitmap = bg;
-                board.WBMode = true;
                 CV.s_frmFishEyeMenu.ChangePage(true);
             });
             Command("Zoom");
-            program.Run(() =>
-            {
-                Assert.Equal(DrawVariable.DrawingType.ZoomIn, board.EffectMode);
-                Assert.Equal(DrawVariable.DrawingType.ZoomMove, CV.DrawVar.MyDrawType);
-                Assert.Equal(1.6f, board.Zoom.ZoomRate);
-                Bitmap face = CV.s_frmBackgroundSurface.EffectImage;
-                Assert.Equal(Color.Red.ToArgb(), face.GetPixel(170, 170).ToArgb());
-                Assert.Equal(Color.Red.ToArgb(), face.GetPixel(310, 310).ToArgb());
-                CV.s_frmStatusMenu.ZoomIn();
-                Assert.Equal(1.8f, board.Zoom.ZoomRate, 3);
-                CV.s_frmStatusMenu.ZoomOut();
-                CV.s_frmStatusMenu.ZoomOut();
-                Assert.Equal(1.4f, board.Zoom.ZoomRate, 3);
-            });
-            Shot("zoom");
+            Assert.Equal(DrawVariable.DrawingType.ZoomIn, board.EffectMode);
+            Assert.Equal(DrawVariable.DrawingType.ZoomMove, program.Run(() => CV.DrawVar.MyDrawType));
+            // Rate 1.6: the square lies from 160 to 320.
+            Bitmap shot = Look();
+            Assert.True(Red(shot.GetPixel(310, 310)));
+            Assert.False(Red(shot.GetPixel(330, 330)));
+
+            Status("ZoomIn");
+            Assert.Equal(1.8f, board.Zoom.ZoomRate, 3);
+            Assert.True(Red(Look().GetPixel(350, 350)));
+            Status("ZoomOut");
+            Status("ZoomOut");
+            Assert.Equal(1.4f, board.Zoom.ZoomRate, 3);
+
+            // A drag of (-140, -70) screen pixels moves the picture by (-100, -50) of its own.
             program.Drag(new Point(700, 600), new Point(600, 550), new Point(560, 530));
-            program.Run(() =>
-            {
-                Assert.Equal(new Point(-100, -50), board.Zoom.TotalPoint);
-            });
-            Shot("zoommove");
+            Assert.Equal(new Point(-100, -50), board.Zoom.TotalPoint);
+            shot = Look();
+            Assert.True(Red(shot.GetPixel(100, 150)));
+            Assert.False(Red(shot.GetPixel(250, 250)));
+
+            Status("Close");
+            Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
+            Assert.Equal(DrawVariable.DrawingType.Selection, program.Run(() => CV.DrawVar.MyDrawType));
+            shot = Look();
+            Assert.True(Red(shot.GetPixel(150, 150)));
+            Assert.False(Red(shot.GetPixel(250, 250)));
         }
 
         [Fact]
-        public void Spotlight()
+        public void SpotlightLightsACircleThatADragMovesOrFromItsRimResizes()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
+            CBoard board = Board;
             Command("Spotlight");
-            program.Run(() =>
-            {
-                Assert.Equal(DrawVariable.DrawingType.Spotlight, board.EffectMode);
-                Assert.Equal(DrawVariable.DrawingType.SpotlightMove, CV.DrawVar.MyDrawType);
-            });
+            Assert.Equal(DrawVariable.DrawingType.Spotlight, board.EffectMode);
             Point c = board.Spotlight.LastPoint;
+            Bitmap shot = Look();
+            Assert.Equal(Color.White.ToArgb(), shot.GetPixel(c.X, c.Y).ToArgb());
+            Assert.True(Dark(shot.GetPixel(100, 500)));
+
             program.Drag(c, new Point(c.X - 100, c.Y - 50), new Point(c.X - 200, c.Y - 100));
-            Assert.Equal(new Point(c.X - 200, c.Y - 100), board.Spotlight.LastPoint);
-            Shot("spotlight");
+            Point moved = new Point(c.X - 200, c.Y - 100);
+            Assert.Equal(moved, board.Spotlight.LastPoint);
+            shot = Look();
+            Assert.Equal(Color.White.ToArgb(), shot.GetPixel(moved.X, moved.Y).ToArgb());
+            Assert.True(Dark(shot.GetPixel(c.X, c.Y)));
+
+            // A press on the rim drags the rim: the light grows by the drag, its centre by half.
+            Size size = board.Spotlight.Size;
+            program.Drag(new Point(moved.X + size.Width / 2, moved.Y), new Point(moved.X + size.Width / 2 + 60, moved.Y));
+            Assert.Equal(new Size(size.Width + 60, size.Height), board.Spotlight.Size);
+            Assert.Equal(new Point(moved.X + 30, moved.Y), board.Spotlight.LastPoint);
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(moved.X + size.Width / 2 + 50, moved.Y).ToArgb());
+
+            Status("Close");
+            Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(100, 500).ToArgb());
         }
 
         [Fact]
-        public void ScreenShade()
+        public void ScreenShadeCoversTheScreenOpensByItsGripsAndClosesByItsBox()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
+            CBoard board = Board;
             Command("ScreenShade");
             Assert.Equal(DrawVariable.DrawingType.ScreenShade, board.EffectMode);
-            Shot("shade");
+            Color shade = Color.FromArgb(112, 112, 112);
+            Bitmap shot = Look();
+            Assert.Equal(shade.ToArgb(), shot.GetPixel(100, 500).ToArgb());
+            Assert.Equal(shade.ToArgb(), shot.GetPixel(640, 500).ToArgb());
+
             program.Run(() =>
             {
-                frmScreenShade shade = CV.s_frmScreenShade;
-                Assert.Equal(new Rectangle(Point.Empty, shade.Size), shade.Shade.LTRBRectangle);
-                Mouse(shade, "OnMouseDown", 5, shade.Height / 2);
-                Mouse(shade, "OnMouseMove", 300, shade.Height / 2);
-                Mouse(shade, "OnMouseUp", 300, shade.Height / 2);
-                Assert.Equal(300, shade.Shade.LTRBRectangle.Left);
+                frmScreenShade s = CV.s_frmScreenShade;
+                Mouse(s, "OnMouseDown", new Point(5, s.Height / 2));
+                Mouse(s, "OnMouseMove", new Point(300, s.Height / 2));
+                Mouse(s, "OnMouseUp", new Point(300, s.Height / 2));
             });
-            Shot("shadeopen");
-            program.Run(() =>
-            {
-                frmScreenShade shade = CV.s_frmScreenShade;
-                Mouse(shade, "OnMouseDown", shade.Width - 24, 24);
-                Mouse(shade, "OnMouseUp", shade.Width - 24, 24);
-            });
+            shot = Look();
+            Assert.Equal(Color.White.ToArgb(), shot.GetPixel(100, 500).ToArgb());
+            Assert.Equal(shade.ToArgb(), shot.GetPixel(640, 500).ToArgb());
+
+            program.Run(() => Click(CV.s_frmScreenShade, new Point(CV.s_frmScreenShade.Width - 24, 24)));
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(640, 500).ToArgb());
         }
-            /// <summary>A GIF of one pixel that turns from red to blue and back every 100 ms.</summary>
+
+        /// <summary>A GIF of one pixel that is red and blue by turns, 100 ms each.</summary>
         private string WriteGif()
         {
-            byte[] frame = { 0x21, 0xF9, 4, 0, 10, 0, 0, 0, 0x2C, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, 0x44, 1, 0 };
             byte[] head = { 0x47, 0x49, 0x46, 0x38, 0x39, 0x61, 1, 0, 1, 0, 0x80, 0, 0, 255, 0, 0, 0, 0, 255,
                 0x21, 0xFF, 11, 0x4E, 0x45, 0x54, 0x53, 0x43, 0x41, 0x50, 0x45, 0x32, 0x2E, 0x30, 3, 1, 0, 0, 0 };
-            byte[] second = (byte[])frame.Clone();
-            second[20] = 0x4C;
+            byte[] red = { 0x21, 0xF9, 4, 0, 10, 0, 0, 0, 0x2C, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, 0x44, 1, 0 };
+            byte[] blue = (byte[])red.Clone();
+            blue[20] = 0x4C;
             string file = Path.Combine(program.Folder, "flag.gif");
-            File.WriteAllBytes(file, head.Concat(frame).Concat(second).Concat(new byte[] { 0x3B }).ToArray());
+            File.WriteAllBytes(file, head.Concat(red).Concat(blue).Concat(new byte[] { 0x3B }).ToArray());
             return file;
         }
 
-        private static T AddMedia<T>(T media) where T : IObject
+        /// <summary>Puts a media object on the board as a drop does and hands it to the media surface.</summary>
+        private T AddMedia<T>(T media) where T : IObject
         {
-            CV.DrawVar.CurrentBoard.ShapeList.Add(media);
-            media.InitObject();
-            CV.s_frmMediaSurface.NewMedia(media);
-            CV.s_frmMediaSurface.UpdateMediaOwner();
-            CV.s_frmDrawSurface.InvalidateEx();
-            return media;
+            return program.Run(() =>
+            {
+                CV.DrawVar.CurrentBoard.ShapeList.Add(media);
+                media.InitObject();
+                media.Selected = false;
+                CV.s_frmMediaSurface.NewMedia(media);
+                CV.s_frmMediaSurface.UpdateMediaOwner();
+                CV.s_frmDrawSurface.InvalidateEx();
+                return media;
+            });
+        }
+
+        /// <summary>The colours seen at p over about a second.</summary>
+        private Color[] Watch(Point p)
+        {
+            program.Settle(200);
+            return Enumerable.Range(0, 6).Select(i =>
+            {
+                program.Settle(80);
+                return program.Screenshot().GetPixel(p.X, p.Y);
+            }).ToArray();
         }
 
         [Fact]
-        public void MediaPlaysAndStops()
+        public void MediaPlaysOnItsSurfaceAClickStopsOrStartsItAndThePageStopsIt()
         {
-            string gifFile = WriteGif();
             string avi = Path.Combine(program.Folder, "clip.avi");
             string swf = Path.Combine(program.Folder, "movie.swf");
             File.WriteAllBytes(avi, new byte[16]);
             File.WriteAllBytes(swf, new byte[16]);
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
-            CGif gif = program.Run(() => AddMedia(new CGif(gifFile, new Point(100, 100), new Point(420, 340))));
-            CVideo video = program.Run(() => AddMedia(new CVideo(avi, new Point(500, 100), new Point(820, 340))));
-            CFlash flash = program.Run(() => AddMedia(new CFlash(swf, new Point(100, 500), new Point(420, 740))));
+            CGif gif = AddMedia(new CGif(WriteGif(), new Point(100, 100), new Point(420, 340)));
+            CVideo video = AddMedia(new CVideo(avi, new Point(500, 100), new Point(820, 340)));
+            CFlash flash = AddMedia(new CFlash(swf, new Point(100, 500), new Point(420, 740)));
             program.Run(() =>
             {
-                Assert.True(gif.GifSurfaceForm.Visible);
                 Assert.Equal(new Rectangle(100, 100, 320, 240), gif.GifSurfaceForm.Bounds);
-                Assert.True(gif.GifSurfaceForm.IsPlaying);
-                Assert.True(video.VideoSurfaceForm.IsPlaying);
-                Assert.True(flash.FlashSurfaceForm.IsPlaying);
+                Assert.Equal(new Rectangle(500, 100, 320, 240), video.VideoSurfaceForm.Bounds);
+                Assert.True(gif.GifSurfaceForm.IsPlaying && video.VideoSurfaceForm.IsPlaying && flash.FlashSurfaceForm.IsPlaying);
             });
-            Shot("media");
-            program.Drag(new Point(200, 200));
+            Point middle = new Point(260, 220);
+            Color[] seen = Watch(middle);
+            Assert.Contains(seen, c => Red(c));
+            Assert.Contains(seen, c => c.B > 200 && c.R < 80);
+            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(660, 220).ToArgb());
+
+            // A click stops or starts a video or GIF; a drag moves it (and its surface) instead.
+            program.Drag(middle);
             program.Run(() => Assert.False(gif.GifSurfaceForm.IsPlaying));
-            program.Drag(new Point(600, 200));
+            Assert.Single(Watch(middle).Distinct());
+            program.Drag(new Point(660, 220));
             program.Run(() => Assert.False(video.VideoSurfaceForm.IsPlaying));
-            program.Drag(new Point(600, 200));
+            program.Drag(new Point(660, 220), new Point(680, 240), new Point(700, 260));
+            program.Run(() =>
+            {
+                Assert.False(video.VideoSurfaceForm.IsPlaying);
+                Assert.Equal(new Rectangle(540, 140, 320, 240), video.VideoSurfaceForm.Bounds);
+            });
+            program.Drag(new Point(700, 260));
             program.Run(() => Assert.True(video.VideoSurfaceForm.IsPlaying));
+
             Command("NewPage");
             program.Run(() =>
             {
-                Assert.False(video.VideoSurfaceForm.Visible);
-                Assert.False(video.VideoSurfaceForm.IsPlaying);
-                Assert.False(flash.FlashSurfaceForm.IsPlaying);
+                Assert.False(gif.GifSurfaceForm.Visible || video.VideoSurfaceForm.Visible || flash.FlashSurfaceForm.Visible);
+                Assert.False(video.VideoSurfaceForm.IsPlaying || flash.FlashSurfaceForm.IsPlaying);
             });
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(660, 220).ToArgb());
             Command("PrevPage");
-            program.Run(() =>
-            {
-                Assert.True(gif.GifSurfaceForm.Visible);
-                Assert.True(gif.GifSurfaceForm.IsPlaying);
-                Assert.True(flash.FlashSurfaceForm.IsPlaying);
-            });
-            program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("ClearAll"));
+            program.Run(() => Assert.True(gif.GifSurfaceForm.Visible && gif.GifSurfaceForm.IsPlaying && flash.FlashSurfaceForm.IsPlaying));
+            Command("ClearAll");
         }
 
         [Fact]
-        public void FilmSlide()
+        public void DoubleClickOnMediaDarkensAllButItUntilTheNextCommand()
         {
-            string gifFile = WriteGif();
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
-            CGif gif = program.Run(() => AddMedia(new CGif(gifFile, new Point(300, 300), new Point(620, 540))));
-            program.Run(() => Mouse(CV.s_frmMouseSurface, "OnMouseDoubleClick", 400, 400, 2));
-            program.Run(() =>
-            {
-                Assert.Equal(DrawVariable.DrawingType.FilmSlide, board.EffectMode);
-                Assert.Same(gif, CV.s_frmEffectSurface.FilmObject);
-                Assert.False(CV.s_frmMouseSurface.Visible);
-            });
-            Shot("film");
+            CBoard board = Board;
+            CGif gif = AddMedia(new CGif(WriteGif(), new Point(300, 300), new Point(620, 540)));
+            program.Run(() => Mouse(CV.s_frmMouseSurface, "OnMouseDoubleClick", new Point(400, 400), 2));
+            Assert.Equal(DrawVariable.DrawingType.FilmSlide, board.EffectMode);
+            program.Run(() => Assert.False(CV.s_frmMouseSurface.Visible));
+            Bitmap shot = Look();
+            Assert.True(Dark(shot.GetPixel(100, 100)));
+            Assert.False(Dark(shot.GetPixel(460, 420)));
+
             Command("FreeHand");
+            Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
             program.Run(() =>
             {
-                Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
                 Assert.Null(CV.s_frmEffectSurface.FilmObject);
                 Assert.True(CV.s_frmMouseSurface.Visible);
             });
-            program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("ClearAll"));
+            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(100, 100).ToArgb());
+            Command("ClearAll");
         }
 
         [Fact]
-        public void TextBox()
+        public void TextTypedInTheBoxIsColouredAndKeptOnTheBoard()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
+            CBoard board = Board;
             Command("TextBox");
             program.Drag(new Point(200, 150));
             program.Run(() =>
@@ -263,132 +368,155 @@ namespace ZenraNor.Tests
                 Assert.Equal(new Point(200, 150), CV.s_frmTextSurface.Location);
                 RichTextBox box = CV.s_frmTextSurface.RichTextBox;
                 box.SelectedText = "Hello";
-            });
-            Shot("typed");
-            program.Run(() =>
-            {
-                RichTextBox box = CV.s_frmTextSurface.RichTextBox;
-                Console.WriteLine("size " + CV.s_frmTextSurface.ClientSize + " box " + box.Size + " p0 " + box.GetPositionFromCharIndex(0) + " p4 " + box.GetPositionFromCharIndex(4) + " handle " + box.IsHandleCreated + " font " + box.Font + " fh " + box.Font.Height);
                 box.SelectAll();
+                // The red of the formatter's colour row.
                 uiQuickItem red = CV.s_frmFormatter.Controls.OfType<uiQuickItem>().First(i => Color.Red.Equals(i.Tag));
                 red.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(red, new object[] { EventArgs.Empty });
-                Assert.Equal(Color.Red.ToArgb(), box.SelectionColor.ToArgb());
+                box.Select(5, 0);
             });
-            Shot("text");
+            Rectangle text = new Rectangle(200, 150, 120, 50);
+            // All of the text is seen in the box: its first letter too.
+            Assert.True(Count(Look(), new Rectangle(200, 150, 30, 50), Red) > 10);
+
             Command("Pointer");
             program.Run(() =>
             {
                 Assert.False(CV.s_frmTextSurface.Visible);
-                CTextBox text = board.ShapeList.OfType<CTextBox>().Single();
-                Assert.Equal("Hello", text.TextMessage);
-                Assert.Equal(new Point(200, 150), text.Bound.Location);
-                Bitmap image = text.Image;
-                bool red = false;
-                for (int x = 0; x < image.Width; x++)
-                    for (int y = 0; y < image.Height; y++)
-                        red |= image.GetPixel(x, y).R > 200 && image.GetPixel(x, y).G < 80;
-                Assert.True(red);
+                CTextBox kept = board.ShapeList.OfType<CTextBox>().Single();
+                Assert.Equal("Hello", kept.TextMessage);
+                Assert.Equal(new Point(200, 150), kept.Bound.Location);
             });
-            Shot("textkept");
+            Assert.True(Count(Look(), text, Red) > 50);
         }
 
         [Fact]
-        public void SelectionFrame()
+        public void TheSelectionFrameFollowsADragAndSelectsWhatItEncloses()
         {
-            CBoard board = program.Run(() => CV.DrawVar.CurrentBoard);
-            Command("FreeHand");
-            program.Drag(new Point(300, 300), new Point(350, 330), new Point(400, 360));
+            CBoard board = Board;
+            RedLine();
             Command("Pointer");
+            Func<Color, bool> green = c => c.G > 150 && c.R < 80 && c.B < 80;
             program.Run(() =>
             {
                 frmMouseSurface m = CV.s_frmMouseSurface;
-                m.frmMouseSurface_MouseDown(m, new MouseEventArgs(MouseButtons.Left, 1, 450, 400, 0));
-                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 350, 330, 0));
-                Assert.Equal(Rectangle.FromLTRB(350, 330, 450, 400), CV.s_frmSelectionSurface.FocusRectangle);
-                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 250, 250, 0));
-                Assert.Equal(Rectangle.FromLTRB(250, 250, 450, 400), CV.s_frmSelectionSurface.FocusRectangle);
+                m.frmMouseSurface_MouseDown(m, new MouseEventArgs(MouseButtons.Left, 1, 550, 350, 0));
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 350, 250, 0));
+                Assert.Equal(Rectangle.FromLTRB(350, 250, 550, 350), CV.s_frmSelectionSurface.FocusRectangle);
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 250, 200, 0));
+                Assert.Equal(Rectangle.FromLTRB(250, 200, 550, 350), CV.s_frmSelectionSurface.FocusRectangle);
             });
-            Shot("band");
+            Bitmap shot = Look();
+            Assert.True(Count(shot, new Rectangle(248, 210, 5, 130), green) > 20);
+            Assert.Equal(0, Count(shot, new Rectangle(348, 260, 5, 80), green));
             program.Run(() =>
             {
                 frmMouseSurface m = CV.s_frmMouseSurface;
-                m.frmMouseSurface_MouseUp(m, new MouseEventArgs(MouseButtons.Left, 1, 250, 250, 0));
+                m.frmMouseSurface_MouseUp(m, new MouseEventArgs(MouseButtons.Left, 1, 250, 200, 0));
                 Assert.Equal(Rectangle.Empty, CV.s_frmSelectionSurface.FocusRectangle);
                 Assert.True(board.ShapeList[0].Selected);
             });
-            Shot("selected");
+            Assert.Equal(0, Count(Look(), new Rectangle(248, 210, 5, 130), green));
         }
 
         [Fact]
-        public void SaveLoader()
+        public void SaveShowsTheLoaderCountingTheFilesOfTheDocument()
         {
             string target = Path.Combine(program.Folder, "saved.nxb");
             frmScreenLoader loader = null;
+            bool shown = false;
             Timer watch = null;
             program.Run(() =>
             {
-                watch = new Timer { Interval = 100 };
+                watch = new Timer { Interval = 50 };
                 watch.Tick += (s, e) =>
                 {
                     loader = loader ?? Application.OpenForms.OfType<frmScreenLoader>().FirstOrDefault();
+                    shown |= loader != null && loader.Visible;
+                    // Mono's save dialog: the file name typed and Save pressed.
                     Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
                     if (dialog == null)
                         return;
                     object owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-                    FieldInfo name = typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance);
-                    ((ComboBox)name.GetValue(owner)).Text = target;
-                    ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner)).PerformClick();
+                    Func<string, object> field = name => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+                    ((ComboBox)field("fileNameComboBox")).Text = target;
+                    ((Button)field("openSaveButton")).PerformClick();
                 };
                 watch.Start();
             });
             Command("Save");
             program.Run(() => watch.Dispose());
             Assert.True(File.Exists(target));
-            Assert.NotNull(loader);
-            Console.WriteLine("loader " + loader.CurrentCount + "/" + loader.TotalCount + " " + loader.FileName);
+            Assert.True(shown);
             Assert.True(loader.TotalCount > 1);
             Assert.Equal(loader.TotalCount, loader.CurrentCount);
+            Assert.StartsWith("(" + loader.TotalCount + "/" + loader.TotalCount + ") ", loader.FileName);
+            Assert.Null(CV.s_frmPreLoader);
         }
 
         [Fact]
-        public void CaptureViewer()
+        public void TheCaptureViewerListsTheCapturesAndShowsTheChosenOne()
         {
-            Assert.Equal(1, Screen.AllScreens.Length);
-            Command("dualscreen_add");
-            Assert.Null(CV.s_frmPrtSC);
-            program.Run(() =>
+            // With two screens dualscreen_add opens the viewer on the second screen and adds a
+            // capture. Xvfb has one screen here, where the command does nothing, so the viewer is
+            // made as the command makes it.
+            Action add = () =>
             {
-                CV.s_frmPrtSC = new frmPrtSC();
-                CV.s_frmPrtSC.Location = Screen.PrimaryScreen.Bounds.Location;
-                CV.s_frmPrtSC.Show();
+                CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_add");
+                if (Screen.AllScreens.Length > 1)
+                    return;
+                if (CV.s_frmPrtSC == null)
+                {
+                    CV.s_frmPrtSC = new frmPrtSC();
+                    CV.s_frmPrtSC.Location = Screen.PrimaryScreen.Bounds.Location;
+                    CV.s_frmPrtSC.Show();
+                }
                 CV.s_frmPrtSC.Capture();
-                CV.s_frmPrtSC.Capture();
-                CV.s_frmPrtSC.Capture();
-            });
-            Shot("prtsc");
+            };
+            RedLine();
+            program.Settle();
+            program.Run(add);
+            Command("ClearAll");
+            program.Settle();
+            program.Run(add);
+            program.Run(add);
+            try
+            {
+                Choose();
+                // The chosen capture, with its red line, fills the picture beside the thumbnails.
+                Assert.True(Count(Look(), new Rectangle(120, 0, 570, 448), Red) > 20);
+            }
+            finally
+            {
+                program.Run(() =>
+                {
+                    CV.s_frmPrtSC.Close();
+                    CV.s_frmPrtSC = null;
+                });
+            }
+        }
+
+        private void Choose()
+        {
             program.Run(() =>
             {
                 ImageViewer[] views = CV.s_frmPrtSC.Controls.Find("thumbnailFlowLayoutPanel1", true)[0].Controls.OfType<ImageViewer>().ToArray();
                 PictureBox picture = (PictureBox)CV.s_frmPrtSC.Controls.Find("pictureBox1", true)[0];
-                Assert.Equal(3, views.Length);
-                Assert.Equal(new[] { false, false, true }, views.Select(v => v.IsActive));
+                Func<bool[]> active = () => views.Select(v => v.IsActive).ToArray();
+                Assert.Equal(new[] { "1.png", "2.png", "3.png" }, views.Select(v => v.MediaFile.Name));
+                Assert.Equal(new[] { false, false, true }, active());
                 Assert.Same(views[2].Tag, picture.Image);
+                Assert.False(Red(((Bitmap)views[2].Tag).GetPixel(400, 300)));
+                Assert.True(Red(((Bitmap)views[0].Tag).GetPixel(400, 300)));
                 CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
                 CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
                 CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
-                Assert.Equal(new[] { true, false, false }, views.Select(v => v.IsActive));
+                Assert.Equal(new[] { true, false, false }, active());
                 Assert.Same(views[0].Tag, picture.Image);
                 CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgdown");
-                Assert.Same(views[1].Tag, picture.Image);
-                Mouse(views[2], "OnMouseDown", 10, 10);
-                Assert.Equal(new[] { false, false, true }, views.Select(v => v.IsActive));
-                Assert.Same(views[2].Tag, picture.Image);
-            });
-            Shot("prtsc2");
-            program.Run(() =>
-            {
-                CV.s_frmPrtSC.Close();
-                CV.s_frmPrtSC = null;
+                Assert.Equal(new[] { false, true, false }, active());
+                Mouse(views[0], "OnMouseDown", new Point(10, 10));
+                Assert.Equal(new[] { true, false, false }, active());
+                Assert.Same(views[0].Tag, picture.Image);
             });
         }
     }
