@@ -154,7 +154,15 @@ namespace ZenraNor
             Location = new Point(r.X + CV.s_frmDrawSurface.Left, r.Y + CV.s_frmDrawSurface.Top);
             ClientSize = new Size(Math.Max(MinBoxSize.Width, r.Width), Math.Max(MinBoxSize.Height, r.Height));
             if (textBox.TextRTF != null)
+            {
                 m_RichTextBox.Rtf = textBox.TextRTF;
+                // Mono's rich text box reads the RTF's closing paragraph mark as one more line.
+                if (m_RichTextBox.Text == textBox.TextMessage + "\n")
+                {
+                    m_RichTextBox.Select(m_RichTextBox.TextLength - 1, 1);
+                    m_RichTextBox.SelectedText = "";
+                }
+            }
             else
                 m_RichTextBox.Text = textBox.TextMessage ?? "";
             FitText();

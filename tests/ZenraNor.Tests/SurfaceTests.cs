@@ -158,13 +158,15 @@ namespace ZenraNor.Tests
                 board.BgBitmap = bg;
                 CV.s_frmFishEyeMenu.ChangePage(true);
             });
+            RedLine();
             Command("Zoom");
             Assert.Equal(DrawVariable.DrawingType.ZoomIn, board.EffectMode);
             Assert.Equal(DrawVariable.DrawingType.ZoomMove, program.Run(() => CV.DrawVar.MyDrawType));
-            // Rate 1.6: the square lies from 160 to 320.
+            // Rate 1.6: the square lies from 160 to 320, the line at 480 from 480 to 800.
             Bitmap shot = Look();
             Assert.True(Red(shot.GetPixel(310, 310)));
             Assert.False(Red(shot.GetPixel(330, 330)));
+            Assert.True(Count(shot, new Rectangle(700, 470, 1, 20), Red) > 0);
 
             Status("ZoomIn");
             Assert.Equal(1.8f, board.Zoom.ZoomRate, 3);
@@ -179,6 +181,7 @@ namespace ZenraNor.Tests
             shot = Look();
             Assert.True(Red(shot.GetPixel(100, 150)));
             Assert.False(Red(shot.GetPixel(250, 250)));
+            Assert.True(Count(shot, new Rectangle(420, 340, 1, 20), Red) > 0);
 
             Status("Close");
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
@@ -390,6 +393,35 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
+        public void DoubleClickOnATextOpensItWhereItIsAndTheEditStaysInIt()
+        {
+            CBoard board = Board;
+            Command("TextBox");
+            program.Drag(new Point(200, 150));
+            program.Run(() => CV.s_frmTextSurface.RichTextBox.SelectedText = "Hello");
+            Command("Pointer");
+            CTextBox text = program.Run(() => board.ShapeList.OfType<CTextBox>().Single());
+            int width = text.Bound.Width;
+            program.Run(() => Mouse(CV.s_frmMouseSurface, "OnMouseDoubleClick", new Point(215, 165), 2));
+            program.Run(() =>
+            {
+                RichTextBox box = CV.s_frmTextSurface.RichTextBox;
+                Assert.True(CV.s_frmTextSurface.Visible);
+                Assert.Equal(new Point(200, 150), CV.s_frmTextSurface.Location);
+                Assert.Equal("Hello", box.Text);
+                box.Select(box.TextLength, 0);
+                box.SelectedText = " world";
+            });
+            Command("Pointer");
+            program.Run(() =>
+            {
+                Assert.Same(text, board.ShapeList.OfType<CTextBox>().Single());
+                Assert.Equal("Hello world", text.TextMessage);
+                Assert.True(text.Bound.Width > width);
+            });
+        }
+
+        [Fact]
         public void TheSelectionFrameFollowsADragAndSelectsWhatItEncloses()
         {
             CBoard board = Board;
@@ -418,22 +450,29 @@ namespace ZenraNor.Tests
             Assert.Equal(0, Count(Look(), new Rectangle(248, 210, 5, 130), green));
         }
 
-        [Fact]
-        public void SaveShowsTheLoaderCountingTheFilesOfTheDocument()
+        /// <summary>
+        /// Saves the document to target through the Save command, answering Mono's save dialog
+        /// (the file name typed, Save pressed) and closing a message box; returns the progress
+        /// dialog that showed, if any.
+        /// </summary>
+        private frmScreenLoader Save(string target, out bool message)
         {
-            string target = Path.Combine(program.Folder, "saved.nxb");
             frmScreenLoader loader = null;
-            bool shown = false;
+            bool box = false;
             Timer watch = null;
             program.Run(() =>
             {
                 watch = new Timer { Interval = 50 };
                 watch.Tick += (s, e) =>
                 {
-                    loader = loader ?? Application.OpenForms.OfType<frmScreenLoader>().FirstOrDefault();
-                    shown |= loader != null && loader.Visible;
-                    // Mono's save dialog: the file name typed and Save pressed.
-                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
+                    Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray();
+                    loader = loader ?? open.OfType<frmScreenLoader>().FirstOrDefault();
+                    foreach (Form f in open.Where(f => f.GetType().Name == "MessageBoxForm"))
+                    {
+                        box = true;
+                        f.Close();
+                    }
+                    Form dialog = open.FirstOrDefault(f => f.GetType().Name == "DialogForm");
                     if (dialog == null)
                         return;
                     object owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
@@ -443,14 +482,57 @@ namespace ZenraNor.Tests
                 };
                 watch.Start();
             });
-            Command("Save");
-            program.Run(() => watch.Dispose());
+            try
+            {
+                Command("Save");
+            }
+            finally
+            {
+                program.Run(() => watch.Dispose());
+            }
+            message = box;
+            return loader;
+        }
+
+        [Fact]
+        public void SaveShowsTheLoaderCountingTheFilesOfTheDocument()
+        {
+            RedLine();
+            string target = Path.Combine(program.Folder, "saved.nxb");
+            bool message;
+            frmScreenLoader loader = Save(target, out message);
             Assert.True(File.Exists(target));
-            Assert.True(shown);
+            Assert.False(message);
             Assert.True(loader.TotalCount > 1);
             Assert.Equal(loader.TotalCount, loader.CurrentCount);
             Assert.StartsWith("(" + loader.TotalCount + "/" + loader.TotalCount + ") ", loader.FileName);
             Assert.Null(CV.s_frmPreLoader);
+            Assert.False(program.Run(() => CV.DrawVar.IsDirty));
+        }
+
+        [Fact]
+        public void ASaveThatFailsInTheLoaderIsReportedAndLeavesTheDocumentUnsaved()
+        {
+            RedLine();
+            // The work folder lies under a file, so the work cannot write it.
+            string data = CV.RuntimeVar.ObneVexData;
+            string file = Path.Combine(program.Folder, "file");
+            File.WriteAllText(file, "");
+            CV.RuntimeVar.ObneVexData = Path.Combine(file, "data");
+            string target = Path.Combine(program.Folder, "failed.nxb");
+            bool message;
+            try
+            {
+                Assert.NotNull(Save(target, out message));
+            }
+            finally
+            {
+                CV.RuntimeVar.ObneVexData = data;
+            }
+            Assert.True(message);
+            Assert.True(CV.ProjectVar.IsSaveError);
+            Assert.False(File.Exists(target));
+            Assert.True(program.Run(() => CV.DrawVar.IsDirty));
         }
 
         [Fact]
