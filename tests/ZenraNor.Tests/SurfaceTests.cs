@@ -14,19 +14,32 @@ namespace ZenraNor.Tests
     /// surface, each checked on the screen as well (Xvfb, the desktop's root window black).
     /// </summary>
     [Collection("Program")]
-    public class SurfaceTests
+    public class SurfaceTests : IDisposable
     {
         private readonly ProgramFixture program;
+        private readonly CBoard[] m_Pages;
 
         public SurfaceTests(ProgramFixture program)
         {
             this.program = program;
+            m_Pages = program.Run(() => CV.DrawVar.BoardList.ToArray());
             program.Run(() =>
             {
                 CV.DrawVar.NewPage(true);
                 if (!CV.DrawVar.CurrentBoard.WBMode)
                     CV.s_frmFishEyeMenu.ButtonBaseClick("WB");
                 CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
+            });
+        }
+
+        /// <summary>The pages a test made go again, and the first pen is the tool, as at the start.</summary>
+        public void Dispose()
+        {
+            program.Run(() =>
+            {
+                foreach (CBoard board in CV.DrawVar.BoardList.Except(m_Pages).ToArray())
+                    CV.DrawVar.DelPage(board, true);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand");
             });
         }
 
