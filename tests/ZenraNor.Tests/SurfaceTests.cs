@@ -463,48 +463,35 @@ namespace ZenraNor.Tests
             Assert.Equal(0, Count(Look(), new Rectangle(248, 210, 5, 130), green));
         }
 
-        /// <summary>
-        /// Saves the document to target through the Save command, answering Mono's save dialog
-        /// (the file name typed, Save pressed) and closing a message box; returns the progress
-        /// dialog that showed, if any.
-        /// </summary>
-        private frmScreenLoader Save(string target, out bool message)
+        /// <summary>Notes the progress dialog by the messages it gets.</summary>
+        private class LoaderWatch : IMessageFilter
         {
-            frmScreenLoader loader = null;
-            bool box = false;
-            Timer watch = null;
-            program.Run(() =>
+            public frmScreenLoader Loader;
+
+            public bool PreFilterMessage(ref Message m)
             {
-                watch = new Timer { Interval = 50 };
-                watch.Tick += (s, e) =>
-                {
-                    Form[] open = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray();
-                    loader = loader ?? open.OfType<frmScreenLoader>().FirstOrDefault();
-                    foreach (Form f in open.Where(f => f.GetType().Name == "MessageBoxForm"))
-                    {
-                        box = true;
-                        f.Close();
-                    }
-                    Form dialog = open.FirstOrDefault(f => f.GetType().Name == "DialogForm");
-                    if (dialog == null)
-                        return;
-                    object owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
-                    Func<string, object> field = name => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-                    ((ComboBox)field("fileNameComboBox")).Text = target;
-                    ((Button)field("openSaveButton")).PerformClick();
-                };
-                watch.Start();
-            });
+                Loader = Loader ?? Control.FromHandle(m.HWnd) as frmScreenLoader;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Saves the document to target through the Save command, its dialogs answered; returns
+        /// the progress dialog that showed, if any.
+        /// </summary>
+        private frmScreenLoader Save(string target, params Func<Form, bool>[] answers)
+        {
+            LoaderWatch watch = new LoaderWatch();
+            program.Run(() => Application.AddMessageFilter(watch));
             try
             {
-                Command("Save");
+                program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), answers.Concat(new[] { ProgramFixture.FileDialogAnswer(target) }).ToArray());
             }
             finally
             {
-                program.Run(() => watch.Dispose());
+                program.Run(() => Application.RemoveMessageFilter(watch));
             }
-            message = box;
-            return loader;
+            return watch.Loader;
         }
 
         [Fact]
@@ -512,10 +499,8 @@ namespace ZenraNor.Tests
         {
             RedLine();
             string target = Path.Combine(program.Folder, "saved.nxb");
-            bool message;
-            frmScreenLoader loader = Save(target, out message);
+            frmScreenLoader loader = Save(target);
             Assert.True(File.Exists(target));
-            Assert.False(message);
             Assert.True(loader.TotalCount > 1);
             Assert.Equal(loader.TotalCount, loader.CurrentCount);
             Assert.StartsWith("(" + loader.TotalCount + "/" + loader.TotalCount + ") ", loader.FileName);
@@ -533,10 +518,11 @@ namespace ZenraNor.Tests
             File.WriteAllText(file, "");
             CV.RuntimeVar.ObneVexData = Path.Combine(file, "data");
             string target = Path.Combine(program.Folder, "failed.nxb");
-            bool message;
+            Func<Form, bool> cancel = ProgramFixture.MessageBoxAnswer("Cancel");
+            bool message = false;
             try
             {
-                Assert.NotNull(Save(target, out message));
+                Assert.NotNull(Save(target, f => cancel(f) && (message = true)));
             }
             finally
             {
