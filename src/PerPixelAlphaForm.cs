@@ -223,6 +223,13 @@ namespace ZenraNor
             }
         }
 
+        /// <summary>Mono raises this when the form leaves its owner (see XShape.KeepOnRoot).</summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            XShape.KeepOnRoot(this);
+        }
+
         /// <summary>Like a layered window, the window shows nothing before its first face.</summary>
         protected override void OnHandleCreated(EventArgs e)
         {

@@ -142,6 +142,20 @@ namespace ZenraNor
         }
 
         /// <summary>
+        /// Mono takes a form that leaves its owner (its Owner changed or cleared) off the screen:
+        /// it puts the form's window under its hidden foster parent, as for a control taken out of
+        /// its parent. A top-level form's window is put back on the root window where it was.
+        /// </summary>
+        public static void KeepOnRoot(Form form)
+        {
+            if (Off || !form.IsHandleCreated || form.IsDisposed || !form.TopLevel || form.Parent != null)
+            {
+                return;
+            }
+            Run(display => XReparentWindow(display, WindowOf(form), XDefaultRootWindow(display), form.Left, form.Top));
+        }
+
+        /// <summary>
         /// On Windows the catcher paints nothing and shows what is under it. An X11 window that
         /// paints nothing keeps whatever was last drawn where it is seen (a cleared board would
         /// still show its strokes there), so the X server fills it with the desktop's own
@@ -269,6 +283,12 @@ namespace ZenraNor
 
         [DllImport("libX11.so.6")]
         private static extern int XFlush(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XReparentWindow(IntPtr display, IntPtr window, IntPtr parent, int x, int y);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XDefaultRootWindow(IntPtr display);
 
         [DllImport("libX11.so.6")]
         private static extern int XSetWindowBackgroundPixmap(IntPtr display, IntPtr window, IntPtr pixmap);

@@ -290,6 +290,15 @@ namespace ZenraNor
             ShowFolder(folder);
         }
 
+        /// <summary>
+        /// Raised by Mono when the menu lets go of the panel (desktop mode); see XShape.KeepOnRoot.
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            base.OnParentChanged(e);
+            XShape.KeepOnRoot(this);
+        }
+
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);

@@ -195,6 +195,7 @@ namespace ZenraNor
                 if (surface != null)
                 {
                     surface.Owner = null;
+                    XShape.KeepOnRoot(surface);
                 }
             }
         }

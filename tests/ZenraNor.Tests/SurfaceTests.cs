@@ -135,7 +135,12 @@ namespace ZenraNor.Tests
             Command("Monitor");
             program.Run(() => Assert.True(CV.s_frmMouseSurface.Visible));
 
-            // Out of capture mode only the button that brings the board back is left.
+            // Out of capture mode only the button that brings the board back is left; the gallery
+            // panel goes with the board and comes back with it.
+            Command("Shape");
+            Rectangle art = program.Run(() => CV.s_frmArt.Bounds);
+            Func<Bitmap, int> panel = b => Count(b, new Rectangle(art.X + 20, art.Y + 40, 20, 20), c => c.ToArgb() != Color.Black.ToArgb());
+            Assert.Equal(400, panel(Look()));
             Command("Desktop");
             program.Run(() =>
             {
@@ -150,7 +155,10 @@ namespace ZenraNor.Tests
                 Assert.True(CV.DrawVar.CaptureMode);
                 Assert.False(CV.s_frmMinimum.Visible);
             });
-            Assert.True(Red(Look().GetPixel(400, 300)));
+            shot = Look();
+            Assert.True(Red(shot.GetPixel(400, 300)));
+            Assert.Equal(400, panel(shot));
+            program.Run(() => CV.s_frmArt.Close());
             Command("WB");
             Assert.Equal(Color.White.ToArgb(), Look().GetPixel(400, 500).ToArgb());
         }
@@ -289,15 +297,28 @@ namespace ZenraNor.Tests
             });
         }
 
-        /// <summary>The colours seen at p over about a second.</summary>
+        /// <summary>The colours seen at p over about two seconds, at uneven times.</summary>
         private Color[] Watch(Point p)
         {
             program.Settle(200);
-            return Enumerable.Range(0, 6).Select(i =>
+            return Enumerable.Range(0, 8).Select(i =>
             {
-                program.Settle(80);
+                program.Settle(40 + 35 * i);
                 return program.Screenshot().GetPixel(p.X, p.Y);
             }).ToArray();
+        }
+
+        [Fact]
+        public void TheSplashShowsOverTheBoardForThreeSeconds()
+        {
+            // frmPenService shows it at the start and again once the menus are made, owned by them.
+            program.Run(() => CV.s_frmSplashScreen.Show());
+            Rectangle face = program.Run(() => CV.s_frmSplashScreen.Bounds);
+            Func<Color, bool> grey = c => c.R < 200 && c.R == c.G && c.G == c.B;
+            Assert.True(Count(Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey) > 100);
+            program.Settle(3000);
+            program.Run(() => Assert.False(CV.s_frmSplashScreen.Visible));
+            Assert.Equal(0, Count(Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey));
         }
 
         [Fact]
@@ -345,7 +366,8 @@ namespace ZenraNor.Tests
             });
             Assert.Equal(Color.White.ToArgb(), Look().GetPixel(660, 220).ToArgb());
             Command("PrevPage");
-            program.Run(() => Assert.True(gif.GifSurfaceForm.Visible && gif.GifSurfaceForm.IsPlaying && flash.FlashSurfaceForm.IsPlaying));
+            program.Run(() => Assert.True(gif.GifSurfaceForm.IsPlaying && flash.FlashSurfaceForm.IsPlaying));
+            Assert.Contains(Watch(middle), c => Red(c));
             Command("ClearAll");
         }
 
