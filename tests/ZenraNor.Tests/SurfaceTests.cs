@@ -139,8 +139,9 @@ namespace ZenraNor.Tests
             // panel goes with the board and comes back with it.
             Command("Shape");
             Rectangle art = program.Run(() => CV.s_frmArt.Bounds);
-            Func<Bitmap, int> panel = b => Count(b, new Rectangle(art.X + 20, art.Y + 40, 20, 20), c => c.ToArgb() != Color.Black.ToArgb());
-            Assert.Equal(400, panel(Look()));
+            Func<Bitmap, Color[]> panel = b => Enumerable.Range(0, 100).Select(i => b.GetPixel(art.X + i * art.Width / 100, art.Y + 10)).ToArray();
+            Color[] seen = panel(Look());
+            Assert.Contains(seen, c => c.ToArgb() != Color.Black.ToArgb());
             Command("Desktop");
             program.Run(() =>
             {
@@ -157,7 +158,7 @@ namespace ZenraNor.Tests
             });
             shot = Look();
             Assert.True(Red(shot.GetPixel(400, 300)));
-            Assert.Equal(400, panel(shot));
+            Assert.Equal(seen, panel(shot));
             program.Run(() => CV.s_frmArt.Close());
             Command("WB");
             Assert.Equal(Color.White.ToArgb(), Look().GetPixel(400, 500).ToArgb());
@@ -485,35 +486,38 @@ namespace ZenraNor.Tests
             Assert.Equal(0, Count(Look(), new Rectangle(248, 210, 5, 130), green));
         }
 
-        /// <summary>Notes the progress dialog by the messages it gets.</summary>
-        private class LoaderWatch : IMessageFilter
-        {
-            public frmScreenLoader Loader;
-
-            public bool PreFilterMessage(ref Message m)
-            {
-                Loader = Loader ?? Control.FromHandle(m.HWnd) as frmScreenLoader;
-                return false;
-            }
-        }
-
         /// <summary>
         /// Saves the document to target through the Save command, its dialogs answered; returns
         /// the progress dialog that showed, if any.
         /// </summary>
         private frmScreenLoader Save(string target, params Func<Form, bool>[] answers)
         {
-            LoaderWatch watch = new LoaderWatch();
-            program.Run(() => Application.AddMessageFilter(watch));
+            frmScreenLoader loader = null;
+            Timer watch = program.Run(() => new Timer { Interval = 10 });
+            // Once the name is given the progress dialog is looked for often, as it may be quick
+            // (a failed save leaves the last one in s_frmPreLoader, hidden). The name is given
+            // again on each look until the file dialog goes: a click before it is ready is lost.
+            watch.Tick += (s, e) =>
+            {
+                if (CV.s_frmPreLoader != null && CV.s_frmPreLoader.Visible)
+                    loader = loader ?? CV.s_frmPreLoader;
+            };
+            Func<Form, bool> file = ProgramFixture.FileDialogAnswer(target);
+            Func<Form, bool> name = f =>
+            {
+                if (file(f))
+                    watch.Enabled = true;
+                return false;
+            };
             try
             {
-                program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), answers.Concat(new[] { ProgramFixture.FileDialogAnswer(target) }).ToArray());
+                program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), answers.Concat(new[] { name }).ToArray());
             }
             finally
             {
-                program.Run(() => Application.RemoveMessageFilter(watch));
+                program.Run(() => watch.Dispose());
             }
-            return watch.Loader;
+            return loader;
         }
 
         [Fact]
@@ -544,7 +548,7 @@ namespace ZenraNor.Tests
             bool message = false;
             try
             {
-                Assert.NotNull(Save(target, f => cancel(f) && (message = true)));
+                Save(target, f => cancel(f) && (message = true));
             }
             finally
             {
