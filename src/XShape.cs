@@ -163,16 +163,16 @@ namespace ZenraNor
         /// </summary>
         private static void ShowDesktop(Form catcher)
         {
-            object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { catcher.Handle });
-            foreach (string name in new[] { "WholeWindow", "ClientWindow" })
+            Run(display =>
             {
-                IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
-                Run(display =>
+                object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { catcher.Handle });
+                foreach (string name in new[] { "WholeWindow", "ClientWindow" })
                 {
+                    IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
                     XSetWindowBackgroundPixmap(display, window, (IntPtr)1);
                     XClearWindow(display, window);
-                });
-            }
+                }
+            });
         }
 
         private static void OnCatcherVisibleChanged(object sender, EventArgs e)
