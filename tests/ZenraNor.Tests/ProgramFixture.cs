@@ -127,25 +127,22 @@ namespace ZenraNor.Tests
 
         /// <summary>
         /// Runs the step on the UI thread while the dialogs it opens modally are answered there:
-        /// each visible form that one of the answers takes (the answer returns true) is answered
-        /// once. Returns after the step has returned.
+        /// each visible form that one of the answers takes (the answer returns true) is answered,
+        /// again on every tick while it stays open (a click before the dialog is ready is lost).
+        /// Returns after the step has returned.
         /// </summary>
         public void RunAnswering(Action step, params Func<Form, bool>[] answers)
         {
             System.Windows.Forms.Timer watch = null;
             Run(() =>
             {
-                var answered = new System.Collections.Generic.HashSet<Form>();
                 watch = new System.Windows.Forms.Timer();
                 watch.Interval = 100;
                 watch.Tick += (s, e) =>
                 {
-                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !answered.Contains(f)).ToArray())
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToArray())
                     {
-                        if (answers.Any(answer => answer(dialog)))
-                        {
-                            answered.Add(dialog);
-                        }
+                        answers.Any(answer => answer(dialog));
                     }
                 };
                 watch.Start();
