@@ -136,8 +136,43 @@ namespace ZenraNor
                 // Hooked once: a handler not yet added is removed without error.
                 form.VisibleChanged -= OnCatcherVisibleChanged;
                 form.VisibleChanged += OnCatcherVisibleChanged;
+                ShowDesktop(form);
                 PutUnder(form);
             }
+        }
+
+        /// <summary>
+        /// Mono takes a form that leaves its owner (its Owner changed or cleared) off the screen:
+        /// it puts the form's window under its hidden foster parent, as for a control taken out of
+        /// its parent. A top-level form's window is put back on the root window where it was.
+        /// </summary>
+        public static void KeepOnRoot(Form form)
+        {
+            if (Off || !form.IsHandleCreated || form.IsDisposed || !form.TopLevel || form.Parent != null)
+            {
+                return;
+            }
+            Run(display => XReparentWindow(display, WindowOf(form), XDefaultRootWindow(display), form.Left, form.Top));
+        }
+
+        /// <summary>
+        /// On Windows the catcher paints nothing and shows what is under it. An X11 window that
+        /// paints nothing keeps whatever was last drawn where it is seen (a cleared board would
+        /// still show its strokes there), so the X server fills it with the desktop's own
+        /// background instead (the root window's: ParentRelative for it and its client window).
+        /// </summary>
+        private static void ShowDesktop(Form catcher)
+        {
+            Run(display =>
+            {
+                object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { catcher.Handle });
+                foreach (string name in new[] { "WholeWindow", "ClientWindow" })
+                {
+                    IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
+                    XSetWindowBackgroundPixmap(display, window, (IntPtr)1);
+                    XClearWindow(display, window);
+                }
+            });
         }
 
         private static void OnCatcherVisibleChanged(object sender, EventArgs e)
@@ -248,5 +283,17 @@ namespace ZenraNor
 
         [DllImport("libX11.so.6")]
         private static extern int XFlush(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XReparentWindow(IntPtr display, IntPtr window, IntPtr parent, int x, int y);
+
+        [DllImport("libX11.so.6")]
+        private static extern IntPtr XDefaultRootWindow(IntPtr display);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XSetWindowBackgroundPixmap(IntPtr display, IntPtr window, IntPtr pixmap);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XClearWindow(IntPtr display, IntPtr window);
     }
 }
