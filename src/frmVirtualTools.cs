@@ -3,19 +3,10 @@ using System.Windows.Forms;
 namespace ZenraNor
 {
     /// <summary>
-    /// The tool window CV.s_frmVirtualTools keeps a place for. Nothing in the program opens it:
-    /// it is a plain borderless, always-on-top window off the taskbar.
+    /// The tool window CV.s_frmVirtualTools keeps a place for. Nothing in the program opens it or
+    /// uses a member of it.
     /// </summary>
     public class frmVirtualTools : Form
     {
-        public frmVirtualTools()
-        {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
-            TopMost = true;
-            Name = "frmVirtualTools";
-            Text = Name;
-        }
     }
 }
