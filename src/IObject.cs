@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,27 +13,20 @@ namespace ZenraNor
     {
         string ID { get; set; }
         string Name { get; set; }
-        string TypeName { get; }
-        string Data { get; set; }
 
         Rectangle Bound { get; set; }
         Rectangle FirstBound { get; set; }
-        Rectangle BeforeBound { get; set; }
         Point ShiftPoint { get; set; }
         int ResizePoint { get; set; }
         float Rotation { get; set; }
-        float OriginalRotation { get; set; }
-        float StartingRotation { get; set; }
         float BeforeRotation { get; set; }
         float Alpha { get; set; }
-        bool FreeRatio { get; set; }
 
         bool Selected { get; set; }
         bool ShowBorder { get; set; }
         bool Deleted { get; set; }
         bool CloneObject { get; set; }
         bool IsReadonly { get; set; }
-        bool Permanent { get; set; }
         bool LockInPlace { get; set; }
         bool LockInRotate { get; set; }
         bool LockWithoutIcon { get; set; }
@@ -45,10 +37,8 @@ namespace ZenraNor
         bool IsEraser { get; set; }
         List<EraseRectangle> ErasePath { get; set; }
         string RecoverPath { get; set; }
-        string SourceFile { get; set; }
         bool IsMedia { get; set; }
         bool IsRunning { get; set; }
-        Bitmap MemoryImage { get; set; }
 
         bool Link { get; set; }
         bool LinkCorner { get; set; }
@@ -56,37 +46,21 @@ namespace ZenraNor
         string LinkPage { get; set; }
         string LinkFunc { get; set; }
         string LinkScript { get; set; }
-        string LinkExam { get; set; }
-        string LinkExamConfig_Answer { get; set; }
-        bool LinkExamConfig_ShowButton { get; set; }
-        bool LinkExamConfig_ShowGraphic { get; set; }
 
-        bool IsButton { get; }
-        ButtonEffectType ButtonEffect { get; set; }
-        bool ShowIcon { get; set; }
-        bool ShowExecuteIcon { get; }
         string ActionCommand { get; set; }
         int ExecScriptLine { get; set; }
         CParserVars pv { get; set; }
-        Dictionary<string, CObjectAttr> states { get; set; }
 
         void InitObject();
         int HitTest(Point point, Point shiftValue, MouseButtons args);
         void HitFunction(int handle);
-        DrawButton HitStatus();
-        bool PointInObject(Point point, Point shiftValue);
         bool RectangleInObject(Rectangle rect, Point shiftValue);
         Rectangle GetRectangle(Point point, Rectangle rect, int handleNumber);
         void Draw(Graphics g, Point basePoint, Point shiftValue, bool DoRotation);
         void DrawSelected(Graphics g, Point shiftPoint);
-        void Flip(string type);
         bool ExecuteCommand();
         bool DoEraser();
         void RecoverEraser();
-        void Recover();
-        void SaveToMemoryStream();
-        string MemoryStreamToDisk();
-        void DisposeMemoryStream();
         object Clone();
         void Dispose();
     }
