@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
-using System.Media;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace ZenraNor
@@ -197,7 +195,7 @@ namespace ZenraNor
                 {
                     try
                     {
-                        new SoundPlayer(obj.LinkSound).Play();
+                        Utilities.PlaySound(obj.LinkSound);
                     }
                     catch (Exception ex)
                     {
@@ -249,24 +247,18 @@ namespace ZenraNor
             }
         }
 
-        public static IObject RestoreObject_From_File(string path, bool compressed)
-        {
-            return RestoreObject_From_File(path, compressed, null);
-        }
-
         /// <summary>
-        /// Reads an object written by SerializeObject_To_File (compressed as it was written);
-        /// context is handed to the deserialization. Null when the file is missing or holds no
-        /// object.
+        /// Reads an object written by SerializeObject_To_File (compressed as it was written). Null
+        /// when the file is missing or holds no object; context is not used.
         /// </summary>
-        public static IObject RestoreObject_From_File(string path, bool compressed, object context)
+        public static IObject RestoreObject_From_File(string path, bool compressed, object context = null)
         {
             try
             {
                 using (Stream file = File.OpenRead(path))
                 using (Stream stream = compressed ? new GZipStream(file, CompressionMode.Decompress) : file)
                 {
-                    return new BinaryFormatter(null, new StreamingContext(StreamingContextStates.File, context)).Deserialize(stream) as IObject;
+                    return new BinaryFormatter().Deserialize(stream) as IObject;
                 }
             }
             catch (Exception ex)
