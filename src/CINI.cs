@@ -11,24 +11,14 @@ namespace ZenraNor
     /// </summary>
     public class CINI
     {
-        private string m_IniFile;
-
         public CINI(string iniFile)
         {
-            m_IniFile = iniFile;
+            IniFile = iniFile;
         }
 
-        public string IniFile
-        {
-            get { return m_IniFile; }
-        }
+        public string IniFile { get; }
 
-        public string ReadValue(string section, string key)
-        {
-            return ReadValue(section, key, "");
-        }
-
-        public string ReadValue(string section, string key, string defaultValue)
+        public string ReadValue(string section, string key, string defaultValue = "")
         {
             List<string> lines = ReadLines();
             int index = FindKey(lines, section, key);
@@ -71,7 +61,7 @@ namespace ZenraNor
                     lines.Insert(insert, key + "=" + value);
                 }
             }
-            File.WriteAllLines(m_IniFile, lines.ToArray(), Encoding.Default);
+            File.WriteAllLines(IniFile, lines.ToArray(), Encoding.Default);
         }
 
         /// <summary>
@@ -79,16 +69,16 @@ namespace ZenraNor
         /// </summary>
         public void CopyTo(string destFile)
         {
-            File.Copy(m_IniFile, destFile, true);
+            File.Copy(IniFile, destFile, true);
         }
 
         private List<string> ReadLines()
         {
-            if (!File.Exists(m_IniFile))
+            if (!File.Exists(IniFile))
             {
                 return new List<string>();
             }
-            return new List<string>(File.ReadAllLines(m_IniFile, Encoding.Default));
+            return new List<string>(File.ReadAllLines(IniFile, Encoding.Default));
         }
 
         private static int FindSection(List<string> lines, string section)

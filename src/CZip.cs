@@ -86,7 +86,7 @@ namespace ZenraNor
                 }
                 for (int i = 0; i < FileList.Count; i++)
                 {
-                    Raise(ZipCompressionStarted, new ZipEventArgs(total, done, FileList[i]));
+                    ZipCompressionStarted?.Invoke(this, new ZipEventArgs(total, done, FileList[i]));
                     zip.PutNextEntry(new ZipEntry(m_Entries[i]) { DateTime = File.GetLastWriteTime(FileList[i]) });
                     using (FileStream input = File.OpenRead(FileList[i]))
                     {
@@ -99,7 +99,7 @@ namespace ZenraNor
                             if (e.PercentDone != percent)
                             {
                                 percent = e.PercentDone;
-                                Raise(ZipCompressing, e);
+                                ZipCompressing?.Invoke(this, e);
                             }
                         }
                     }
@@ -143,14 +143,6 @@ namespace ZenraNor
                     input.CopyTo(output);
                 }
                 return file;
-            }
-        }
-
-        private void Raise(ZipEventHandler handler, ZipEventArgs e)
-        {
-            if (handler != null)
-            {
-                handler(this, e);
             }
         }
     }
