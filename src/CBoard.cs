@@ -21,11 +21,10 @@ namespace ZenraNor
     {
         public enum BackgroundStyle { None, White, Screen, Custom }
 
-        /// <summary>The board types are DrawVariable's; this names them for the board.</summary>
+        /// <summary>The board types are DrawVariable's; CDoc names its note pages' type here.</summary>
         public static class BoardType
         {
             public const DrawVariable.BoardType None = DrawVariable.BoardType.None;
-            public const DrawVariable.BoardType Normal = DrawVariable.BoardType.Normal;
         }
 
         /// <summary>

@@ -48,27 +48,19 @@ namespace ZenraNor
         public CParserVars(IObject owner)
         {
             m_owner = owner;
-            Vars = new Dictionary<string, double>();
-            StrVars = new Dictionary<string, string>();
-            IntArray = new Dictionary<string, double[]>();
-            StrArray = new Dictionary<string, string[]>();
-            MyShapes = new Dictionary<string, IObject>();
-            script = new List<string>[20];
-            for (int i = 0; i < 16; i++)
-                script[i] = new List<string>();
-            actionListFor = new List<string>();
-            actionListWhile = new List<string>();
-            staus = state.ready;
         }
 
-        public Dictionary<string, double> Vars { get; set; }
-        public Dictionary<string, string> StrVars { get; set; }
-        public Dictionary<string, double[]> IntArray { get; set; }
-        public Dictionary<string, string[]> StrArray { get; set; }
+        public Dictionary<string, double> Vars { get; set; } = new Dictionary<string, double>();
+        public Dictionary<string, string> StrVars { get; set; } = new Dictionary<string, string>();
+        public Dictionary<string, double[]> IntArray { get; set; } = new Dictionary<string, double[]>();
+        public Dictionary<string, string[]> StrArray { get; set; } = new Dictionary<string, string[]>();
         /// <summary>The board's named objects by name, filled by the caller before a run.</summary>
-        public Dictionary<string, IObject> MyShapes { get; set; }
+        public Dictionary<string, IObject> MyShapes { get; set; } = new Dictionary<string, IObject>();
 
-        /// <summary>script[k] holds the lines that opened the if block at depth k + 1 (its if, then its else).</summary>
+        /// <summary>
+        /// script[k] holds the lines that opened the if block at depth k + 1 (its if, then its
+        /// else). The caller makes it before each run.
+        /// </summary>
         public List<string>[] script;
         /// <summary>0 while lines run; otherwise the if depth whose branch is being skipped.</summary>
         public int scnt;
@@ -81,7 +73,7 @@ namespace ZenraNor
         /// <summary>The for body in actionListFor is ready for its other passes.</summary>
         public bool executeFor;
         /// <summary>The for body, ending with its next line, which steps the loop variable.</summary>
-        public List<string> actionListFor;
+        public List<string> actionListFor = new List<string>();
         /// <summary>A while body is being read.</summary>
         public bool whileMode;
         /// <summary>The while condition and its kind: "expression,str" or "expression,num".</summary>
@@ -89,7 +81,7 @@ namespace ZenraNor
         public bool whileResult;
         /// <summary>The while body in actionListWhile is ready to run.</summary>
         public bool executeWhile;
-        public List<string> actionListWhile;
+        public List<string> actionListWhile = new List<string>();
         /// <summary>An if block is open.</summary>
         public bool ifMode;
         /// <summary>The value of the last if condition tested.</summary>

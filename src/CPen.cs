@@ -25,58 +25,22 @@ namespace ZenraNor
             FlowerPen
         }
 
-        private PenStyles m_PenStyle = PenStyles.MoPen;
-        private Color m_PenColor = Color.Black;
-        private int m_PenBold = 3;
-        private DashStyle m_DashStylePattern = DashStyle.Solid;
-        private LineCap m_StartCapPattern = LineCap.Round;
-        private LineCap m_EndCapPattern = LineCap.Round;
-
         public CPen()
         {
         }
 
         public CPen(Color color, int bold)
         {
-            m_PenColor = color;
-            m_PenBold = bold;
+            PenColor = color;
+            PenBold = bold;
         }
 
-        public PenStyles PenStyle
-        {
-            get { return m_PenStyle; }
-            set { m_PenStyle = value; }
-        }
-
-        public Color PenColor
-        {
-            get { return m_PenColor; }
-            set { m_PenColor = value; }
-        }
-
-        public int PenBold
-        {
-            get { return m_PenBold; }
-            set { m_PenBold = value; }
-        }
-
-        public DashStyle DashStylePattern
-        {
-            get { return m_DashStylePattern; }
-            set { m_DashStylePattern = value; }
-        }
-
-        public LineCap StartCapPattern
-        {
-            get { return m_StartCapPattern; }
-            set { m_StartCapPattern = value; }
-        }
-
-        public LineCap EndCapPattern
-        {
-            get { return m_EndCapPattern; }
-            set { m_EndCapPattern = value; }
-        }
+        public PenStyles PenStyle { get; set; } = PenStyles.MoPen;
+        public Color PenColor { get; set; } = Color.Black;
+        public int PenBold { get; set; } = 3;
+        public DashStyle DashStylePattern { get; set; } = DashStyle.Solid;
+        public LineCap StartCapPattern { get; set; } = LineCap.Round;
+        public LineCap EndCapPattern { get; set; } = LineCap.Round;
 
         /// <summary>
         /// A GDI+ pen with this pen's colour, width, dash and caps, joined round so that thick
@@ -84,10 +48,10 @@ namespace ZenraNor
         /// </summary>
         public Pen NewPen()
         {
-            Pen pen = new Pen(m_PenColor, m_PenBold);
-            pen.DashStyle = m_DashStylePattern;
-            pen.StartCap = m_StartCapPattern;
-            pen.EndCap = m_EndCapPattern;
+            Pen pen = new Pen(PenColor, PenBold);
+            pen.DashStyle = DashStylePattern;
+            pen.StartCap = StartCapPattern;
+            pen.EndCap = EndCapPattern;
             pen.LineJoin = LineJoin.Round;
             return pen;
         }

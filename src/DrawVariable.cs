@@ -73,15 +73,7 @@ namespace ZenraNor
         /// </summary>
         public Bitmap NoneBitmap
         {
-            get
-            {
-                if (m_NoneBitmap == null)
-                {
-                    m_NoneBitmap = new Bitmap(Utilities.ScreenArea.Width, Utilities.ScreenArea.Height);
-                }
-                return m_NoneBitmap;
-            }
-            set { m_NoneBitmap = value; }
+            get { return m_NoneBitmap ?? (m_NoneBitmap = new Bitmap(Utilities.ScreenArea.Width, Utilities.ScreenArea.Height)); }
         }
 
         /// <summary>

@@ -28,20 +28,7 @@ namespace ZenraNor
 
         public struct KeyStateInfo
         {
-            private Keys m_Key;
-            private bool m_IsPressed;
-            private bool m_IsToggled;
-
-            public KeyStateInfo(Keys key, bool isPressed, bool isToggled)
-            {
-                m_Key = key;
-                m_IsPressed = isPressed;
-                m_IsToggled = isToggled;
-            }
-
-            public Keys Key { get { return m_Key; } }
-            public bool IsPressed { get { return m_IsPressed; } }
-            public bool IsToggled { get { return m_IsToggled; } }
+            public bool IsPressed;
         }
 
         public class KeyboardInfo
@@ -50,17 +37,12 @@ namespace ZenraNor
             private static extern short GetKeyState(int vKey);
 
             /// <summary>
-            /// The high bit of the state tells a pressed key, the low bit a toggled one.
+            /// The high bit of the state tells a pressed key.
             /// </summary>
             public static KeyStateInfo GetKeyState(Keys key)
             {
-                int vkey = (int)key;
-                if (key == Keys.Alt)
-                {
-                    vkey = 0x12;    // VK_MENU
-                }
-                short state = GetKeyState(vkey);
-                return new KeyStateInfo(key, (state & 0x8000) != 0, (state & 0x0001) != 0);
+                int vkey = key == Keys.Alt ? 0x12 : (int)key;    // VK_MENU
+                return new KeyStateInfo { IsPressed = (GetKeyState(vkey) & 0x8000) != 0 };
             }
         }
 

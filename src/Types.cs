@@ -76,8 +76,7 @@ namespace ZenraNor
     {
         ready,
         running,
-        interrupted,
-        finished
+        interrupted
     }
 
     /// <summary>

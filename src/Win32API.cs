@@ -15,19 +15,13 @@ namespace ZenraNor
 
         public enum SystemMetrics
         {
-            SM_DIGITIZER = 94,
-            SM_MAXIMUMTOUCHES = 95
+            SM_DIGITIZER = 94
         }
 
         [Flags]
         public enum DigitizerState
         {
-            NID_INTEGRATED_TOUCH = 0x01,
-            NID_EXTERNAL_TOUCH = 0x02,
-            NID_INTEGRATED_PEN = 0x04,
-            NID_EXTERNAL_PEN = 0x08,
-            NID_MULTI_INPUT = 0x40,
-            NID_READY = 0x80
+            NID_MULTI_INPUT = 0x40
         }
 
         [StructLayout(LayoutKind.Sequential)]
@@ -103,8 +97,7 @@ namespace ZenraNor
         [Flags]
         public enum TouchWindowFlag : uint
         {
-            FineTouch = 0x1,
-            WantPalm = 0x2
+            FineTouch = 0x1
         }
 
         [DllImport("user32.dll")]
@@ -196,7 +189,6 @@ namespace ZenraNor
             NONE = 0x00000000,
             BEGIN = 0x00000001,
             END = 0x00000002,
-            CANCEL = 0x00000004,
             INERTIA = 0x00000008
         }
 

@@ -20,6 +20,5 @@ namespace JalvoLia.Shared
             Height = height;
             Width = width;
         }
-
     }
 }
