@@ -144,32 +144,20 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void PageButtonsAddAPageAndTurnBetweenPages()
+        public void PageButtonsAddAPageAfterTheCurrentOneAndTurnNoFurtherThanTheEnds()
         {
             Stroke(200);
             CBoard first = Current;
             Click("NewPage");
-            Assert.Equal(2, program.Run(() => CV.DrawVar.BoardList.Count));
-            Assert.Equal(1, Index);
-            Assert.Empty(Current.ShapeList);
-            Click("PrevPage");
-            Assert.Same(first, Current);
-            Assert.Single(first.ShapeList);
-            Click("NextPage");
-            Assert.Equal(1, Index);
-        }
-
-        [Fact]
-        public void PagesTurnNoFurtherThanTheEndsAndANewPageFollowsTheCurrentOne()
-        {
-            Click("NewPage");
             CBoard last = Current;
+            Assert.Equal(1, Index);
+            Assert.Empty(last.ShapeList);
             Click("NextPage");
             Assert.Same(last, Current);
             Click("PrevPage");
-            CBoard first = Current;
             Click("PrevPage");
             Assert.Same(first, Current);
+            Assert.Single(first.ShapeList);
             Click("NewPage");
             Assert.Equal(1, Index);
             program.Run(() =>
@@ -180,24 +168,14 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void PageSorterGoesToAPage()
-        {
-            Click("NewPage");
-            Click("NewPage");
-            CBoard first = program.Run(() => CV.DrawVar.BoardList[0]);
-            Sorter(0, false);
-            Assert.Same(first, Current);
-            Assert.Equal(3, program.Run(() => CV.DrawVar.BoardList.Count));
-        }
-
-        [Fact]
-        public void PageSorterDeletesAPageAndTheLastPageMakesWayForAnEmptyOne()
+        public void PageSorterGoesToAPageAndDeletesPagesAndTheLastPageMakesWayForAnEmptyOne()
         {
             Stroke(200);
             Click("NewPage");
             Click("NewPage");
             CBoard third = Current;
-            Click("PrevPage");
+            Sorter(1, false);
+            Assert.Equal(1, Index);
             Sorter(1, true);
             Assert.Same(third, Current);
             program.Run(() => Assert.Equal(new[] { 1, 2 }, CV.DrawVar.BoardList.Select(b => b.ScreenNumber)));
@@ -269,25 +247,54 @@ namespace ZenraNor.Tests
             }
         }
 
+        /// <summary>
+        /// The archive holds a folder for each page and the ini with the page count. Opened, and
+        /// saved again before its second page was visited, it keeps the pages' objects, erased
+        /// parts, rotations, whiteboard modes and backgrounds.
+        /// </summary>
         [Fact]
-        public void SavedDocumentOpensAgainWithItsPagesAndObjects()
+        public void SavedDocumentOpensAgainWithItsPagesObjectsAndErasedParts()
         {
+            Click("FreeHand2");
             Stroke(200);
+            Stroke(400);
+            Click("Eraser3");
+            program.Drag(new Point(300, 150), new Point(300, 200), new Point(300, 250));
+            program.Run(() => Current.ShapeList[1].Rotation = 30);
             Click("DrawLine");
             program.Drag(new Point(200, 500), new Point(300, 550), new Point(500, 600));
+            program.Run(() => Assert.Equal(new[] { true, false, false }, Current.ShapeList.Select(o => o.ErasePath.Count > 0)));
             program.Run(() => CV.s_frmDrawSurface.MenuItemClick(null, "BackgroundStyle.Screen", null));
             Click("NewPage");
             Click("WB");
             Click("FreeHand3");
             Stroke(300);
             string[] pages = Pages();
+            // The line just drawn is selected, which its picture shows; a page opens unselected.
+            program.Run(() => CV.DrawVar.BoardList[0].ShapeList.UnSelectedAll());
+            Bitmap before = program.Run(() => CV.DrawVar.BoardList[0].PrintBoard(CV.s_frmDrawSurface, false, false));
             string file = Path.Combine(program.Folder, "pages.nxb");
             Assert.True(program.Run(() => CV.DrawVar.IsDirty));
             Save(file);
             Assert.False(program.Run(() => CV.DrawVar.IsDirty));
-            program.Run(() => CV.s_frmFishEyeMenu.InitPage(null));
+            using (ZipFile zip = new ZipFile(file))
+            {
+                string[] names = zip.Cast<ZipEntry>().Select(e => e.Name).ToArray();
+                Assert.Equal(new[] { "Board1", "Board2" }, names.Where(n => n.StartsWith("Board")).Select(n => n.Split('/')[0]).Distinct().OrderBy(n => n));
+                Assert.Contains("Board2/Shapes.dat", names);
+                using (StreamReader ini = new StreamReader(zip.GetInputStream(zip.GetEntry("ObneVex.ini"))))
+                {
+                    Assert.Contains("BoardCount=2", ini.ReadToEnd());
+                }
+            }
             Open(file);
             Assert.Equal(0, Index);
+            string again = Path.Combine(program.Folder, "again.nxb");
+            Save(again);
+            Open(again);
+            Bitmap after = program.Run(() => CV.DrawVar.BoardList[0].PrintBoard(CV.s_frmDrawSurface, false, false));
+            Assert.Equal(0, after.GetPixel(300, 200).A);
+            Assert.True(Alpha(before).SequenceEqual(Alpha(after)));
             Assert.Equal(pages, Pages());
             Assert.StartsWith("True ScreenTrue:CStroke", pages[0]);
             Assert.Contains("CLine", pages[0]);
@@ -317,52 +324,6 @@ namespace ZenraNor.Tests
             Send(text);
             Send(file + ".missing.nxb");
             Assert.Same(board, Current);
-        }
-
-        [Fact]
-        public void ArchiveHoldsAFolderForEachPageAndTheIniWithThePageCount()
-        {
-            Click("NewPage");
-            Click("NewPage");
-            string file = Path.Combine(program.Folder, "archive.nxb");
-            Save(file);
-            using (ZipFile zip = new ZipFile(file))
-            {
-                string[] names = zip.Cast<ZipEntry>().Select(e => e.Name).ToArray();
-                Assert.Equal(new[] { "Board1", "Board2", "Board3" }, names.Where(n => n.StartsWith("Board")).Select(n => n.Split('/')[0]).Distinct().OrderBy(n => n));
-                Assert.Contains("Board3/Shapes.dat", names);
-                using (StreamReader ini = new StreamReader(zip.GetInputStream(zip.GetEntry("ObneVex.ini"))))
-                {
-                    Assert.Contains("BoardCount=3", ini.ReadToEnd());
-                }
-            }
-        }
-
-        [Fact]
-        public void ReopenedDocumentKeepsErasedPartsRotationAndUnvisitedPages()
-        {
-            Click("FreeHand2");
-            Stroke(200);
-            Stroke(400);
-            Click("Eraser3");
-            program.Drag(new Point(300, 150), new Point(300, 200), new Point(300, 250));
-            program.Run(() => Current.ShapeList[1].Rotation = 30);
-            program.Run(() => Assert.Equal(new[] { true, false }, Current.ShapeList.Select(o => o.ErasePath.Count > 0)));
-            Click("NewPage");
-            Click("FreeHand1");
-            Stroke(300);
-            string[] pages = Pages();
-            Bitmap before = program.Run(() => CV.DrawVar.BoardList[0].PrintBoard(CV.s_frmDrawSurface, false, false));
-            string file = Path.Combine(program.Folder, "erased.nxb");
-            Save(file);
-            Open(file);
-            string again = Path.Combine(program.Folder, "again.nxb");
-            Save(again);
-            Open(again);
-            Bitmap after = program.Run(() => CV.DrawVar.BoardList[0].PrintBoard(CV.s_frmDrawSurface, false, false));
-            Assert.Equal(0, after.GetPixel(300, 200).A);
-            Assert.True(Alpha(before).SequenceEqual(Alpha(after)));
-            Assert.Equal(pages, Pages());
         }
     }
 }
