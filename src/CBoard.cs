@@ -39,8 +39,8 @@ namespace ZenraNor
             ScreenNumber = id;
         }
 
-        public ShapeList ShapeList { get; set; } = new ShapeList();
-        public CommandManager CommandManager { get; set; } = new CommandManager();
+        public ShapeList ShapeList { get; } = new ShapeList();
+        public CommandManager CommandManager { get; } = new CommandManager();
         /// <summary>
         /// The object selected, or being drawn, moved or resized.
         /// </summary>
@@ -58,8 +58,8 @@ namespace ZenraNor
         /// </summary>
         public bool WBMode { get; set; }
         public DrawVariable.DrawingType EffectMode { get; set; }
-        public CZoom Zoom { get; set; } = new CZoom();
-        public CSpotlight Spotlight { get; set; } = new CSpotlight();
+        public CZoom Zoom { get; } = new CZoom();
+        public CSpotlight Spotlight { get; } = new CSpotlight();
         public Bitmap BgBitmap { get; set; }
         public BackgroundStyle BgStyle { get; set; } = BackgroundStyle.White;
         public string BoardID { get; set; } = Utilities.NewGuid();

@@ -50,12 +50,12 @@ namespace ZenraNor
             m_owner = owner;
         }
 
-        public Dictionary<string, double> Vars { get; set; } = new Dictionary<string, double>();
-        public Dictionary<string, string> StrVars { get; set; } = new Dictionary<string, string>();
-        public Dictionary<string, double[]> IntArray { get; set; } = new Dictionary<string, double[]>();
-        public Dictionary<string, string[]> StrArray { get; set; } = new Dictionary<string, string[]>();
+        public Dictionary<string, double> Vars { get; } = new Dictionary<string, double>();
+        public Dictionary<string, string> StrVars { get; } = new Dictionary<string, string>();
+        public Dictionary<string, double[]> IntArray { get; } = new Dictionary<string, double[]>();
+        public Dictionary<string, string[]> StrArray { get; } = new Dictionary<string, string[]>();
         /// <summary>The board's named objects by name, filled by the caller before a run.</summary>
-        public Dictionary<string, IObject> MyShapes { get; set; } = new Dictionary<string, IObject>();
+        public Dictionary<string, IObject> MyShapes { get; } = new Dictionary<string, IObject>();
 
         /// <summary>
         /// script[k] holds the lines that opened the if block at depth k + 1 (its if, then its

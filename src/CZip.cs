@@ -30,7 +30,7 @@ namespace ZenraNor
         /// <summary>
         /// The files to write, one per entry.
         /// </summary>
-        public List<string> FileList { get; private set; } = new List<string>();
+        public List<string> FileList { get; } = new List<string>();
         public string ZipFilePath { get; set; }
         public string OutputPath { get; set; }
         public string Password { get; set; }

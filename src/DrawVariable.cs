@@ -29,7 +29,7 @@ namespace ZenraNor
 
         private Bitmap m_NoneBitmap;
 
-        public List<CBoard> BoardList { get; set; } = new List<CBoard>();
+        public List<CBoard> BoardList { get; } = new List<CBoard>();
         public CBoard CurrentBoard { get; set; }
         /// <summary>
         /// The page shown before the last page change; ChangePage keeps it.
@@ -39,9 +39,9 @@ namespace ZenraNor
         /// <summary>
         /// Pens 1 to 3 of the pen menu: black, red and blue.
         /// </summary>
-        public List<CPen> PenList { get; set; } = new List<CPen> { new CPen(Color.Black, 3), new CPen(Color.Red, 3), new CPen(Color.Blue, 3) };
+        public List<CPen> PenList { get; } = new List<CPen> { new CPen(Color.Black, 3), new CPen(Color.Red, 3), new CPen(Color.Blue, 3) };
         public CPen CurrentPen { get; set; }
-        public CEraser CurrentEraser { get; set; } = new CEraser();
+        public CEraser CurrentEraser { get; } = new CEraser();
         public DrawingType MyDrawType { get; set; }
         public CShape.ShapeType MyShapeType { get; set; }
         /// <summary>
@@ -55,7 +55,7 @@ namespace ZenraNor
         /// </summary>
         public bool CaptureMode { get; set; } = true;
         public CutType CutMode { get; set; }
-        public List<Point> CutPoints { get; set; } = new List<Point>();
+        public List<Point> CutPoints { get; } = new List<Point>();
         public SelectionShapeMode SelectMode { get; set; }
         /// <summary>
         /// Set by every change to the document and cleared by a successful save.

@@ -3,11 +3,11 @@ using System.Resources;
 namespace ZenraNor
 {
     /// <summary>
-    /// Shared resources: EffectIconResource holds the icons of the effect and page-sorter
-    /// buttons (Resources/EffectIcon.resx).
+    /// Shared resources: EffectIconResource holds the icons of the page sorter's buttons
+    /// (Resources/EffectIcon.resx).
     /// </summary>
     public class ResourceVariable
     {
-        public ResourceManager EffectIconResource { get; set; } = new ResourceManager("ZenraNor.EffectIcon", typeof(ResourceVariable).Assembly);
+        public ResourceManager EffectIconResource { get; } = new ResourceManager("ZenraNor.EffectIcon", typeof(ResourceVariable).Assembly);
     }
 }

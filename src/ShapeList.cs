@@ -21,7 +21,7 @@ namespace ZenraNor
         /// <summary>
         /// Finished strokes not yet on the board; ObneVexCore.FreeHandCore puts them there.
         /// </summary>
-        public List<CStroke> StrokeBuffer { get; set; } = new List<CStroke>();
+        public List<CStroke> StrokeBuffer { get; } = new List<CStroke>();
 
         /// <summary>
         /// The shapes of the PowerPoint slide shown on this board, in slide order; null until a
