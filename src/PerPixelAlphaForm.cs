@@ -57,7 +57,8 @@ namespace ZenraNor
                 {
                     try
                     {
-                        UpdateLayeredWindow(IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, 0, IntPtr.Zero, 0);
+                        int blend = 0;
+                        UpdateLayeredWindow(IntPtr.Zero, IntPtr.Zero, null, null, IntPtr.Zero, null, 0, ref blend, 0);
                         s_layered = 1;
                     }
                     catch (Exception)
@@ -223,6 +224,15 @@ namespace ZenraNor
             }
         }
 
+        /// <summary>
+        /// Keeps an overlay window off the taskbar and out of Alt+Tab, as the first commit's
+        /// surfaces do in OnLoad: a tool window, not an app window.
+        /// </summary>
+        internal static void MakeToolWindow(Form form)
+        {
+            API.SetWindowLong(form.Handle, GWL_EXSTYLE, (API.GetWindowLong(form.Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+        }
+
         /// <summary>Mono raises this when the form leaves its owner (see XShape.KeepOnRoot).</summary>
         protected override void OnParentChanged(EventArgs e)
         {
@@ -259,14 +269,14 @@ namespace ZenraNor
             base.Dispose(disposing);
         }
 
+        private const int GWL_EXSTYLE = -20;
+        private const int WS_EX_TOOLWINDOW = 0x80;
+        private const int WS_EX_APPWINDOW = 0x40000;
         private const int WS_EX_LAYERED = 0x80000;
         private const int ULW_ALPHA = 2;
 
         [DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
         private static extern bool UpdateLayeredWindow(IntPtr hwnd, IntPtr hdcDst, int[] pptDst, int[] psize, IntPtr hdcSrc, int[] pptSrc, int crKey, ref int pblend, int dwFlags);
-
-        [DllImport("user32.dll", ExactSpelling = true, SetLastError = true)]
-        private static extern bool UpdateLayeredWindow(IntPtr hwnd, IntPtr hdcDst, IntPtr pptDst, IntPtr psize, IntPtr hdcSrc, IntPtr pptSrc, int crKey, IntPtr pblend, int dwFlags);
 
         [DllImport("user32.dll", ExactSpelling = true)]
         private static extern IntPtr GetDC(IntPtr hWnd);

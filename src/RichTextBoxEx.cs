@@ -58,7 +58,7 @@ namespace ZenraNor
         }
 
         /// <summary>The text rendered and cropped as RTFtoEMF saves it, or null for no text.</summary>
-        public Bitmap RenderText(bool keepBackground)
+        private Bitmap RenderText(bool keepBackground)
         {
             if (TextLength == 0)
                 return null;

@@ -165,10 +165,9 @@ namespace ZenraNor
         {
             Run(display =>
             {
-                object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { catcher.Handle });
                 foreach (string name in new[] { "WholeWindow", "ClientWindow" })
                 {
-                    IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
+                    IntPtr window = WindowOf(catcher, name);
                     XSetWindowBackgroundPixmap(display, window, (IntPtr)1);
                     XClearWindow(display, window);
                 }
@@ -234,11 +233,14 @@ namespace ZenraNor
             Run(display => XShapeCombineRectangles(display, WindowOf(form), kind, 0, 0, xr, xr.Length, ShapeSet, 0));
         }
 
-        /// <summary>The X window Mono made for the form (its whole window, frame included).</summary>
-        private static IntPtr WindowOf(Form form)
+        /// <summary>
+        /// An X window Mono made for the form: by default its whole window, frame included;
+        /// "ClientWindow" is the one inside it.
+        /// </summary>
+        private static IntPtr WindowOf(Form form, string name = "WholeWindow")
         {
             object hwnd = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd", true).GetMethod("ObjectFromHandle", Any).Invoke(null, new object[] { form.Handle });
-            IntPtr window = (IntPtr)hwnd.GetType().GetProperty("WholeWindow", Any).GetValue(hwnd, null);
+            IntPtr window = (IntPtr)hwnd.GetType().GetProperty(name, Any).GetValue(hwnd, null);
             if (window == IntPtr.Zero)
             {
                 throw new PlatformNotSupportedException();

@@ -15,10 +15,6 @@ namespace ZenraNor
     /// </summary>
     public class frmEffectSurface : PerPixelAlphaForm
     {
-        private const int GWL_EXSTYLE = -20;
-        private const int WS_EX_TOOLWINDOW = 0x80;
-        private const int WS_EX_APPWINDOW = 0x40000;
-
         /// <summary>Side of the square grip that resizes the spotlight.</summary>
         public const int GripSize = 16;
 
@@ -44,7 +40,7 @@ namespace ZenraNor
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+            MakeToolWindow(this);
         }
 
         /// <summary>Shows the effect of the board just opened.</summary>

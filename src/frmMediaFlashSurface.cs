@@ -21,7 +21,6 @@ namespace ZenraNor
         {
             m_Flash = flash;
             FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
             ShowInTaskbar = false;
             BackColor = Color.White;
             Name = "frmMediaFlashSurface";

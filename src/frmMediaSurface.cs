@@ -10,7 +10,6 @@ namespace ZenraNor
     /// </summary>
     public interface IMediaSurface
     {
-        bool IsPlaying { get; }
         void Play();
         void Stop();
     }
@@ -25,10 +24,6 @@ namespace ZenraNor
     /// </summary>
     public class frmMediaSurface : Form
     {
-        private const int GWL_EXSTYLE = -20;
-        private const int WS_EX_TOOLWINDOW = 0x80;
-        private const int WS_EX_APPWINDOW = 0x40000;
-
         /// <summary>The objects that have a window made by NewMedia and not yet removed.</summary>
         private readonly List<IObject> m_Media = new List<IObject>();
 
@@ -46,7 +41,7 @@ namespace ZenraNor
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+            PerPixelAlphaForm.MakeToolWindow(this);
         }
 
         /// <summary>Without a colour key nothing of the surface itself is seen (XShape).</summary>
@@ -69,7 +64,7 @@ namespace ZenraNor
         }
 
         /// <summary>The window that plays obj, null when it has none.</summary>
-        public static Form SurfaceOf(IObject obj)
+        private static Form SurfaceOf(IObject obj)
         {
             if (obj is CVideo) return ((CVideo)obj).VideoSurfaceForm;
             if (obj is CGif) return ((CGif)obj).GifSurfaceForm;
@@ -89,7 +84,7 @@ namespace ZenraNor
         }
 
         /// <summary>Where obj is on the screen: its bound moved by the board's shift and zoom.</summary>
-        public static Rectangle ScreenBounds(IObject obj)
+        private static Rectangle ScreenBounds(IObject obj)
         {
             Rectangle r = obj.Bound;
             ShapeEvent.ShiftRectangle(obj, ObneVexCore.GetShiftValue(), ref r);

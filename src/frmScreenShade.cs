@@ -15,9 +15,6 @@ namespace ZenraNor
     /// </summary>
     public class frmScreenShade : PerPixelAlphaForm
     {
-        private const int GWL_EXSTYLE = -20;
-        private const int WS_EX_TOOLWINDOW = 0x80;
-        private const int WS_EX_APPWINDOW = 0x40000;
         private const int Grip = 12;
         private const int GripLength = 60;
 
@@ -71,12 +68,6 @@ namespace ZenraNor
             });
         }
 
-        /// <summary>The shade's settings and curtains.</summary>
-        public CScreenShade Shade
-        {
-            get { return m_Shade; }
-        }
-
         private void AddMenu(string key, EventHandler click)
         {
             m_Menu.Items.Add(CV.LanguageVar.LanguageManager.GetString("frmScreenShade." + key), null, delegate(object sender, EventArgs e)
@@ -89,7 +80,7 @@ namespace ZenraNor
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+            MakeToolWindow(this);
         }
 
         private bool IsOn

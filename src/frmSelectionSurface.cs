@@ -14,16 +14,10 @@ namespace ZenraNor
     /// </summary>
     public class frmSelectionSurface : Form
     {
-        private const int GWL_EXSTYLE = -20;
-        private const int WS_EX_TOOLWINDOW = 0x80;
-        private const int WS_EX_APPWINDOW = 0x40000;
-
         private static readonly Pen FocusPen = new Pen(Color.FromArgb(0, 200, 0), 2f) { DashStyle = DashStyle.Dash };
 
         /// <summary>Graphics of this window that live strokes are drawn on.</summary>
         public Graphics bz_drawingSurface;
-
-        private Rectangle m_FocusRectangle = Rectangle.Empty;
 
         public frmSelectionSurface()
         {
@@ -42,17 +36,12 @@ namespace ZenraNor
         /// The rubber band of the drag in screen coordinates, Rectangle.Empty for none. Setting it
         /// does not repaint; the caller invalidates.
         /// </summary>
-        public Rectangle FocusRectangle
-        {
-            get { return m_FocusRectangle; }
-            set { m_FocusRectangle = value; }
-        }
+        public Rectangle FocusRectangle { get; set; }
 
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            // Kept off the taskbar and out of Alt+Tab, like the other surfaces.
-            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+            PerPixelAlphaForm.MakeToolWindow(this);
         }
 
         /// <summary>Wipes the live strokes and draws the rubber band at once.</summary>
@@ -76,9 +65,9 @@ namespace ZenraNor
             base.OnPaint(e);
             using (GraphicsPath band = new GraphicsPath())
             {
-                if (m_FocusRectangle.Width > 0 || m_FocusRectangle.Height > 0)
+                if (FocusRectangle.Width > 0 || FocusRectangle.Height > 0)
                 {
-                    band.AddRectangle(m_FocusRectangle);
+                    band.AddRectangle(FocusRectangle);
                 }
                 DrawVariable dv = CV.DrawVar;
                 if (dv.MyDrawType == DrawVariable.DrawingType.Cut && dv.CutMode == DrawVariable.CutType.Polygon

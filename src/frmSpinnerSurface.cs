@@ -49,18 +49,12 @@ namespace ZenraNor
                 }
                 SetBitmap(face);
             }
-            if (!Visible)
-            {
-                Show();
-            }
+            Show();
         }
 
         public void ClearSpinner()
         {
-            if (Visible)
-            {
-                Hide();
-            }
+            Hide();
         }
     }
 }

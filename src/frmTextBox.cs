@@ -62,12 +62,6 @@ namespace ZenraNor
             }
         }
 
-        /// <summary>The colour of the text.</summary>
-        public Color TextColor
-        {
-            get { return m_TextBox.ForeColor; }
-        }
-
         /// <summary>Shows the colour label, which picks the text colour.</summary>
         public void SetColorLabel()
         {
@@ -164,7 +158,7 @@ namespace ZenraNor
                     int row = (int)cell["Row"];
                     int column = (int)cell["Column"];
                     shape.GridString[row][column] = Title;
-                    shape.GridStringColor[row][column] = TextColor;
+                    shape.GridStringColor[row][column] = m_TextBox.ForeColor;
                     CV.DrawVar.IsDirty = true;
                 }
                 if (CV.s_frmTextBox == this)

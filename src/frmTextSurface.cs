@@ -17,14 +17,12 @@ namespace ZenraNor
     /// </summary>
     public class frmTextSurface : Form
     {
-        private const int GWL_EXSTYLE = -20;
-        private const int WS_EX_TOOLWINDOW = 0x80;
-        private const int WS_EX_APPWINDOW = 0x40000;
         private static readonly Size MinBoxSize = new Size(120, 50);
 
         private readonly RichTextBoxEx m_RichTextBox;
         private bool m_IsShowSurface;
         private bool m_AutoResizeText = true;
+        /// <summary>The text being edited, null for a new one.</summary>
         private CTextBox m_TextShape;
         private frmRTFGenerator m_RtfGenerator;
 
@@ -78,12 +76,6 @@ namespace ZenraNor
         /// <summary>True while the text is new, from NewTextShape until OpenTextShape.</summary>
         public bool IsNew { get; set; }
 
-        /// <summary>The text being edited, null for a new one.</summary>
-        public CTextBox TextShape
-        {
-            get { return m_TextShape; }
-        }
-
         public bool AutoResizeText
         {
             get { return m_AutoResizeText; }
@@ -120,7 +112,7 @@ namespace ZenraNor
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            API.SetWindowLong(Handle, GWL_EXSTYLE, (API.GetWindowLong(Handle, GWL_EXSTYLE) | WS_EX_TOOLWINDOW) & ~WS_EX_APPWINDOW);
+            PerPixelAlphaForm.MakeToolWindow(this);
         }
 
         /// <summary>The box is seen only while a text is being typed.</summary>

@@ -8,7 +8,6 @@
  * Built by src/ZenraNor.csproj with gcc; src/App.config maps user32.dll to it.
  */
 #include <stdint.h>
-#include <string.h>
 
 typedef intptr_t HANDLE;
 
