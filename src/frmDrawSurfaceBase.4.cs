@@ -32,18 +32,16 @@ namespace ZenraNor
         public ColorDialog ColorDialog = new ColorDialog();
 
         /// <summary>
-        /// The objects the current drag changes. While ShapeList.SkipDraw is set, only these are
-        /// drawn again. The rest of the board comes from m_Still, which is painted once per drag.
+        /// The objects the current drag changes; the one being drawn or cloned is painted from
+        /// here while it is not on the board yet.
         /// </summary>
         private List<IObject> m_Moving = new List<IObject>();
-        private Bitmap m_Still;
         private Bitmap m_Face;
         private bool m_OverTrash;
         private PopupControl.Popup m_Menu;
 
         public frmDrawSurfaceBase()
         {
-            FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;
         }
 
@@ -74,36 +72,22 @@ namespace ZenraNor
             if (b.Shape != null && m_Moving.Contains(b.Shape) && !all.Contains(b.Shape))
                 all.Add(b.Shape);
             all.RemoveAll(o => o.Deleted);
-            bool skip = b.ShapeList.SkipDraw;
-            if (skip && (m_Still == null || m_Still.Size != Size))
-                m_Still = PaintFace(m_Still, null, all.FindAll(o => !m_Moving.Contains(o)), shift);
-            m_Face = PaintFace(m_Face, skip ? m_Still : null, skip ? all.FindAll(m_Moving.Contains) : all, shift);
+            if (m_Face == null || m_Face.Size != Size)
+            {
+                if (m_Face != null)
+                    m_Face.Dispose();
+                m_Face = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
+            }
             using (Graphics g = Graphics.FromImage(m_Face))
             {
+                g.Clear(Color.Transparent);
+                foreach (IObject o in all)
+                    o.Draw(g, Point.Empty, shift, true);
                 foreach (IObject o in all)
                     if (o.Selected)
                         o.DrawSelected(g, shift);
             }
             SetBitmap(m_Face, 255);
-        }
-
-        private Bitmap PaintFace(Bitmap face, Bitmap under, List<IObject> list, Point shift)
-        {
-            if (face == null || face.Size != Size)
-            {
-                if (face != null)
-                    face.Dispose();
-                face = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
-            }
-            using (Graphics g = Graphics.FromImage(face))
-            {
-                g.Clear(Color.Transparent);
-                if (under != null)
-                    g.DrawImageUnscaled(under, 0, 0);
-                foreach (IObject o in list)
-                    o.Draw(g, Point.Empty, shift, true);
-            }
-            return face;
         }
 
         #endregion
@@ -139,9 +123,6 @@ namespace ZenraNor
             CV.PopupMenuVar.Ticks = Environment.TickCount;
             m_Moving = new List<IObject>();
             m_OverTrash = false;
-            if (m_Still != null)
-                m_Still.Dispose();
-            m_Still = null;
             frmFormatter f = CV.s_frmFormatter;
             switch (tool)
             {
@@ -430,15 +411,7 @@ namespace ZenraNor
                 case SelectionShapeMode.Clone:
                     {
                         Point a = ObjPoint(shape, StartPoint), c = ObjPoint(shape, p);
-                        foreach (IObject o in m_Moving)
-                        {
-                            Rectangle r = o.FirstBound;
-                            r.Offset(c.X - a.X, c.Y - a.Y);
-                            o.Bound = r;
-                            if (o is CLine)
-                                ((CLine)o).MoveLinePoint();
-                            SlideBound(o);
-                        }
+                        MoveBy(m_Moving, c.X - a.X, c.Y - a.Y);
                         bool over = CV.DrawVar.SelectMode == SelectionShapeMode.Move && CV.s_frmTrash.Bounds.Contains(p);
                         if (over != m_OverTrash)
                             CV.s_frmTrash.ChangeFace(m_OverTrash = over);
@@ -531,6 +504,20 @@ namespace ZenraNor
         {
             CV.s_frmSelectionSurface.FocusRectangle = Utilities.GetNormalizedRectangle(Rectangle.FromLTRB(StartPoint.X, StartPoint.Y, p.X, p.Y));
             CV.s_frmSelectionSurface.Invalidate();
+        }
+
+        /// <summary>Moves the objects by dx, dy from where they were pressed (FirstBound).</summary>
+        private static void MoveBy(List<IObject> list, int dx, int dy)
+        {
+            foreach (IObject o in list)
+            {
+                Rectangle r = o.FirstBound;
+                r.Offset(dx, dy);
+                o.Bound = r;
+                if (o is CLine)
+                    ((CLine)o).MoveLinePoint();
+                SlideBound(o);
+            }
         }
 
         /// <summary>A dragged slide shape keeps its slide bound (PowerPointBound) in step.</summary>
@@ -666,16 +653,7 @@ namespace ZenraNor
                 return;
             List<IObject> all = Family(selected);
             Prepare(all);
-            foreach (IObject o in all)
-            {
-                if (o.LockInPlace)
-                    continue;
-                Rectangle r = o.Bound;
-                r.Offset(left, top);
-                o.Bound = r;
-                if (o is CLine)
-                    ((CLine)o).MoveLinePoint();
-            }
+            MoveBy(all.FindAll(o => !o.LockInPlace), left, top);
             ActionCommand(ActionType.MoveShape, selected, null);
             InvalidateEx();
             CV.s_frmMediaSurface.ResizeFlash(all);
@@ -692,12 +670,6 @@ namespace ZenraNor
                 return;
             IObject text = surface.GetTextShape();
             surface.IsShowSurface = false;
-            surface.Hide();
-            if (surface.RtfGenerator != null)
-            {
-                surface.RtfGenerator.Close();
-                surface.RtfGenerator = null;
-            }
             CBoard b = CV.DrawVar.CurrentBoard;
             if (b == null)
                 return;
@@ -706,7 +678,6 @@ namespace ZenraNor
                 ObneVexCore.ShiftObject(text);
                 b.ShapeList.Add(text);
                 b.ShapeList.DoMagnetic(text);
-                text.InitObject();
                 ActionCommand(ActionType.AddShape, text, null);
             }
             InvalidateEx();
@@ -769,8 +740,8 @@ namespace ZenraNor
         /// <summary>
         /// Builds the undo command for a list of objects, registers it with the current board's
         /// CommandManager (unless the list is empty) and returns it. It does not run it: the
-        /// caller runs Do for a delete or trash, while add, move, resize and rotate are recorded
-        /// after the fact. Delete and trash keep each object in its recover file (RecoverPath)
+        /// caller runs Do for a delete or trash, while move, resize and rotate are recorded after
+        /// the fact. Delete and trash keep each object in its recover file (RecoverPath)
         /// and its list place, so undo brings it back there. Trash first puts the object back
         /// where the drag started. Move, resize and rotate swap between the state taken at the
         /// press (FirstBound, BeforeRotation, FirstLinePoint) and the state at the call; a move
@@ -784,16 +755,13 @@ namespace ZenraNor
             command.Tag = myhashtable;
             switch (type)
             {
-                case ActionType.AddShape:
                 case ActionType.DeleteShape:
                 case ActionType.TrashShape:
                     {
                         int[] at = new int[objs.Count];
                         object[][] back = type == ActionType.TrashShape ? objs.ConvertAll(o => State(o, true)).ToArray() : null;
-                        MyAction1<bool> remove = repaint => Remove(objs, at, back, repaint);
-                        MyAction1<bool> restore = repaint => Restore(objs, at, repaint);
-                        command.DoOperation = type == ActionType.AddShape ? restore : remove;
-                        command.UndoOperation = type == ActionType.AddShape ? remove : restore;
+                        command.DoOperation = repaint => Remove(objs, at, back, repaint);
+                        command.UndoOperation = repaint => Restore(objs, at, repaint);
                         break;
                     }
                 case ActionType.MoveShape:
