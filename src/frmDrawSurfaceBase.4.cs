@@ -198,16 +198,12 @@ namespace ZenraNor
                     CV.s_frmMouseSurface.Cursor = CV.CursorVar.HandCursor;
                     break;
                 case DrawVariable.DrawingType.SpotlightMove:
-                    {
-                        // LastPoint is the centre of the light. A press within 15 px of its rim
-                        // resizes it (mouse-up adds the drag to Size); any other press moves it.
-                        CSpotlight light = b.Spotlight;
-                        double dx = (p.X - light.LastPoint.X) * 2.0 / light.Width;
-                        double dy = (p.Y - light.LastPoint.Y) * 2.0 / light.Height;
-                        light.Resize = Math.Abs(Math.Sqrt(dx * dx + dy * dy) - 1) * Math.Min(light.Width, light.Height) / 2 < 15;
-                        light.ResizePoint = light.LastPoint;
-                        break;
-                    }
+                    // A press on the grip at the bottom right of the light resizes it: mouse-up
+                    // adds the drag to Size and moves the centre (LastPoint) by half of it. Any
+                    // other press moves the light.
+                    b.Spotlight.Resize = CV.s_frmEffectSurface.SpotlightGrip().Contains(p);
+                    b.Spotlight.ResizePoint = b.Spotlight.LastPoint;
+                    break;
             }
         }
 

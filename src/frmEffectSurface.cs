@@ -8,15 +8,15 @@ namespace ZenraNor
     /// <summary>
     /// Full-screen layer above the drawing and selection surfaces that shows the current board's
     /// effect (CBoard.EffectMode). Spotlight darkens the screen but for an ellipse of
-    /// CBoard.Spotlight.Size centred on Spotlight.LastPoint, with a resize grip at the bottom
-    /// right of its bounds. FilmSlide darkens the screen but for the media object given to
+    /// CBoard.Spotlight.Size centred on Spotlight.LastPoint, with the grip that resizes it at the
+    /// bottom right of its bounds. FilmSlide darkens the screen but for the media object given to
     /// UpdateScreen, so it can be used directly while the mouse surface is hidden. Zoom is drawn
     /// by the background and drawing surfaces; this layer stays clear then, as with no effect.
     /// </summary>
     public class frmEffectSurface : PerPixelAlphaForm
     {
         /// <summary>Side of the square grip that resizes the spotlight.</summary>
-        public const int GripSize = 16;
+        private const int GripSize = 16;
 
         private static readonly SolidBrush ShadeBrush = new SolidBrush(Color.FromArgb(204, Color.Black));
         private static readonly SolidBrush ClearBrush = new SolidBrush(Color.Transparent);
@@ -29,12 +29,6 @@ namespace ZenraNor
             ShowInTaskbar = false;
             Name = "frmEffectSurface";
             Text = "frmEffectSurface";
-        }
-
-        /// <summary>The media object shown by the film-slide effect, null for none.</summary>
-        public IObject FilmObject
-        {
-            get { return m_FilmObject; }
         }
 
         protected override void OnLoad(EventArgs e)
@@ -63,43 +57,25 @@ namespace ZenraNor
             InvalidateEx();
         }
 
-        /// <summary>
-        /// Ends the current board's effect, whichever it is, and clears the layer: a zoom is
-        /// undone through the background surface, the spotlight and film slide just go.
-        /// </summary>
+        /// <summary>Clears the layer once the caller has ended the spotlight or film slide.</summary>
         public void FreeEffect()
         {
-            CBoard board = CV.DrawVar.CurrentBoard;
-            if (board.EffectMode == DrawVariable.DrawingType.ZoomIn)
-            {
-                CV.s_frmBackgroundSurface.FreeEffect();
-            }
-            board.EffectMode = DrawVariable.DrawingType.None;
             m_FilmObject = null;
             InvalidateEx();
-            if (CV.s_frmStatusMenu != null)
-            {
-                CV.s_frmStatusMenu.InvalidateEx(true);
-            }
-            CV.s_frmDrawSurface.InvalidateEx();
         }
 
         /// <summary>
-        /// The spotlight's ellipse bounds on the screen; unset size and centre get defaults. While
-        /// its rim is dragged it is shown as the release will leave it (frmDrawSurfaceBase's
-        /// mouse-up): grown by the drag, its centre moved by half of it.
+        /// The spotlight's ellipse bounds on the screen; a size dragged down to nothing starts
+        /// again. While its grip is dragged it is shown as the release will leave it
+        /// (frmDrawSurfaceBase's mouse-up): grown by the drag, its centre moved by half of it.
         /// </summary>
-        public Rectangle SpotlightBounds()
+        private Rectangle SpotlightBounds()
         {
             CSpotlight spot = CV.DrawVar.CurrentBoard.Spotlight;
             if (spot.Size.Width <= 0 || spot.Size.Height <= 0)
             {
                 int side = Math.Max(100, Height / 3);
                 spot.Size = new Size(side, side);
-            }
-            if (spot.LastPoint == Point.Empty)
-            {
-                spot.LastPoint = new Point(Width / 2, Height / 2);
             }
             Size size = spot.Size;
             Point centre = spot.LastPoint;

@@ -231,9 +231,11 @@ namespace ZenraNor.Tests
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(moved.X, moved.Y).ToArgb());
             Assert.True(Dark(shot.GetPixel(c.X, c.Y)));
 
-            // A press on the rim drags the rim: the light grows by the drag, its centre by half.
+            // A press on the grip at the bottom right drags it: the light grows by the drag, its
+            // centre by half.
             Size size = board.Spotlight.Size;
-            program.Drag(new Point(moved.X + size.Width / 2, moved.Y), new Point(moved.X + size.Width / 2 + 60, moved.Y));
+            Point grip = new Point(moved.X - size.Width / 2 + size.Width, moved.Y - size.Height / 2 + size.Height);
+            program.Drag(grip, new Point(grip.X + 60, grip.Y));
             Assert.Equal(new Size(size.Width + 60, size.Height), board.Spotlight.Size);
             Assert.Equal(new Point(moved.X + 30, moved.Y), board.Spotlight.LastPoint);
             Assert.Equal(Color.White.ToArgb(), Look().GetPixel(moved.X + size.Width / 2 + 50, moved.Y).ToArgb());
@@ -386,11 +388,7 @@ namespace ZenraNor.Tests
 
             Command("FreeHand");
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
-            program.Run(() =>
-            {
-                Assert.Null(CV.s_frmEffectSurface.FilmObject);
-                Assert.True(CV.s_frmMouseSurface.Visible);
-            });
+            program.Run(() => Assert.True(CV.s_frmMouseSurface.Visible));
             Assert.Equal(Color.White.ToArgb(), Look().GetPixel(100, 100).ToArgb());
             Command("ClearAll");
         }
