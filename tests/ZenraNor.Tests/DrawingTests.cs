@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Xunit;
 using ZenraNor;
+using static ZenraNor.Tests.ProgramFixture;
 
 namespace ZenraNor.Tests
 {
@@ -20,16 +21,7 @@ namespace ZenraNor.Tests
         public DrawingTests(ProgramFixture program)
         {
             this.program = program;
-            program.Run(() =>
-            {
-                CV.DrawVar.NewPage(true);
-                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
-            });
-        }
-
-        private static ShapeList Shapes
-        {
-            get { return CV.DrawVar.CurrentBoard.ShapeList; }
+            program.NewPage();
         }
 
         /// <summary>A menu command, or the item of the right-hand menu with this name.</summary>

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using ZenraNor;
+using static ZenraNor.Tests.ProgramFixture;
 
 namespace ZenraNor.Tests
 {
@@ -25,21 +26,7 @@ namespace ZenraNor.Tests
         public JoinTests(ProgramFixture program)
         {
             this.program = program;
-            program.Run(() =>
-            {
-                CV.DrawVar.NewPage(true);
-                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
-            });
-        }
-
-        private static ShapeList Shapes
-        {
-            get { return CV.DrawVar.CurrentBoard.ShapeList; }
-        }
-
-        private static void Invoke(Control control, string method, EventArgs e)
-        {
-            typeof(Control).GetMethod(method, Hidden).Invoke(control, new object[] { e });
+            program.NewPage();
         }
 
         /// <summary>
@@ -60,8 +47,8 @@ namespace ZenraNor.Tests
         private static void Choose(uiNXTutor menu, string command)
         {
             uiQuickItem item = menu.FindItem(command);
-            Invoke(item, "OnMouseEnter", EventArgs.Empty);
-            Invoke(item, "OnClick", EventArgs.Empty);
+            Raise(item, "OnMouseEnter", EventArgs.Empty);
+            Raise(item, "OnClick", EventArgs.Empty);
         }
 
         [Fact]
@@ -74,10 +61,9 @@ namespace ZenraNor.Tests
             }
             program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer"));
             uiNXTutor menu = OpenMenu(new Point(700, 400));
-            program.Settle();
             Rectangle face = program.Run(() => menu.Parent.Bounds);
             Assert.Equal(new Point(700, 400), face.Location);
-            using (Bitmap shot = program.Screenshot())
+            using (Bitmap shot = program.Look())
             {
                 // The first item's light grey face, left of its caption.
                 Assert.Equal(Color.FromArgb(230, 230, 230).ToArgb(), shot.GetPixel(720, 415).ToArgb());
@@ -137,7 +123,7 @@ namespace ZenraNor.Tests
                 Control button = ((Panel)typeof(frmWizard).GetField("pnl_printer", Hidden).GetValue(CV.s_frmWizard)).Controls[1];
                 foreach (string name in new[] { "OnMouseDown", "OnMouseUp" })
                 {
-                    Invoke(button, name, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                    Raise(button, name, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 }
                 CV.s_frmWizard.Close();
             }, form =>
@@ -161,13 +147,13 @@ namespace ZenraNor.Tests
             {
                 Rectangle title = ((DrawButton)typeof(frmPageScreen).GetField("lbl_Title", Hidden).GetValue(sorter)).Bounds;
                 Point at = new Point(title.X + title.Width / 2, title.Y + title.Height / 2);
-                program.RunAnswering<frmSlideViewer>(() => Invoke(sorter, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0)), viewer =>
+                program.RunAnswering<frmSlideViewer>(() => Raise(sorter, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0)), viewer =>
                 {
                     Control panel = (Control)typeof(frmSlideViewer).GetField("capturePanel1", Hidden).GetValue(viewer);
                     IList screens = (IList)typeof(frmSlideViewer).GetField("ScreenList", Hidden).GetValue(viewer);
                     Assert.Equal(10, screens.Count);
                     panel.Refresh();
-                    Invoke(panel, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 200, 0));
+                    Raise(panel, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 200, 0));
                     Assert.True((bool)screens[1].GetType().GetField("Selected").GetValue(screens[1]));
                     viewer.Close();
                 });

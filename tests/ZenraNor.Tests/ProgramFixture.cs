@@ -86,6 +86,22 @@ namespace ZenraNor.Tests
             });
         }
 
+        /// <summary>The current page's objects.</summary>
+        public static ShapeList Shapes
+        {
+            get { return CV.DrawVar.CurrentBoard.ShapeList; }
+        }
+
+        /// <summary>A new page, with the pointer as the tool.</summary>
+        public void NewPage()
+        {
+            Run(() =>
+            {
+                CV.DrawVar.NewPage(true);
+                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
+            });
+        }
+
         /// <summary>
         /// Runs the step on the program's UI thread and waits for it; an exception comes back.
         /// </summary>
@@ -204,6 +220,12 @@ namespace ZenraNor.Tests
             };
         }
 
+        /// <summary>Calls a protected handler of a control (OnMouseDown, OnClick ...).</summary>
+        public static void Raise(Control control, string handler, EventArgs e)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
+        }
+
         public static Control[] AllControls(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c))).ToArray();
@@ -239,6 +261,13 @@ namespace ZenraNor.Tests
             {
                 return new Bitmap(shot);
             }
+        }
+
+        /// <summary>The screen once the UI thread has worked off what it was given.</summary>
+        public Bitmap Look()
+        {
+            Settle(400);
+            return Screenshot();
         }
 
         public void Dispose()

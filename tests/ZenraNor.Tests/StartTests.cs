@@ -1,4 +1,3 @@
-using System.Drawing;
 using Xunit;
 using ZenraNor;
 
@@ -14,8 +13,9 @@ namespace ZenraNor.Tests
             this.program = program;
         }
 
+        /// <summary>The pen drawing itself is in DrawingTests.</summary>
         [Fact]
-        public void StartBuildsTheMenusAndSurfacesAndThePenDrawsOnTheBoard()
+        public void StartBuildsTheMenusAndSurfacesOnOnePageWithThePen()
         {
             program.Run(() =>
             {
@@ -24,18 +24,8 @@ namespace ZenraNor.Tests
                 Assert.True(CV.s_frmDrawSurface.Visible);
                 Assert.NotNull(CV.s_frmMouseSurface);
             });
-            // A new document starts on one page with the pen.
             Assert.Equal(1, program.PagesAtStart);
             Assert.Equal(DrawVariable.DrawingType.FreeHand, program.ToolAtStart);
-            program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick("FreeHand"));
-            int before = program.Run(() => CV.DrawVar.CurrentBoard.ShapeList.Count);
-            program.Drag(new Point(300, 300), new Point(340, 320), new Point(380, 360), new Point(420, 380));
-            program.Run(() => ObneVexCore.FreeHandCore());
-            program.Run(() =>
-            {
-                Assert.Equal(before + 1, CV.DrawVar.CurrentBoard.ShapeList.Count);
-                Assert.IsType<CStroke>(CV.DrawVar.CurrentBoard.ShapeList[CV.DrawVar.CurrentBoard.ShapeList.Count - 1]);
-            });
         }
     }
 }

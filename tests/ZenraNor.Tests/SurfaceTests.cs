@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using ZenraNor;
@@ -23,12 +22,11 @@ namespace ZenraNor.Tests
         {
             this.program = program;
             m_Pages = program.Run(() => CV.DrawVar.BoardList.ToArray());
+            program.NewPage();
             program.Run(() =>
             {
-                CV.DrawVar.NewPage(true);
                 if (!CV.DrawVar.CurrentBoard.WBMode)
                     CV.s_frmFishEyeMenu.ButtonBaseClick("WB");
-                CV.s_frmFishEyeMenu.ButtonBaseClick("Pointer");
             });
         }
 
@@ -53,12 +51,6 @@ namespace ZenraNor.Tests
             program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick(name));
         }
 
-        private Bitmap Look()
-        {
-            program.Settle(400);
-            return program.Screenshot();
-        }
-
         private static bool Red(Color c)
         {
             return c.R > 200 && c.G < 80 && c.B < 80;
@@ -78,11 +70,10 @@ namespace ZenraNor.Tests
             return n;
         }
 
-        /// <summary>Calls a protected handler of a control (OnMouseDown ...) with a left button event.</summary>
+        /// <summary>Calls a protected mouse handler of a control (OnMouseDown ...) with the left button.</summary>
         private static void Mouse(Control c, string handler, Point p, int clicks = 1)
         {
-            c.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
-                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0) });
+            ProgramFixture.Raise(c, handler, new MouseEventArgs(MouseButtons.Left, clicks, p.X, p.Y, 0));
         }
 
         private static void Click(Control c, Point p)
@@ -114,24 +105,24 @@ namespace ZenraNor.Tests
         {
             CBoard board = Board;
             RedLine();
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.True(Red(shot.GetPixel(400, 300)));
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(400, 500).ToArgb());
 
             Command("WB");
             Assert.False(board.WBMode);
-            shot = Look();
+            shot = program.Look();
             Assert.True(Red(shot.GetPixel(400, 300)));
             Assert.Equal(Color.Black.ToArgb(), shot.GetPixel(400, 500).ToArgb());
             // What is taken off the board goes from the screen too.
             Command("Undo");
-            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(400, 300).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), program.Look().GetPixel(400, 300).ToArgb());
             Command("Redo");
 
             // Desktop mode: the clicks go to the desktop, the board stays on the screen.
             Command("Monitor");
             program.Run(() => Assert.False(CV.s_frmMouseSurface.Visible));
-            Assert.True(Red(Look().GetPixel(400, 300)));
+            Assert.True(Red(program.Look().GetPixel(400, 300)));
             Command("Monitor");
             program.Run(() => Assert.True(CV.s_frmMouseSurface.Visible));
 
@@ -140,7 +131,7 @@ namespace ZenraNor.Tests
             Command("Shape");
             Rectangle art = program.Run(() => CV.s_frmArt.Bounds);
             Func<Bitmap, Color[]> panel = b => Enumerable.Range(0, 100).Select(i => b.GetPixel(art.X + i * art.Width / 100, art.Y + 10)).ToArray();
-            Color[] seen = panel(Look());
+            Color[] seen = panel(program.Look());
             Assert.Contains(seen, c => c.ToArgb() != Color.Black.ToArgb());
             Command("Desktop");
             program.Run(() =>
@@ -149,19 +140,19 @@ namespace ZenraNor.Tests
                 Assert.False(CV.s_frmDrawSurface.Visible);
                 Assert.True(CV.s_frmMinimum.Visible);
             });
-            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(400, 300).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), program.Look().GetPixel(400, 300).ToArgb());
             program.Run(() => Click(CV.s_frmMinimum, new Point(20, 20)));
             program.Run(() =>
             {
                 Assert.True(CV.DrawVar.CaptureMode);
                 Assert.False(CV.s_frmMinimum.Visible);
             });
-            shot = Look();
+            shot = program.Look();
             Assert.True(Red(shot.GetPixel(400, 300)));
             Assert.Equal(seen, panel(shot));
             program.Run(() => CV.s_frmArt.Close());
             Command("WB");
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(400, 500).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(400, 500).ToArgb());
         }
 
         [Fact]
@@ -185,14 +176,14 @@ namespace ZenraNor.Tests
             Assert.Equal(DrawVariable.DrawingType.ZoomIn, board.EffectMode);
             Assert.Equal(DrawVariable.DrawingType.ZoomMove, program.Run(() => CV.DrawVar.MyDrawType));
             // Rate 1.6: the square lies from 160 to 320, the line at 480 from 480 to 800.
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.True(Red(shot.GetPixel(310, 310)));
             Assert.False(Red(shot.GetPixel(330, 330)));
             Assert.True(Count(shot, new Rectangle(700, 470, 1, 20), Red) > 0);
 
             Status("ZoomIn");
             Assert.Equal(1.8f, board.Zoom.ZoomRate, 3);
-            Assert.True(Red(Look().GetPixel(350, 350)));
+            Assert.True(Red(program.Look().GetPixel(350, 350)));
             Status("ZoomOut");
             Status("ZoomOut");
             Assert.Equal(1.4f, board.Zoom.ZoomRate, 3);
@@ -200,7 +191,7 @@ namespace ZenraNor.Tests
             // A drag of (-140, -70) screen pixels moves the picture by (-100, -50) of its own.
             program.Drag(new Point(700, 600), new Point(600, 550), new Point(560, 530));
             Assert.Equal(new Point(-100, -50), board.Zoom.TotalPoint);
-            shot = Look();
+            shot = program.Look();
             Assert.True(Red(shot.GetPixel(100, 150)));
             Assert.False(Red(shot.GetPixel(250, 250)));
             Assert.True(Count(shot, new Rectangle(420, 340, 1, 20), Red) > 0);
@@ -208,7 +199,7 @@ namespace ZenraNor.Tests
             Status("Close");
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
             Assert.Equal(DrawVariable.DrawingType.Selection, program.Run(() => CV.DrawVar.MyDrawType));
-            shot = Look();
+            shot = program.Look();
             Assert.True(Red(shot.GetPixel(150, 150)));
             Assert.False(Red(shot.GetPixel(250, 250)));
         }
@@ -220,14 +211,14 @@ namespace ZenraNor.Tests
             Command("Spotlight");
             Assert.Equal(DrawVariable.DrawingType.Spotlight, board.EffectMode);
             Point c = board.Spotlight.LastPoint;
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(c.X, c.Y).ToArgb());
             Assert.True(Dark(shot.GetPixel(100, 500)));
 
             program.Drag(c, new Point(c.X - 100, c.Y - 50), new Point(c.X - 200, c.Y - 100));
             Point moved = new Point(c.X - 200, c.Y - 100);
             Assert.Equal(moved, board.Spotlight.LastPoint);
-            shot = Look();
+            shot = program.Look();
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(moved.X, moved.Y).ToArgb());
             Assert.True(Dark(shot.GetPixel(c.X, c.Y)));
 
@@ -238,11 +229,11 @@ namespace ZenraNor.Tests
             program.Drag(grip, new Point(grip.X + 60, grip.Y));
             Assert.Equal(new Size(size.Width + 60, size.Height), board.Spotlight.Size);
             Assert.Equal(new Point(moved.X + 30, moved.Y), board.Spotlight.LastPoint);
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(moved.X + size.Width / 2 + 50, moved.Y).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(moved.X + size.Width / 2 + 50, moved.Y).ToArgb());
 
             Status("Close");
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(100, 500).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(100, 500).ToArgb());
         }
 
         [Fact]
@@ -252,7 +243,7 @@ namespace ZenraNor.Tests
             Command("ScreenShade");
             Assert.Equal(DrawVariable.DrawingType.ScreenShade, board.EffectMode);
             Color shade = Color.FromArgb(112, 112, 112);
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.Equal(shade.ToArgb(), shot.GetPixel(100, 500).ToArgb());
             Assert.Equal(shade.ToArgb(), shot.GetPixel(640, 500).ToArgb());
 
@@ -263,13 +254,13 @@ namespace ZenraNor.Tests
                 Mouse(s, "OnMouseMove", new Point(300, s.Height / 2));
                 Mouse(s, "OnMouseUp", new Point(300, s.Height / 2));
             });
-            shot = Look();
+            shot = program.Look();
             Assert.Equal(Color.White.ToArgb(), shot.GetPixel(100, 500).ToArgb());
             Assert.Equal(shade.ToArgb(), shot.GetPixel(640, 500).ToArgb());
 
             program.Run(() => Click(CV.s_frmScreenShade, new Point(CV.s_frmScreenShade.Width - 24, 24)));
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(640, 500).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(640, 500).ToArgb());
         }
 
         /// <summary>A GIF of one pixel that is red and blue by turns, 100 ms each.</summary>
@@ -318,10 +309,10 @@ namespace ZenraNor.Tests
             program.Run(() => CV.s_frmSplashScreen.Show());
             Rectangle face = program.Run(() => CV.s_frmSplashScreen.Bounds);
             Func<Color, bool> grey = c => c.R < 200 && c.R == c.G && c.G == c.B;
-            Assert.True(Count(Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey) > 100);
+            Assert.True(Count(program.Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey) > 100);
             program.Settle(3000);
             program.Run(() => Assert.False(CV.s_frmSplashScreen.Visible));
-            Assert.Equal(0, Count(Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey));
+            Assert.Equal(0, Count(program.Look(), new Rectangle(face.X, face.Y + 150, face.Width, 40), grey));
         }
 
         [Fact]
@@ -344,7 +335,7 @@ namespace ZenraNor.Tests
             Color[] seen = Watch(middle);
             Assert.Contains(seen, c => Red(c));
             Assert.Contains(seen, c => c.B > 200 && c.R < 80);
-            Assert.Equal(Color.Black.ToArgb(), Look().GetPixel(660, 220).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), program.Look().GetPixel(660, 220).ToArgb());
 
             // A click stops or starts a video or GIF; a drag moves it (and its surface) instead.
             program.Drag(middle);
@@ -367,7 +358,7 @@ namespace ZenraNor.Tests
                 Assert.False(gif.GifSurfaceForm.Visible || video.VideoSurfaceForm.Visible || flash.FlashSurfaceForm.Visible);
                 Assert.False(video.VideoSurfaceForm.IsPlaying || flash.FlashSurfaceForm.IsPlaying);
             });
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(660, 220).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(660, 220).ToArgb());
             Command("PrevPage");
             program.Run(() => Assert.True(gif.GifSurfaceForm.IsPlaying && flash.FlashSurfaceForm.IsPlaying));
             Assert.Contains(Watch(middle), c => Red(c));
@@ -382,14 +373,14 @@ namespace ZenraNor.Tests
             program.Run(() => Mouse(CV.s_frmMouseSurface, "OnMouseDoubleClick", new Point(400, 400), 2));
             Assert.Equal(DrawVariable.DrawingType.FilmSlide, board.EffectMode);
             program.Run(() => Assert.False(CV.s_frmMouseSurface.Visible));
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.True(Dark(shot.GetPixel(100, 100)));
             Assert.False(Dark(shot.GetPixel(460, 420)));
 
             Command("FreeHand");
             Assert.Equal(DrawVariable.DrawingType.None, board.EffectMode);
             program.Run(() => Assert.True(CV.s_frmMouseSurface.Visible));
-            Assert.Equal(Color.White.ToArgb(), Look().GetPixel(100, 100).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), program.Look().GetPixel(100, 100).ToArgb());
             Command("ClearAll");
         }
 
@@ -408,12 +399,12 @@ namespace ZenraNor.Tests
                 box.SelectAll();
                 // The red of the formatter's colour row.
                 uiQuickItem red = CV.s_frmFormatter.Controls.OfType<uiQuickItem>().First(i => Color.Red.Equals(i.Tag));
-                red.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(red, new object[] { EventArgs.Empty });
+                ProgramFixture.Raise(red, "OnClick", EventArgs.Empty);
                 box.Select(5, 0);
             });
             Rectangle text = new Rectangle(200, 150, 120, 50);
             // All of the text is seen in the box: its first letter too.
-            Assert.True(Count(Look(), new Rectangle(200, 150, 30, 50), Red) > 10);
+            Assert.True(Count(program.Look(), new Rectangle(200, 150, 30, 50), Red) > 10);
 
             Command("Pointer");
             program.Run(() =>
@@ -423,7 +414,7 @@ namespace ZenraNor.Tests
                 Assert.Equal("Hello", kept.TextMessage);
                 Assert.Equal(new Point(200, 150), kept.Bound.Location);
             });
-            Assert.True(Count(Look(), text, Red) > 50);
+            Assert.True(Count(program.Look(), text, Red) > 50);
         }
 
         [Fact]
@@ -471,7 +462,7 @@ namespace ZenraNor.Tests
                 m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 250, 200, 0));
                 Assert.Equal(Rectangle.FromLTRB(250, 200, 550, 350), CV.s_frmSelectionSurface.FocusRectangle);
             });
-            Bitmap shot = Look();
+            Bitmap shot = program.Look();
             Assert.True(Count(shot, new Rectangle(248, 210, 5, 130), green) > 20);
             Assert.Equal(0, Count(shot, new Rectangle(348, 260, 5, 80), green));
             program.Run(() =>
@@ -481,7 +472,7 @@ namespace ZenraNor.Tests
                 Assert.Equal(Rectangle.Empty, CV.s_frmSelectionSurface.FocusRectangle);
                 Assert.True(board.ShapeList[0].Selected);
             });
-            Assert.Equal(0, Count(Look(), new Rectangle(248, 210, 5, 130), green));
+            Assert.Equal(0, Count(program.Look(), new Rectangle(248, 210, 5, 130), green));
         }
 
         /// <summary>
@@ -586,9 +577,29 @@ namespace ZenraNor.Tests
             program.Run(add);
             try
             {
-                Choose();
+                program.Run(() =>
+                {
+                    ImageViewer[] views = CV.s_frmPrtSC.Controls.Find("thumbnailFlowLayoutPanel1", true)[0].Controls.OfType<ImageViewer>().ToArray();
+                    PictureBox picture = (PictureBox)CV.s_frmPrtSC.Controls.Find("pictureBox1", true)[0];
+                    Func<bool[]> active = () => views.Select(v => v.IsActive).ToArray();
+                    Assert.Equal(new[] { "1.png", "2.png", "3.png" }, views.Select(v => v.MediaFile.Name));
+                    Assert.Equal(new[] { false, false, true }, active());
+                    Assert.Same(views[2].Tag, picture.Image);
+                    Assert.False(Red(((Bitmap)views[2].Tag).GetPixel(400, 300)));
+                    Assert.True(Red(((Bitmap)views[0].Tag).GetPixel(400, 300)));
+                    CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
+                    CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
+                    CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
+                    Assert.Equal(new[] { true, false, false }, active());
+                    Assert.Same(views[0].Tag, picture.Image);
+                    CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgdown");
+                    Assert.Equal(new[] { false, true, false }, active());
+                    Mouse(views[0], "OnMouseDown", new Point(10, 10));
+                    Assert.Equal(new[] { true, false, false }, active());
+                    Assert.Same(views[0].Tag, picture.Image);
+                });
                 // The chosen capture, with its red line, fills the picture beside the thumbnails.
-                Assert.True(Count(Look(), new Rectangle(120, 0, 570, 448), Red) > 20);
+                Assert.True(Count(program.Look(), new Rectangle(120, 0, 570, 448), Red) > 20);
             }
             finally
             {
@@ -598,31 +609,6 @@ namespace ZenraNor.Tests
                     CV.s_frmPrtSC = null;
                 });
             }
-        }
-
-        private void Choose()
-        {
-            program.Run(() =>
-            {
-                ImageViewer[] views = CV.s_frmPrtSC.Controls.Find("thumbnailFlowLayoutPanel1", true)[0].Controls.OfType<ImageViewer>().ToArray();
-                PictureBox picture = (PictureBox)CV.s_frmPrtSC.Controls.Find("pictureBox1", true)[0];
-                Func<bool[]> active = () => views.Select(v => v.IsActive).ToArray();
-                Assert.Equal(new[] { "1.png", "2.png", "3.png" }, views.Select(v => v.MediaFile.Name));
-                Assert.Equal(new[] { false, false, true }, active());
-                Assert.Same(views[2].Tag, picture.Image);
-                Assert.False(Red(((Bitmap)views[2].Tag).GetPixel(400, 300)));
-                Assert.True(Red(((Bitmap)views[0].Tag).GetPixel(400, 300)));
-                CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
-                CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
-                CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgup");
-                Assert.Equal(new[] { true, false, false }, active());
-                Assert.Same(views[0].Tag, picture.Image);
-                CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_pgdown");
-                Assert.Equal(new[] { false, true, false }, active());
-                Mouse(views[0], "OnMouseDown", new Point(10, 10));
-                Assert.Equal(new[] { true, false, false }, active());
-                Assert.Same(views[0].Tag, picture.Image);
-            });
         }
     }
 }
