@@ -36,7 +36,6 @@ namespace ZenraNor
         /// here while it is not on the board yet.
         /// </summary>
         private List<IObject> m_Moving = new List<IObject>();
-        private Bitmap m_Face;
         private bool m_OverTrash;
         private PopupControl.Popup m_Menu;
 
@@ -72,22 +71,18 @@ namespace ZenraNor
             if (b.Shape != null && m_Moving.Contains(b.Shape) && !all.Contains(b.Shape))
                 all.Add(b.Shape);
             all.RemoveAll(o => o.Deleted);
-            if (m_Face == null || m_Face.Size != Size)
+            using (Bitmap face = new Bitmap(Width, Height, PixelFormat.Format32bppArgb))
             {
-                if (m_Face != null)
-                    m_Face.Dispose();
-                m_Face = new Bitmap(Width, Height, PixelFormat.Format32bppArgb);
+                using (Graphics g = Graphics.FromImage(face))
+                {
+                    foreach (IObject o in all)
+                        o.Draw(g, Point.Empty, shift, true);
+                    foreach (IObject o in all)
+                        if (o.Selected)
+                            o.DrawSelected(g, shift);
+                }
+                SetBitmap(face, 255);
             }
-            using (Graphics g = Graphics.FromImage(m_Face))
-            {
-                g.Clear(Color.Transparent);
-                foreach (IObject o in all)
-                    o.Draw(g, Point.Empty, shift, true);
-                foreach (IObject o in all)
-                    if (o.Selected)
-                        o.DrawSelected(g, shift);
-            }
-            SetBitmap(m_Face, 255);
         }
 
         #endregion
@@ -350,7 +345,8 @@ namespace ZenraNor
             List<IObject> selected = b.ShapeList.GetSelectedShape();
             if (!selected.Contains(o))
                 selected.Add(o);
-            Prepare(Family(selected));
+            List<IObject> family = Family(selected);
+            Prepare(family);
             if (o.CloneObject)
             {
                 IObject copy = (IObject)o.Clone();
@@ -367,7 +363,7 @@ namespace ZenraNor
             else if (!o.LockInPlace)
             {
                 if (hit == 0)
-                    m_Moving = Family(selected).FindAll(x => !x.LockInPlace);
+                    m_Moving = family.FindAll(x => !x.LockInPlace);
                 else if (hit == 9)
                     m_Moving = selected.FindAll(x => !x.LockInPlace && !x.LockInRotate);
                 else
