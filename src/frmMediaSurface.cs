@@ -147,11 +147,11 @@ namespace ZenraNor
 
         private static IEnumerable<IObject> MediaOf(CBoard board)
         {
-            if (board == null || board.ShapeList == null)
+            if (board == null)
                 yield break;
             foreach (IObject obj in board.ShapeList.ToArray())
             {
-                if (obj.IsMedia && !obj.Deleted && (obj is CVideo || obj is CGif || obj is CFlash || obj is CHttp))
+                if (obj.IsMedia && !obj.Deleted)
                     yield return obj;
             }
         }

@@ -74,7 +74,7 @@ namespace ZenraNor
         }
 
         /// <summary>True while the text is new, from NewTextShape until OpenTextShape.</summary>
-        public bool IsNew { get; set; }
+        public bool IsNew { get; private set; }
 
         public bool AutoResizeText
         {
