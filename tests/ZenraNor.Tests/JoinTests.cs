@@ -87,10 +87,8 @@ namespace ZenraNor.Tests
         [Fact]
         public void ImportVideoPutsAnFlvInThePlayerAndSendsOtherVideosThroughTheConverter()
         {
-            string flv = Path.Combine(program.Folder, "clip.flv");
-            string avi = Path.Combine(program.Folder, "clip.avi");
-            File.WriteAllBytes(flv, new byte[16]);
-            File.WriteAllBytes(avi, new byte[16]);
+            string flv = program.EmptyFile("clip.flv");
+            string avi = program.EmptyFile("clip.avi");
             uiNXTutor menu = OpenMenu(new Point(600, 400));
             program.RunAnswering(() => Choose(menu, "ImportVideo"), ProgramFixture.FileDialogAnswer(flv));
             program.Run(() =>

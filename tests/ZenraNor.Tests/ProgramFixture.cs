@@ -263,6 +263,14 @@ namespace ZenraNor.Tests
             }
         }
 
+        /// <summary>A file of 16 zero bytes in the test folder, for media the stand-ins do not read.</summary>
+        public string EmptyFile(string name)
+        {
+            string file = Path.Combine(Folder, name);
+            File.WriteAllBytes(file, new byte[16]);
+            return file;
+        }
+
         /// <summary>The screen once the UI thread has worked off what it was given.</summary>
         public Bitmap Look()
         {

@@ -318,10 +318,8 @@ namespace ZenraNor.Tests
         [Fact]
         public void MediaPlaysOnItsSurfaceAClickStopsOrStartsItAndThePageStopsIt()
         {
-            string avi = Path.Combine(program.Folder, "clip.avi");
-            string swf = Path.Combine(program.Folder, "movie.swf");
-            File.WriteAllBytes(avi, new byte[16]);
-            File.WriteAllBytes(swf, new byte[16]);
+            string avi = program.EmptyFile("clip.avi");
+            string swf = program.EmptyFile("movie.swf");
             CGif gif = AddMedia(new CGif(WriteGif(), new Point(100, 100), new Point(420, 340)));
             CVideo video = AddMedia(new CVideo(avi, new Point(500, 100), new Point(820, 340)));
             CFlash flash = AddMedia(new CFlash(swf, new Point(100, 500), new Point(420, 740)));
