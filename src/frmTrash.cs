@@ -18,13 +18,12 @@ namespace ZenraNor
             Text = Name;
             m_Normal = MakeFace("btn_trash1", Color.FromArgb(110, 20, 20, 20));
             m_Over = MakeFace("btn_trash2", Color.FromArgb(170, 200, 30, 30));
-            CurrentBitmap = m_Normal;
+            Face = m_Normal;
         }
 
         public Bitmap CurrentBitmap
         {
             get { return Face; }
-            set { Face = value; }
         }
 
         /// <summary>
@@ -50,9 +49,9 @@ namespace ZenraNor
         public void ChangeFace(bool over)
         {
             Bitmap face = over ? m_Over : m_Normal;
-            if (CurrentBitmap != face)
+            if (Face != face)
             {
-                CurrentBitmap = face;
+                Face = face;
                 InvalidateEx();
             }
         }
