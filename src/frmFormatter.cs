@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.IO;
 using System.Windows.Forms;
 
 namespace ZenraNor
@@ -14,9 +13,10 @@ namespace ZenraNor
     /// Pen: the current pen's style, colour, width and dash (or, for a selected stroke, its
     /// colour, width and dash); Line: colour, width, dash, arrows and opacity of new lines or
     /// of the selected line; Shape: border, fill, width, dash and opacity of new shapes or of
-    /// the selected shape; Stamp: the stamp picture; Cut: rectangle or polygon; Text: colour,
-    /// size and style of the text box being edited. Changes to a selected object go through
-    /// frmDrawSurfaceBase.ActionCommand(ActionType.ShapeProperty), so they can be undone.
+    /// the selected shape; Cut: rectangle or polygon; Text: colour, size and style of the text
+    /// box being edited. Stamp has no settings: nothing in the program stamps a picture. Changes
+    /// to a selected object go through frmDrawSurfaceBase.ActionCommand(ActionType.ShapeProperty),
+    /// so they can be undone.
     /// </summary>
     public class frmFormatter : Form
     {
@@ -125,12 +125,6 @@ namespace ZenraNor
         public DashStyle ShapeDashStyle { get; set; }
         public LineCap ShapeLineCapStart { get; set; }
         public LineCap ShapeLineCapEnd { get; set; }
-
-        /// <summary>
-        /// The picture the stamp tool puts down: the one chosen, at first the first picture in
-        /// the stamp folder.
-        /// </summary>
-        public Bitmap StampImage { get; set; }
 
         /// <summary>
         /// The pen the Pen rows edit: the current pen, or a spare one while there is none.
@@ -274,9 +268,6 @@ namespace ZenraNor
                     AddColorRow(look.Border, false, c => Edit(l => l.Border = c));
                     AddColorRow(look.Fill, true, c => Edit(l => l.Fill = c));
                     AddLookRows(look, true);
-                    break;
-                case FormatterType.Stamp:
-                    AddStampRow();
                     break;
                 case FormatterType.Cut:
                     AddRow(StringItem(CutName(CV.DrawVar.CutMode)), Choices((DrawVariable.CutType[])Enum.GetValues(typeof(DrawVariable.CutType)), t => StringItem(CutName(t)), t => t == CV.DrawVar.CutMode),
@@ -445,34 +436,6 @@ namespace ZenraNor
             Bitmap sample = Utilities.ResizeBitmap(Utilities.MergeColorImage(look.Border), 32, 32, 64, 64);
             AddRow(new uiQuickItem(uiQuickItem.QuickItemType.Alpha, sample, look.Alpha), Choices(Alphas, a => new uiQuickItem(uiQuickItem.QuickItemType.Alpha, sample, a), a => a == look.Alpha),
                 item => Edit(l => l.Alpha = (float)item.Tag));
-        }
-
-        /// <summary>
-        /// The pictures in the stamp folder (at most 12).
-        /// </summary>
-        private void AddStampRow()
-        {
-            List<Bitmap> stamps = new List<Bitmap>();
-            if (Directory.Exists(CV.RuntimeVar.StampPath))
-            {
-                foreach (string file in Directory.GetFiles(CV.RuntimeVar.StampPath))
-                {
-                    string ext = Path.GetExtension(file).ToLower();
-                    if (stamps.Count < 12 && (ext == ".png" || ext == ".gif" || ext == ".jpg" || ext == ".bmp"))
-                    {
-                        using (Image image = Image.FromFile(file))
-                        {
-                            stamps.Add(new Bitmap(image));
-                        }
-                    }
-                }
-            }
-            if (StampImage == null && stamps.Count > 0)
-            {
-                StampImage = stamps[0];
-            }
-            uiQuickItem head = StampImage == null ? StringItem(CV.LanguageVar.LanguageManager.GetString(TitleKeys[(int)FormatterType.Stamp])) : new uiQuickItem(uiQuickItem.QuickItemType.Stamp, StampImage, 1f);
-            AddRow(head, Choices(stamps, s => new uiQuickItem(uiQuickItem.QuickItemType.Stamp, s, 1f), s => false), item => StampImage = (Bitmap)item.Tag);
         }
 
         /// <summary>
