@@ -4,9 +4,9 @@
 // it, no document is parsed and nothing is printed. It holds only the members that CDoc,
 // CPPShape, frmImportPPT and frmDrawSurfaceBase call. Opening a file that exists gives a
 // blank document (one 720 x 540 point slide, one page, one worksheet); exports write blank
-// pictures, SaveAs copies the source file, clipboard copies put a blank picture or empty text
-// there when a clipboard can be had, and a slide show raises its begin, next-slide and end
-// events as it is run, moved and exited.
+// pictures, SaveAs copies the source file, clipboard copies and pastes do nothing, and a slide
+// show raises its begin and first-slide events when it is run and its end event when it is
+// exited.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 
 namespace Microsoft.Office.Core
 {
@@ -42,7 +41,7 @@ namespace Microsoft.Office.Core
         // Opening a missing file fails as the Office programs fail: with a COM error.
         internal static void CheckExists(string path, string program)
         {
-            if (string.IsNullOrEmpty(path) || !File.Exists(path))
+            if (!File.Exists(path))
             {
                 throw new COMException(program + " could not open the file " + path + ".", unchecked((int)0x80004005));
             }
@@ -60,38 +59,10 @@ namespace Microsoft.Office.Core
             }
         }
 
-        // The picture format named by an export filter such as "jpg" or "png"; PNG otherwise.
-        internal static ImageFormat FormatOf(string filterName, out string extension)
+        // The picture format of an export filter: the program asks for "jpg" or "png".
+        internal static ImageFormat FormatOf(string filterName)
         {
-            extension = (filterName ?? "").Trim().TrimStart('.').ToLowerInvariant();
-            switch (extension)
-            {
-                case "jpg":
-                case "jpeg":
-                    return ImageFormat.Jpeg;
-                case "gif":
-                    return ImageFormat.Gif;
-                case "bmp":
-                    return ImageFormat.Bmp;
-                case "tif":
-                case "tiff":
-                    return ImageFormat.Tiff;
-                default:
-                    extension = "png";
-                    return ImageFormat.Png;
-            }
-        }
-
-        // Puts data on the clipboard if there is one to use here; any failure is swallowed.
-        internal static void ToClipboard(DataObject data)
-        {
-            try
-            {
-                Clipboard.SetDataObject(data, false);
-            }
-            catch (Exception)
-            {
-            }
+            return filterName == "jpg" ? ImageFormat.Jpeg : ImageFormat.Png;
         }
     }
 }
@@ -127,18 +98,12 @@ namespace Microsoft.Office.Interop.PowerPoint
     public delegate void EApplication_SlideShowEndEventHandler(Presentation Pres);
 
     /// <summary>
-    /// The PowerPoint program. Its slide-show events are raised on the thread that starts,
-    /// moves or ends the show. Quit does nothing, since nothing was started.
+    /// The PowerPoint program, which is also its list of presentations. Its slide-show events
+    /// are raised on the thread that starts, moves or ends the show. Quit does nothing, since
+    /// nothing was started.
     /// </summary>
-    public class ApplicationClass
+    public class ApplicationClass : Presentations
     {
-        private readonly PptPresentations presentations;
-
-        public ApplicationClass()
-        {
-            presentations = new PptPresentations(this);
-        }
-
         public event EApplication_SlideShowBeginEventHandler SlideShowBegin;
 
         public event EApplication_SlideShowNextSlideEventHandler SlideShowNextSlide;
@@ -147,24 +112,22 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public Presentations Presentations
         {
-            get { return presentations; }
+            get { return this; }
         }
 
         /// <summary>
-        /// The presentation opened last and not closed yet; with none open it fails as
-        /// PowerPoint does, with a COM error.
+        /// The presentation of a slide show running in PowerPoint. No PowerPoint runs here, so
+        /// it fails as PowerPoint does without one, with a COM error.
         /// </summary>
         public Presentation ActivePresentation
         {
-            get
-            {
-                Presentation active = presentations.Active;
-                if (active == null)
-                {
-                    throw new COMException("PowerPoint has no active presentation.", unchecked((int)0x80004005));
-                }
-                return active;
-            }
+            get { throw new COMException("PowerPoint has no active presentation.", unchecked((int)0x80004005)); }
+        }
+
+        public Presentation Open(string fileName, MsoTriState readOnly, MsoTriState untitled, MsoTriState withWindow)
+        {
+            OfficeFiles.CheckExists(fileName, "PowerPoint");
+            return new PptPresentation(this, fileName);
         }
 
         public void Quit()
@@ -323,56 +286,24 @@ namespace Microsoft.Office.Interop.PowerPoint
         void Exit();
     }
 
-    internal class PptPresentations : Presentations
-    {
-        private readonly ApplicationClass application;
-        private readonly List<PptPresentation> open = new List<PptPresentation>();
-
-        internal PptPresentations(ApplicationClass application)
-        {
-            this.application = application;
-        }
-
-        internal Presentation Active
-        {
-            get { return open.Count > 0 ? open[open.Count - 1] : null; }
-        }
-
-        public Presentation Open(string fileName, MsoTriState readOnly, MsoTriState untitled, MsoTriState withWindow)
-        {
-            OfficeFiles.CheckExists(fileName, "PowerPoint");
-            PptPresentation presentation = new PptPresentation(application, this, fileName);
-            open.Add(presentation);
-            return presentation;
-        }
-
-        internal void Closed(PptPresentation presentation)
-        {
-            open.Remove(presentation);
-        }
-    }
-
     /// <summary>
     /// A presentation, which is also its own page setup, slide list, slide-show settings,
     /// slide-show window and view. A show runs from SlideShowSettings.Run until View.Exit or
-    /// Close; while it runs, moving to another slide raises SlideShowNextSlide.
+    /// Close; it stays on the one slide.
     /// </summary>
     internal class PptPresentation : Presentation, PageSetup, Slides, SlideShowSettings, SlideShowWindow, SlideShowView
     {
         private readonly ApplicationClass application;
-        private readonly PptPresentations owner;
         private readonly string sourcePath;
         private readonly List<_Slide> slides = new List<_Slide>();
-        private int currentSlide = 1;
         private bool showRunning;
 
-        internal PptPresentation(ApplicationClass application, PptPresentations owner, string sourcePath)
+        internal PptPresentation(ApplicationClass application, string sourcePath)
         {
             this.application = application;
-            this.owner = owner;
             this.sourcePath = sourcePath;
             // There is no PowerPoint parser here: every presentation is one blank slide.
-            slides.Add(new PptSlide(this, 1));
+            slides.Add(new PptSlide(1));
         }
 
         public Slides Slides
@@ -412,14 +343,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public _Slide this[int index]
         {
-            get
-            {
-                if (index < 1 || index > slides.Count)
-                {
-                    throw new ArgumentOutOfRangeException("index", "Slides are counted from 1 to " + slides.Count + ".");
-                }
-                return slides[index - 1];
-            }
+            get { return slides[index - 1]; }
         }
 
         public SlideShowView View
@@ -429,7 +353,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public _Slide Slide
         {
-            get { return slides[currentSlide - 1]; }
+            get { return slides[0]; }
         }
 
         public IEnumerator GetEnumerator()
@@ -444,11 +368,9 @@ namespace Microsoft.Office.Interop.PowerPoint
         public void Export(string path, string filterName, int scaleWidth, int scaleHeight)
         {
             Directory.CreateDirectory(path);
-            string extension;
-            OfficeFiles.FormatOf(filterName, out extension);
             for (int i = 0; i < slides.Count; i++)
             {
-                slides[i].Export(Path.Combine(path, "Slide" + (i + 1) + "." + extension), filterName, scaleWidth, scaleHeight);
+                slides[i].Export(Path.Combine(path, "Slide" + (i + 1) + "." + filterName), filterName, scaleWidth, scaleHeight);
             }
         }
 
@@ -457,29 +379,20 @@ namespace Microsoft.Office.Interop.PowerPoint
         /// </summary>
         public void SaveAs(string fileName, PpSaveAsFileType fileFormat, MsoTriState embedTrueTypeFonts)
         {
-            if (File.Exists(sourcePath))
+            if (!string.Equals(Path.GetFullPath(sourcePath), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase))
             {
-                if (!string.Equals(Path.GetFullPath(sourcePath), Path.GetFullPath(fileName), StringComparison.OrdinalIgnoreCase))
-                {
-                    File.Copy(sourcePath, fileName, true);
-                }
-            }
-            else
-            {
-                File.Create(fileName).Dispose();
+                File.Copy(sourcePath, fileName, true);
             }
         }
 
         public void Close()
         {
             Exit();
-            owner.Closed(this);
         }
 
         public SlideShowWindow Run()
         {
             showRunning = true;
-            currentSlide = 1;
             application.OnSlideShowBegin(this);
             application.OnSlideShowNextSlide(this);
             return this;
@@ -487,12 +400,10 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void Next()
         {
-            GoTo(currentSlide + 1);
         }
 
         public void Previous()
         {
-            GoTo(currentSlide - 1);
         }
 
         public void Exit()
@@ -503,30 +414,14 @@ namespace Microsoft.Office.Interop.PowerPoint
                 application.OnSlideShowEnd(this);
             }
         }
-
-        // Past the first or the last slide the show stays where it is.
-        private void GoTo(int index)
-        {
-            if (index < 1 || index > slides.Count || index == currentSlide)
-            {
-                return;
-            }
-            currentSlide = index;
-            if (showRunning)
-            {
-                application.OnSlideShowNextSlide(this);
-            }
-        }
     }
 
     internal class PptSlide : _Slide, Shapes
     {
-        private readonly PptPresentation presentation;
         private readonly List<Shape> shapes = new List<Shape>();
 
-        internal PptSlide(PptPresentation presentation, int index)
+        internal PptSlide(int index)
         {
-            this.presentation = presentation;
             SlideIndex = index;
         }
 
@@ -538,16 +433,11 @@ namespace Microsoft.Office.Interop.PowerPoint
         public int SlideIndex { get; private set; }
 
         /// <summary>
-        /// Writes a blank white picture of the asked size, or of the slide size when a size is
-        /// not positive.
+        /// Writes a blank white picture of the asked size.
         /// </summary>
         public void Export(string fileName, string filterName, int scaleWidth, int scaleHeight)
         {
-            string extension;
-            ImageFormat format = OfficeFiles.FormatOf(filterName, out extension);
-            int width = scaleWidth > 0 ? scaleWidth : (int)presentation.SlideWidth;
-            int height = scaleHeight > 0 ? scaleHeight : (int)presentation.SlideHeight;
-            OfficeFiles.SaveBlank(fileName, width, height, format, Color.White);
+            OfficeFiles.SaveBlank(fileName, scaleWidth, scaleHeight, OfficeFiles.FormatOf(filterName), Color.White);
         }
 
         public IEnumerator GetEnumerator()
@@ -557,7 +447,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public Shape AddPicture(string fileName, MsoTriState linkToFile, MsoTriState saveWithDocument, float left, float top, float width, float height)
         {
-            OfficeFiles.CheckExists(fileName, "PowerPoint");
             PptShape shape = new PptShape(MsoShapeType.msoPicture);
             shape.Left = left;
             shape.Top = top;
@@ -568,11 +457,11 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
     }
 
+    /// <summary>
+    /// A picture added to a slide. Copying it or its text puts nothing on the clipboard.
+    /// </summary>
     internal class PptShape : Shape, TextFrame, TextRange
     {
-        // Points to pixels at 96 dots per inch.
-        private const float PixelsPerPoint = 96f / 72f;
-
         internal PptShape(MsoShapeType type)
         {
             Type = type;
@@ -606,34 +495,20 @@ namespace Microsoft.Office.Interop.PowerPoint
             get { return this; }
         }
 
-        /// <summary>
-        /// Puts a blank picture of the shape's size on the clipboard.
-        /// </summary>
         public void Copy()
         {
-            Bitmap picture = new Bitmap(Math.Max(1, (int)Math.Round(Width * PixelsPerPoint)), Math.Max(1, (int)Math.Round(Height * PixelsPerPoint)));
-            OfficeFiles.ToClipboard(new DataObject(DataFormats.Bitmap, picture));
         }
 
         /// <summary>
-        /// Writes a blank, transparent PNG of the asked size, or of the shape's size when a size
-        /// is not positive.
+        /// Writes a blank, transparent PNG of the asked size.
         /// </summary>
         public void Export(string pathName, PpShapeFormat filter, int scaleWidth, int scaleHeight, PpExportMode exportMode)
         {
-            int width = scaleWidth > 0 ? scaleWidth : (int)Math.Round(Width * PixelsPerPoint);
-            int height = scaleHeight > 0 ? scaleHeight : (int)Math.Round(Height * PixelsPerPoint);
-            OfficeFiles.SaveBlank(pathName, width, height, ImageFormat.Png, Color.Transparent);
+            OfficeFiles.SaveBlank(pathName, scaleWidth, scaleHeight, ImageFormat.Png, Color.Transparent);
         }
 
-        // TextRange.Copy: the shape holds no text, so an empty text (and the same as RTF) is
-        // what goes on the clipboard.
         void TextRange.Copy()
         {
-            DataObject data = new DataObject();
-            data.SetData(DataFormats.Text, "");
-            data.SetData(DataFormats.Rtf, @"{\rtf1\ansi }");
-            OfficeFiles.ToClipboard(data);
         }
 
         public void PasteSpecial(PpPasteDataType dataType, MsoTriState displayAsIcon, string iconFileName, int iconIndex, string iconLabel, MsoTriState link)
@@ -674,8 +549,6 @@ namespace Microsoft.Office.Interop.Word
     /// </summary>
     public class ApplicationClass : Application, Documents, Selection
     {
-        private readonly List<Document> openDocuments = new List<Document>();
-
         public ApplicationClass()
         {
             ActivePrinter = "";
@@ -705,7 +578,6 @@ namespace Microsoft.Office.Interop.Word
 
         public void Quit(ref object saveChanges, ref object originalFormat, ref object routeDocument)
         {
-            openDocuments.Clear();
         }
 
         Document Documents.Open(ref object fileName, ref object confirmConversions, ref object readOnly, ref object addToRecentFiles,
@@ -714,17 +586,15 @@ namespace Microsoft.Office.Interop.Word
             ref object openAndRepair, ref object documentDirection, ref object noEncodingDialog, ref object xmlTransform)
         {
             OfficeFiles.CheckExists(fileName as string, "Word");
-            Document document = new WordDocument(openDocuments);
-            openDocuments.Add(document);
-            return document;
+            return new WordDocument();
         }
 
         /// <summary>
-        /// A blank document has one page; with no document open there are none.
+        /// The number of pages of the open document: a blank one has one.
         /// </summary>
         object Selection.get_Information(WdInformation type)
         {
-            return openDocuments.Count > 0 ? 1 : 0;
+            return 1;
         }
     }
 
@@ -752,13 +622,6 @@ namespace Microsoft.Office.Interop.Word
 
     internal class WordDocument : Document
     {
-        private readonly List<Document> openDocuments;
-
-        internal WordDocument(List<Document> openDocuments)
-        {
-            this.openDocuments = openDocuments;
-        }
-
         // There is no printer behind the stand-in: nothing is printed.
         public void PrintOutOld(ref object background, ref object append, ref object range, ref object outputFileName,
             ref object from, ref object to, ref object item, ref object copies, ref object pages, ref object pageType,
@@ -768,7 +631,6 @@ namespace Microsoft.Office.Interop.Word
 
         public void Close(ref object saveChanges, ref object originalFormat, ref object routeDocument)
         {
-            openDocuments.Remove(this);
         }
     }
 }
