@@ -136,29 +136,17 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         internal void OnSlideShowBegin(SlideShowWindow window)
         {
-            EApplication_SlideShowBeginEventHandler handler = SlideShowBegin;
-            if (handler != null)
-            {
-                handler(window);
-            }
+            SlideShowBegin?.Invoke(window);
         }
 
         internal void OnSlideShowNextSlide(SlideShowWindow window)
         {
-            EApplication_SlideShowNextSlideEventHandler handler = SlideShowNextSlide;
-            if (handler != null)
-            {
-                handler(window);
-            }
+            SlideShowNextSlide?.Invoke(window);
         }
 
         internal void OnSlideShowEnd(Presentation presentation)
         {
-            EApplication_SlideShowEndEventHandler handler = SlideShowEnd;
-            if (handler != null)
-            {
-                handler(presentation);
-            }
+            SlideShowEnd?.Invoke(presentation);
         }
     }
 
@@ -640,15 +628,22 @@ namespace Microsoft.Office.Interop.Excel
     using Microsoft.Office.Core;
 
     /// <summary>
-    /// The Excel program. Quit does nothing, since nothing was started.
+    /// The Excel program, which is also its list of workbooks. Quit does nothing, since nothing
+    /// was started.
     /// </summary>
-    public class ApplicationClass
+    public class ApplicationClass : Workbooks
     {
-        private readonly Workbooks workbooks = new ExcelWorkbooks();
-
         public Workbooks Workbooks
         {
-            get { return workbooks; }
+            get { return this; }
+        }
+
+        public Workbook Open(string filename, object updateLinks, object readOnly, object format, object password,
+            object writeResPassword, object ignoreReadOnlyRecommended, object origin, object delimiter, object editable,
+            object notify, object converter, object addToMru, object local, object corruptLoad)
+        {
+            OfficeFiles.CheckExists(filename, "Excel");
+            return new ExcelWorkbook();
         }
 
         public void Quit()
@@ -680,17 +675,6 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Worksheet
     {
-    }
-
-    internal class ExcelWorkbooks : Workbooks
-    {
-        public Workbook Open(string filename, object updateLinks, object readOnly, object format, object password,
-            object writeResPassword, object ignoreReadOnlyRecommended, object origin, object delimiter, object editable,
-            object notify, object converter, object addToMru, object local, object corruptLoad)
-        {
-            OfficeFiles.CheckExists(filename, "Excel");
-            return new ExcelWorkbook();
-        }
     }
 
     internal class ExcelWorkbook : Workbook, Sheets
