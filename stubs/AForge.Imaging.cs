@@ -4,6 +4,7 @@
 // a fixed threshold, and Hough transforms for straight lines and for circles of one radius.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
@@ -61,15 +62,11 @@ namespace AForge.Imaging.Filters
 
         public FiltersSequence(IFilter[] filters)
         {
-            this.filters = filters ?? new IFilter[0];
+            this.filters = filters;
         }
 
         public Bitmap Apply(Bitmap image)
         {
-            if (filters.Length == 0)
-            {
-                return (Bitmap)image.Clone();
-            }
             Bitmap current = image;
             foreach (IFilter filter in filters)
             {
@@ -189,16 +186,7 @@ namespace AForge.Imaging
                 }
             }
             // Strongest first; equal ones stay in scan order (by angle, then radius).
-            found.Sort(delegate(HoughLine a, HoughLine b)
-            {
-                int c = b.Intensity.CompareTo(a.Intensity);
-                if (c == 0)
-                {
-                    c = a.Theta.CompareTo(b.Theta);
-                }
-                return c != 0 ? c : a.Radius.CompareTo(b.Radius);
-            });
-            lines = found.ToArray();
+            lines = found.OrderByDescending(l => l.Intensity).ToArray();
         }
 
         /// <summary>
@@ -206,10 +194,7 @@ namespace AForge.Imaging
         /// </summary>
         public HoughLine[] GetMostIntensiveLines(int count)
         {
-            int n = Math.Max(0, Math.Min(count, lines.Length));
-            HoughLine[] result = new HoughLine[n];
-            Array.Copy(lines, result, n);
-            return result;
+            return lines.Take(count).ToArray();
         }
 
         /// <summary>
@@ -217,15 +202,7 @@ namespace AForge.Imaging
         /// </summary>
         public HoughLine[] GetLinesByRelativeIntensity(double minRelativeIntensity)
         {
-            List<HoughLine> result = new List<HoughLine>();
-            foreach (HoughLine line in lines)
-            {
-                if (line.RelativeIntensity >= minRelativeIntensity)
-                {
-                    result.Add(line);
-                }
-            }
-            return result.ToArray();
+            return lines.Where(l => l.RelativeIntensity >= minRelativeIntensity).ToArray();
         }
 
         // A cell is a peak when no cell within PeakRadius steps of angle and radius is larger.
@@ -265,24 +242,15 @@ namespace AForge.Imaging
     }
 
     /// <summary>
-    /// A circle found by HoughCircleTransformation: centre (X, Y) in image pixels, its radius,
-    /// and the number of set pixels that voted for it.
+    /// A circle found by HoughCircleTransformation; of it CShape reads only the number of set
+    /// pixels that voted for it.
     /// </summary>
     public class HoughCircle
     {
-        internal HoughCircle(int x, int y, int radius, int intensity)
+        internal HoughCircle(int intensity)
         {
-            X = x;
-            Y = y;
-            Radius = radius;
             Intensity = intensity;
         }
-
-        public int X { get; private set; }
-
-        public int Y { get; private set; }
-
-        public int Radius { get; private set; }
 
         public int Intensity { get; private set; }
     }
@@ -342,21 +310,12 @@ namespace AForge.Imaging
                     int value = map[y * width + x];
                     if (value >= MinIntensity && IsPeak(map, width, height, x, y, value))
                     {
-                        found.Add(new HoughCircle(x, y, radius, value));
+                        found.Add(new HoughCircle(value));
                     }
                 }
             }
             // Strongest first; equal ones stay in scan order (by row, then column).
-            found.Sort(delegate(HoughCircle a, HoughCircle b)
-            {
-                int c = b.Intensity.CompareTo(a.Intensity);
-                if (c == 0)
-                {
-                    c = a.Y.CompareTo(b.Y);
-                }
-                return c != 0 ? c : a.X.CompareTo(b.X);
-            });
-            circles = found.ToArray();
+            circles = found.OrderByDescending(c => c.Intensity).ToArray();
         }
 
         /// <summary>
@@ -364,10 +323,7 @@ namespace AForge.Imaging
         /// </summary>
         public HoughCircle[] GetMostIntensiveCircles(int count)
         {
-            int n = Math.Max(0, Math.Min(count, circles.Length));
-            HoughCircle[] result = new HoughCircle[n];
-            Array.Copy(circles, result, n);
-            return result;
+            return circles.Take(count).ToArray();
         }
 
         private static bool IsPeak(int[] map, int width, int height, int x, int y, int value)
@@ -429,34 +385,20 @@ namespace AForge.Imaging
     {
         internal static byte[] Read(Bitmap image, out int width, out int height)
         {
-            if (image == null)
-            {
-                throw new ArgumentNullException("image");
-            }
             width = image.Width;
             height = image.Height;
             byte[] gray = new byte[width * height];
             Rectangle all = new Rectangle(0, 0, width, height);
             if (image.PixelFormat == PixelFormat.Format8bppIndexed)
             {
-                // Indexed pixels go through the palette, so a gray palette keeps its values.
-                Color[] entries = image.Palette.Entries;
-                byte[] lookup = new byte[256];
-                for (int i = 0; i < 256; i++)
-                {
-                    lookup[i] = i < entries.Length ? Luminance(entries[i]) : (byte)i;
-                }
+                // An 8 bpp picture here is one that Write made, whose palette is the gray ramp:
+                // its indexes are its gray values.
                 BitmapData data = image.LockBits(all, ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
                 try
                 {
-                    byte[] row = new byte[width];
                     for (int y = 0; y < height; y++)
                     {
-                        Marshal.Copy(new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride), row, 0, width);
-                        for (int x = 0; x < width; x++)
-                        {
-                            gray[y * width + x] = lookup[row[x]];
-                        }
+                        Marshal.Copy(new IntPtr(data.Scan0.ToInt64() + (long)y * data.Stride), gray, y * width, width);
                     }
                 }
                 finally
@@ -513,11 +455,6 @@ namespace AForge.Imaging
                 result.UnlockBits(data);
             }
             return result;
-        }
-
-        private static byte Luminance(Color c)
-        {
-            return (byte)(0.2125 * c.R + 0.7154 * c.G + 0.0721 * c.B);
         }
     }
 }
