@@ -77,32 +77,19 @@ namespace AxSHDocVw
         /// </summary>
         public void Navigate(string URL)
         {
-            if (IsDisposed)
-            {
-                return;
-            }
             if (IsHandleCreated)
             {
-                try
-                {
-                    BeginInvoke(new MethodInvoker(RaiseDocumentComplete));
-                    return;
-                }
-                catch (InvalidOperationException)
-                {
-                    // The window went away meanwhile: raise it here instead.
-                }
+                BeginInvoke(new MethodInvoker(RaiseDocumentComplete));
             }
-            RaiseDocumentComplete();
+            else
+            {
+                RaiseDocumentComplete();
+            }
         }
 
         private void RaiseDocumentComplete()
         {
-            DWebBrowserEvents2_DocumentCompleteEventHandler handler = DocumentComplete;
-            if (handler != null)
-            {
-                handler(this, new DWebBrowserEvents2_DocumentCompleteEvent());
-            }
+            DocumentComplete?.Invoke(this, new DWebBrowserEvents2_DocumentCompleteEvent());
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Windows Media Player ActiveX wrapper (namespaces AxWMPLib and WMPLib). It is
 // not the real library and plays nothing: Mono has no ActiveX and there is no media player here,
 // so AxWindowsMediaPlayer is a plain Control with a black face. It keeps its URL and the play
-// state that play, pause and stop ask for. It holds only what frmMediaVideoSurface uses.
+// state that play and pause ask for. It holds only what frmMediaVideoSurface uses.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -32,11 +32,6 @@ namespace WMPLib
         public void pause()
         {
             State = WMPPlayState.wmppsPaused;
-        }
-
-        public void stop()
-        {
-            State = WMPPlayState.wmppsStopped;
         }
     }
 

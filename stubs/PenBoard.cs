@@ -46,18 +46,14 @@ namespace IXDEVIO.WIB
         }
 
         /// <summary>
-        /// Takes the newest screen position (x, y) of a pen's point; a point not yet known is
-        /// added to MyCursor.
+        /// Takes the newest screen position (x, y) of a pen's point, which draws nothing here; a
+        /// point not yet known is added to MyCursor.
         /// </summary>
         public void UpdateCursor(PointStatus point, int x, int y)
         {
-            if (point != null && !cursors.Contains(point))
+            if (!cursors.Contains(point))
             {
                 cursors.Add(point);
-            }
-            if (Visible)
-            {
-                Invalidate();
             }
         }
     }

@@ -2,7 +2,6 @@
 // a small drop-down made of Windows Forms' own ToolStripDropDown and ToolStripControlHost that
 // shows one control as its whole content. It holds only what uiNXTutor and the draw surface's
 // menu use (besides what ToolStripDropDown already has, such as Show and Close).
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -18,10 +17,6 @@ namespace PopupControl
         /// </summary>
         public Popup(Control content)
         {
-            if (content == null)
-            {
-                throw new ArgumentNullException("content");
-            }
             m_Content = content;
             AutoSize = false;
             Padding = Padding.Empty;
