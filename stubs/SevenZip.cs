@@ -52,19 +52,11 @@ namespace SevenZip
 
         /// <summary>
         /// Writes one zip archive to archiveStream holding every file of fileDictionary, whose
-        /// keys are the entry names in the archive and whose values are the files on disk. An
-        /// empty entry name stands for the file's own name. The stream is left open.
+        /// keys are the entry names in the archive and whose values are the files on disk. The
+        /// stream is left open.
         /// </summary>
         public void CompressFileDictionary(Dictionary<string, string> fileDictionary, Stream archiveStream)
         {
-            if (fileDictionary == null)
-            {
-                throw new ArgumentNullException("fileDictionary");
-            }
-            if (archiveStream == null)
-            {
-                throw new ArgumentNullException("archiveStream");
-            }
             long total = 0;
             foreach (string path in fileDictionary.Values)
             {
@@ -78,14 +70,9 @@ namespace SevenZip
                 zip.IsStreamOwner = false;
                 foreach (KeyValuePair<string, string> pair in fileDictionary)
                 {
-                    string name = string.IsNullOrEmpty(pair.Key) ? Path.GetFileName(pair.Value) : pair.Key;
-                    EventHandler<FileNameEventArgs> started = FileCompressionStarted;
-                    if (started != null)
-                    {
-                        started(this, new FileNameEventArgs(pair.Value));
-                    }
+                    FileCompressionStarted?.Invoke(this, new FileNameEventArgs(pair.Value));
                     FileInfo info = new FileInfo(pair.Value);
-                    ZipEntry entry = new ZipEntry(ZipEntry.CleanName(name));
+                    ZipEntry entry = new ZipEntry(pair.Key);
                     entry.DateTime = info.LastWriteTime;
                     entry.Size = info.Length;
                     zip.PutNextEntry(entry);
@@ -109,92 +96,47 @@ namespace SevenZip
         private int ReportProgress(long done, long total, int lastPercent)
         {
             int percent = total > 0 ? (int)(done * 100 / total) : 100;
-            EventHandler<ProgressEventArgs> compressing = Compressing;
-            if (percent != lastPercent && compressing != null)
+            if (percent != lastPercent)
             {
-                compressing(this, new ProgressEventArgs((byte)percent));
+                Compressing?.Invoke(this, new ProgressEventArgs((byte)percent));
             }
             return percent;
         }
     }
 
     /// <summary>
-    /// Reads back a zip archive written by SevenZipCompressor.
+    /// Reads back a zip archive written by SevenZipCompressor. The program itself extracts
+    /// nothing (the player's loader does); only the tests read a package back.
     /// </summary>
     public class SevenZipExtractor
     {
         private readonly Stream archiveStream;
-        private readonly string archivePath;
 
         /// <summary>
         /// Reads the archive from the stream's current position; the stream is left open.
         /// </summary>
         public SevenZipExtractor(Stream archiveStream)
         {
-            if (archiveStream == null)
-            {
-                throw new ArgumentNullException("archiveStream");
-            }
             this.archiveStream = archiveStream;
         }
 
-        public SevenZipExtractor(string archiveFullName)
-        {
-            if (!File.Exists(archiveFullName))
-            {
-                throw new FileNotFoundException("The archive does not exist.", archiveFullName);
-            }
-            archivePath = archiveFullName;
-        }
-
         /// <summary>
-        /// Writes every entry of the archive below directory, creating folders as needed and
-        /// overwriting files. An entry whose name would leave directory is refused.
+        /// Writes every file of the archive below directory, creating folders as needed.
         /// </summary>
         public void ExtractArchive(string directory)
         {
-            string root = Path.GetFullPath(directory);
-            Directory.CreateDirectory(root);
-            string rootWithSeparator = root.EndsWith(Path.DirectorySeparatorChar.ToString()) ? root : root + Path.DirectorySeparatorChar;
-            Stream source = archiveStream ?? File.OpenRead(archivePath);
-            try
+            using (ZipInputStream zip = new ZipInputStream(archiveStream))
             {
-                using (ZipInputStream zip = new ZipInputStream(source))
+                zip.IsStreamOwner = false;
+                ZipEntry entry;
+                while ((entry = zip.GetNextEntry()) != null)
                 {
-                    zip.IsStreamOwner = false;
-                    ZipEntry entry;
-                    byte[] buffer = new byte[81920];
-                    while ((entry = zip.GetNextEntry()) != null)
+                    string target = Path.Combine(directory, entry.Name);
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    using (FileStream output = File.Create(target))
                     {
-                        string relative = entry.Name.Replace('/', Path.DirectorySeparatorChar);
-                        string target = Path.GetFullPath(Path.Combine(root, relative));
-                        if (!target.StartsWith(rootWithSeparator, StringComparison.Ordinal) && target != root)
-                        {
-                            throw new IOException("The archive entry " + entry.Name + " lies outside the target folder.");
-                        }
-                        if (entry.IsDirectory)
-                        {
-                            Directory.CreateDirectory(target);
-                            continue;
-                        }
-                        Directory.CreateDirectory(Path.GetDirectoryName(target));
-                        using (FileStream output = File.Create(target))
-                        {
-                            int read;
-                            while ((read = zip.Read(buffer, 0, buffer.Length)) > 0)
-                            {
-                                output.Write(buffer, 0, read);
-                            }
-                        }
-                        File.SetLastWriteTime(target, entry.DateTime);
+                        zip.CopyTo(output);
                     }
-                }
-            }
-            finally
-            {
-                if (archiveStream == null)
-                {
-                    source.Dispose();
                 }
             }
         }
