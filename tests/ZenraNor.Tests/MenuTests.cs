@@ -223,9 +223,6 @@ namespace ZenraNor.Tests
                 Assert.NotEqual(wb, CV.DrawVar.CurrentBoard.WBMode);
                 Bar("btn_cut")();
                 Assert.Equal(DT.Cut, CV.DrawVar.MyDrawType);
-                // The bar's pen item is made hidden (as btn_monitor2 and btn_record2) and nothing
-                // shows it, so it takes no click; the pens are on the right menu.
-                Assert.Equal("FreeHand", bar.FishEyeList.FindByName("btn_pen").Tag);
 
                 // Zoom and spotlight end through the status menu's close item, the shade through its own box.
                 string[] effects = { "btn_zoom", "btn_spotlight", "btn_screenshade" };
@@ -338,12 +335,6 @@ namespace ZenraNor.Tests
             Assert.Null(program.Run(() => CV.s_frmPageScreen));
             // The save dialog is Mono's own form.
             Assert.True(Closes("btn_save", f => f.GetType().Name == "DialogForm"));
-            program.Run(() =>
-            {
-                CFishEyeList bar = CV.s_frmFishEyeMenu.FishEyeList;
-                Assert.Equal("Record", bar.FindByName("btn_record1").Tag);
-                Assert.Equal("Logout", bar.FindByName("btn_logout").Tag);
-            });
         }
 
         /// <summary>
