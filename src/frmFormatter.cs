@@ -41,7 +41,6 @@ namespace ZenraNor
         private Row m_OpenRow;
         private IObject m_Object;
         private RichTextBox m_RichTextBox;
-        private CPen m_SparePen;
         private uiQuickItem m_PenColorHead;
 
         /// <summary>
@@ -125,14 +124,6 @@ namespace ZenraNor
         public DashStyle ShapeDashStyle { get; set; }
         public LineCap ShapeLineCapStart { get; set; }
         public LineCap ShapeLineCapEnd { get; set; }
-
-        /// <summary>
-        /// The pen the Pen rows edit: the current pen, or a spare one while there is none.
-        /// </summary>
-        private CPen Pen
-        {
-            get { return CV.DrawVar.CurrentPen ?? (m_SparePen ?? (m_SparePen = new CPen())); }
-        }
 
         protected override void SetVisibleCore(bool value)
         {
@@ -253,7 +244,7 @@ namespace ZenraNor
                 case FormatterType.Pen:
                     if (m_Object == null)
                     {
-                        CPen pen = Pen;
+                        CPen pen = CV.DrawVar.CurrentPen;
                         AddRow(new uiQuickItem(uiQuickItem.QuickItemType.PenStyle, pen.PenStyle, pen.PenStyle.ToString()), Choices(Styles, s => new uiQuickItem(uiQuickItem.QuickItemType.PenStyle, s, s.ToString()), s => s == pen.PenStyle),
                             item => pen.PenStyle = item.MyPenStyle);
                     }
@@ -487,7 +478,7 @@ namespace ZenraNor
             }
             if (FormatterStyle == FormatterType.Pen)
             {
-                CPen pen = Pen;
+                CPen pen = CV.DrawVar.CurrentPen;
                 return new Look { Border = pen.PenColor, Bold = pen.PenBold, Alpha = 1f, Dash = pen.DashStylePattern, Start = pen.StartCapPattern, End = pen.EndCapPattern };
             }
             return new Look { Border = ShapeBorderColor, Fill = ShapeFillColor, Bold = ShapeBold, Alpha = ShapeAlpha, Dash = ShapeDashStyle, Start = ShapeLineCapStart, End = ShapeLineCapEnd };
@@ -539,7 +530,7 @@ namespace ZenraNor
             }
             else if (FormatterStyle == FormatterType.Pen)
             {
-                CPen pen = Pen;
+                CPen pen = CV.DrawVar.CurrentPen;
                 pen.PenColor = now.Border;
                 pen.PenBold = now.Bold;
                 pen.DashStylePattern = now.Dash;
