@@ -47,7 +47,7 @@ namespace ZenraNor
             {
                 FishPenList.Add(new CFishEyeItem(Utilities.MergeColorImage(color), "btn_color_" + color.Name, Utilities.ColorMapping(color), "FreeHandColor", color, true));
             }
-            int eraser = CV.DrawVar.CurrentEraser == null ? 2 : CV.DrawVar.CurrentEraser.EraserBold;
+            int eraser = CV.DrawVar.CurrentEraser.EraserBold;
             for (int i = 1; i <= 3; i++)
             {
                 AddItem(FishPenList, "btn_Eraser" + i, "frmFishEyeSubMenu.btn_Eraser" + i, "Eraser", null).Visible = i == eraser;

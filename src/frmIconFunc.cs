@@ -70,12 +70,10 @@ namespace ZenraNor
                 return;
             }
             Form target = side ?? (Form)bar;
-            foreach (CFishEyeList list in new[] { bar.FuncList, CV.s_frmFishEyeRightMenu.FishPenList, CV.s_frmFishEyeRightMenu.FishShapeList, CV.s_frmFishEyeLeftMenu == null ? null : CV.s_frmFishEyeLeftMenu.FishEyeList })
+            // The lists whose saved layout may have left the item out (see LoadIconFunc).
+            foreach (CFishEyeList list in new[] { bar.FuncList, CV.s_frmFishEyeRightMenu.FishPenList, CV.s_frmFishEyeRightMenu.FishShapeList })
             {
-                if (list != null)
-                {
-                    list.NoUseItemList.Remove(fItem);
-                }
+                list.NoUseItemList.Remove(fItem);
             }
             fItem.Refresh();
             (side == null ? bar.FishEyeList : side.FishEyeList).InsertAt(new Point(p.X - target.Left, p.Y - target.Top), fItem);
