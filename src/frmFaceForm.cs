@@ -29,10 +29,7 @@ namespace ZenraNor
             set
             {
                 m_Face = value;
-                if (value != null)
-                {
-                    Size = value.Size;
-                }
+                Size = value.Size;
             }
         }
 
