@@ -103,16 +103,30 @@ namespace ZenraNor
         /// </summary>
         private void CloseEffect()
         {
-            bool shade = CV.DrawVar.CurrentBoard.EffectMode == DrawVariable.DrawingType.ScreenShade;
-            CV.s_frmEffectSurface.FreeEffect();
-            if (shade)
+            CBoard board = CV.DrawVar.CurrentBoard;
+            DrawVariable.DrawingType effect = board.EffectMode;
+            if (effect == DrawVariable.DrawingType.ZoomIn)
             {
-                CV.s_frmScreenShade.InvalidateEx();
+                CV.s_frmBackgroundSurface.FreeEffect();
+            }
+            else
+            {
+                board.EffectMode = DrawVariable.DrawingType.None;
+                if (effect == DrawVariable.DrawingType.Spotlight)
+                {
+                    CV.s_frmEffectSurface.FreeEffect();
+                }
+                else
+                {
+                    CV.s_frmScreenShade.InvalidateEx();
+                }
             }
             if (CV.DrawVar.MyDrawType == DrawVariable.DrawingType.ZoomMove || CV.DrawVar.MyDrawType == DrawVariable.DrawingType.SpotlightMove)
             {
                 CV.s_frmFishEyeMenu.ButtonBaseClick("Selection");
             }
+            CV.s_frmDrawSurface.InvalidateEx();
+            InvalidateEx(true);
         }
 
         protected override void ItemClick(CFishEyeItem item)
