@@ -392,6 +392,9 @@ namespace ZenraNor
                         // The stroke is buffered and cleared only on success. If an exception is
                         // caught, _Stroke stays set on the pen.
                         TouchManager.TouchPenList[TouchPenID]._Stroke = null; 
+                        // Without layered windows the live ink is not seen, so the stroke goes on the board now.
+                        if (!PerPixelAlphaForm.Layered)
+                            ObneVexCore.TouchFreeHandCore(TouchManager.TouchPenList[TouchPenID]);
                     }
                     catch (Exception ex) 
                     {

@@ -569,6 +569,9 @@ namespace ZenraNor
                             CV.DrawVar.CurrentBoard.Stroke.drawQuickEndPoint(CV.s_frmSelectionSurface.bz_drawingSurface, CV.DrawVar.CurrentBoard.Stroke.Count - 1);
                             CV.DrawVar.CurrentBoard.ShapeList.StrokeBuffer.Add(CV.DrawVar.CurrentBoard.Stroke);                            
                             CV.DrawVar.CurrentBoard.Stroke = null;                            
+                            // Without layered windows the live ink is not seen, so the stroke goes on the board now.
+                            if (!PerPixelAlphaForm.Layered)
+                                ObneVexCore.FreeHandCore();
                         }
                         #endregion
                         #region UsePattern
@@ -864,6 +867,7 @@ namespace ZenraNor
                     {
                         Rectangle newRectangle = CV.s_frmSelectionSurface.FocusRectangle;
                         CV.s_frmSelectionSurface.FocusRectangle = Rectangle.Empty;
+                        CV.s_frmSelectionSurface.InvalidateEx();
                         // The selection surface is made transparent before the capture so its
                         // outline is not copied into the cutout. Its opacity is restored at the
                         // end of this branch.

@@ -35,13 +35,10 @@ namespace ZenraNor.Tests
             program.Run(() => CV.s_frmFishEyeMenu.ButtonBaseClick(button));
         }
 
-        /// <summary>
-        /// A pen stroke, left in the page's stroke buffer as the pen leaves it.
-        /// </summary>
+        /// <summary>A pen stroke.</summary>
         private void Stroke(int y)
         {
             program.Drag(new Point(200, y), new Point(250, y), new Point(300, y), new Point(350, y), new Point(400, y));
-            program.Run(() => Assert.NotEmpty(CV.DrawVar.CurrentBoard.ShapeList.StrokeBuffer));
         }
 
         private CBoard Current
@@ -196,7 +193,6 @@ namespace ZenraNor.Tests
         {
             Stroke(200);
             Click("Selection");
-            program.Run(() => ObneVexCore.FreeHandCore());
             Rectangle bound = Current.ShapeList[0].Bound;
             Point item = program.Run(() =>
             {

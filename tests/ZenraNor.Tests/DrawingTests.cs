@@ -76,7 +76,9 @@ namespace ZenraNor.Tests
                     Click("btn_color_Green");
                 program.Drag(new Point(100, 60 * i), new Point(200, 60 * i + 20), new Point(300, 60 * i));
             }
-            // Undo first puts the buffered strokes on the board, then takes the last one off.
+            // The strokes are seen as soon as the pen lifts, the second one red.
+            using (Bitmap shot = program.Look())
+                Assert.Contains(Enumerable.Range(120, 20), y => shot.GetPixel(150, y).R > 200 && shot.GetPixel(150, y).G < 80);
             Click("Undo");
             Assert.Equal(2, Get(() => Shapes.Count));
             Assert.False(Shows(200, 200));

@@ -154,7 +154,6 @@ namespace ZenraNor.Tests
             program.Run(() =>
             {
                 frmFishEyeRightMenu menu = CV.s_frmFishEyeRightMenu;
-                ObneVexCore.FreeHandCore();
                 Assert.Equal(1, Shapes);
                 Right("btn_clearall");
                 Assert.Equal(0, Shapes);
@@ -251,7 +250,6 @@ namespace ZenraNor.Tests
             program.Drag(new Point(300, 300), new Point(360, 340), new Point(420, 380));
             program.Run(() =>
             {
-                ObneVexCore.FreeHandCore();
                 Assert.Equal(1, Shapes);
                 Bar("btn_undo")();
                 Assert.Equal(0, Shapes);

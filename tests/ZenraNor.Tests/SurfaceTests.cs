@@ -97,7 +97,6 @@ namespace ZenraNor.Tests
         {
             Command("FreeHand2");
             program.Drag(new Point(300, 300), new Point(400, 300), new Point(500, 300));
-            program.Run(() => ObneVexCore.FreeHandCore());
         }
 
         [Fact]
@@ -471,6 +470,31 @@ namespace ZenraNor.Tests
                 Assert.True(board.ShapeList[0].Selected);
             });
             Assert.Equal(0, Count(program.Look(), new Rectangle(248, 210, 5, 130), green));
+        }
+
+        [Fact]
+        public void ACutTakesTheDraggedAreaAsAPictureAndLeavesNoBand()
+        {
+            CBoard board = Board;
+            RedLine();
+            Command("Cut");
+            frmMouseSurface m = program.Run(() => CV.s_frmMouseSurface);
+            program.Run(() =>
+            {
+                m.frmMouseSurface_MouseDown(m, new MouseEventArgs(MouseButtons.Left, 1, 350, 250, 0));
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 450, 350, 0));
+            });
+            // The band's left edge, just outside the picture to be.
+            Rectangle edge = new Rectangle(346, 255, 4, 90);
+            Func<Color, bool> green = c => c.G > 150 && c.R < 80 && c.B < 80;
+            Assert.True(Count(program.Look(), edge, green) > 20);
+            program.Run(() =>
+            {
+                m.frmMouseSurface_MouseUp(m, new MouseEventArgs(MouseButtons.Left, 1, 450, 350, 0));
+                Assert.Equal(new Rectangle(350, 250, 100, 100), board.ShapeList.OfType<CImage>().Single().Bound);
+                Assert.Equal(DrawVariable.DrawingType.Selection, CV.DrawVar.MyDrawType);
+            });
+            Assert.Equal(0, Count(program.Look(), edge, green));
         }
 
         /// <summary>
