@@ -38,6 +38,7 @@ namespace ZenraNor
             m_RichTextBox.WordWrap = false;
             m_RichTextBox.Name = "richTextBox1";
             m_RichTextBox.TextChanged += delegate { FitText(); };
+            m_RichTextBox.MouseDown += delegate { m_RichTextBox.Focus(); };
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;
             ShowInTaskbar = false;
@@ -69,6 +70,8 @@ namespace ZenraNor
                 if (value != null)
                 {
                     value.HandleCreated += delegate { XShape.SetBounding(value, new Rectangle[0]); };
+                    // Shown after the box, it takes the keyboard: the box takes it back.
+                    value.Shown += delegate { BeginInvoke((MethodInvoker)delegate { m_RichTextBox.Focus(); }); };
                 }
             }
         }

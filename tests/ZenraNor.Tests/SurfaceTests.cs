@@ -387,11 +387,18 @@ namespace ZenraNor.Tests
             CBoard board = Board;
             Command("TextBox");
             program.Drag(new Point(200, 150));
+            program.Settle();
             program.Run(() =>
             {
                 Assert.True(CV.s_frmTextSurface.Visible);
                 Assert.Equal(new Point(200, 150), CV.s_frmTextSurface.Location);
                 RichTextBox box = CV.s_frmTextSurface.RichTextBox;
+                // The keys go to the box, not to the hidden renderer shown after it; so after a
+                // click into the box.
+                Assert.True(box.Focused);
+                CV.s_frmTextSurface.RtfGenerator.richTextBox1.Focus();
+                Mouse(box, "OnMouseDown", new Point(5, 5));
+                Assert.True(box.Focused);
                 box.SelectedText = "Hello";
                 box.SelectAll();
                 // The red of the formatter's colour row.
@@ -425,10 +432,12 @@ namespace ZenraNor.Tests
             CTextBox text = program.Run(() => board.ShapeList.OfType<CTextBox>().Single());
             int width = text.Bound.Width;
             program.Run(() => Mouse(CV.s_frmMouseSurface, "OnMouseDoubleClick", new Point(215, 165), 2));
+            program.Settle();
             program.Run(() =>
             {
                 RichTextBox box = CV.s_frmTextSurface.RichTextBox;
                 Assert.True(CV.s_frmTextSurface.Visible);
+                Assert.True(box.Focused);
                 Assert.Equal(new Point(200, 150), CV.s_frmTextSurface.Location);
                 Assert.Equal("Hello", box.Text);
                 box.Select(box.TextLength, 0);
