@@ -71,7 +71,7 @@ namespace ZenraNor
                 {
                     value.HandleCreated += delegate { XShape.SetBounding(value, new Rectangle[0]); };
                     // Shown after the box, it takes the keyboard: the box takes it back.
-                    value.Shown += delegate { BeginInvoke((MethodInvoker)delegate { m_RichTextBox.Focus(); }); };
+                    value.Shown += delegate { value.BeginInvoke((MethodInvoker)delegate { m_RichTextBox.Focus(); }); };
                 }
             }
         }

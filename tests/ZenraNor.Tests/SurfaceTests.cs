@@ -139,8 +139,13 @@ namespace ZenraNor.Tests
                 Assert.False(CV.s_frmDrawSurface.Visible);
                 Assert.True(CV.s_frmMinimum.Visible);
             });
-            Assert.Equal(Color.Black.ToArgb(), program.Look().GetPixel(400, 300).ToArgb());
-            program.Run(() => Click(CV.s_frmMinimum, new Point(20, 20)));
+            // That button is seen, and a click on it with the pointer brings the board back.
+            Point button = program.Run(() => CV.s_frmMinimum.PointToScreen(new Point(20, 20)));
+            shot = program.Look();
+            Assert.Equal(Color.Black.ToArgb(), shot.GetPixel(400, 300).ToArgb());
+            Assert.NotEqual(Color.Black.ToArgb(), shot.GetPixel(button.X, button.Y).ToArgb());
+            System.Diagnostics.Process.Start("xdotool", "mousemove " + button.X + " " + button.Y + " click 1 mousemove 640 512").WaitForExit();
+            program.Settle();
             program.Run(() =>
             {
                 Assert.True(CV.DrawVar.CaptureMode);
