@@ -2,7 +2,8 @@
 // not the real library and plays nothing: Mono has no ActiveX and there is no Flash player, so
 // AxShockwaveFlash is a plain Control with a blank face in the movie's background colour. It
 // keeps the movie's name and takes variables without effect. The only FSCommand it raises is the
-// camera list of the camera-list movie, which is empty: this machine has no camera. It holds
+// camera list of the camera-list movie, which names one camera, "Stand-in camera (no device)": a
+// camera is a device and is not rebuilt, so the webcam movie shows the blank face. It holds
 // only what frmWebcam and frmWebcamDialog use.
 using System;
 using System.ComponentModel;
@@ -44,9 +45,8 @@ namespace AxShockwaveFlashObjects
 
         /// <summary>
         /// Path or address of the movie. The camera-list movie (WebcamList.swf) reports the names
-        /// of the machine's cameras, one a line, through FSCommand; here there are none, so at the
-        /// first idle moment after it is loaded it reports an empty list. Other movies are only
-        /// kept.
+        /// of the machine's cameras, one a line, through FSCommand; here, at the first idle moment
+        /// after it is loaded, it reports the stand-in camera alone. Other movies are only kept.
         /// </summary>
         public string Movie
         {
@@ -69,7 +69,7 @@ namespace AxShockwaveFlashObjects
             {
                 _IShockwaveFlashEvents_FSCommandEvent report = new _IShockwaveFlashEvents_FSCommandEvent();
                 report.command = "camlist";
-                report.args = "";
+                report.args = "Stand-in camera (no device)";
                 handler(this, report);
             }
         }

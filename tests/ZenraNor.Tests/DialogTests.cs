@@ -269,20 +269,37 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void WebcamDialogListsNoDeviceAndSaysSo()
+        public void WebcamDialogSavesTheListedCameraAndOkOpensItsViewFullScreenUntilTheItemClosesIt()
         {
             string[] listed = null;
-            bool ok = true;
+            string mode = CV.WebcamVar.ShowMode;
             program.RunAnswering<frmWebcamDialog>(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Webcam"), dialog =>
             {
                 Application.DoEvents();
-                ComboBox devices = Field<ComboBox>(dialog, "comboBox1");
-                listed = devices.Items.Cast<object>().Select(o => o.ToString()).ToArray();
-                ok = Field<Button>(dialog, "btn_ok").Enabled;
+                listed = Field<ComboBox>(dialog, "comboBox1").Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                Field<RadioButton>(dialog, "rdo_vr").Checked = true;
+                Field<Button>(dialog, "btn_ok").PerformClick();
+                // Left open only when OK could not be pressed.
                 dialog.Close();
             });
-            Assert.Equal(new[] { "No Capture Device." }, listed);
-            Assert.False(ok);
+            Assert.Equal(new[] { "Stand-in camera (no device)" }, listed);
+            program.Run(() =>
+            {
+                frmWebcam view = CV.s_frmWebcam;
+                Assert.True(view.Visible);
+                Assert.Equal(new Rectangle(Point.Empty, Utilities.ScreenArea.Size), view.Bounds);
+                Assert.False(CV.DrawVar.CurrentBoard.WBMode);
+                CINI saved = new CINI(CV.RuntimeVar.RuntimeSetting.IniFile);
+                Assert.Equal("Stand-in camera (no device)", saved.ReadValue("Webcam", "CaptureDevice"));
+                Assert.Equal("0", saved.ReadValue("Webcam", "CaptureDeviceIndex"));
+                Assert.Equal("VR", saved.ReadValue("Webcam", "ShowMode"));
+                // The item again closes the view and turns whiteboard mode back on.
+                CV.s_frmFishEyeMenu.ButtonBaseClick("Webcam");
+                Assert.Null(CV.s_frmWebcam);
+                Assert.True(view.IsDisposed);
+                Assert.True(CV.DrawVar.CurrentBoard.WBMode);
+                CV.WebcamVar.ShowMode = mode;
+            });
         }
     }
 }

@@ -20,7 +20,8 @@ namespace ZenraNor.Tests
     /// Starts the program once, behind the licence check, the way Program.Main does after it:
     /// OpenEnv, then frmPenService on its own UI thread, which builds the menus and surfaces.
     /// The first commit's data folders are Windows paths (C:\...), so they are pointed at a
-    /// temporary folder first. Tests run their steps on the UI thread through Run.
+    /// temporary folder first, and so is the settings file. Tests run their steps on the UI
+    /// thread through Run.
     /// </summary>
     public class ProgramFixture : IDisposable
     {
@@ -45,6 +46,11 @@ namespace ZenraNor.Tests
             CV.RuntimeVar.ObneVexData = Path.Combine(Folder, "data");
             CV.RuntimeVar.ObneVexTemp = Path.Combine(Folder, "temp") + Path.DirectorySeparatorChar;
             CV.RuntimeVar.SystemTempPath = Path.Combine(Folder, "systemtemp");
+            // The settings file ships beside the program, where Application.StartupPath (here the
+            // test runner's folder) does not lead; the program gets a copy of it in the folder.
+            string settings = Path.Combine(Folder, "Runtime.ini");
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(CV).Assembly.Location), "Runtime.ini"), settings);
+            CV.RuntimeVar.RuntimeSetting = new CINI(settings);
             ManualResetEvent started = new ManualResetEvent(false);
             m_UiThread = new Thread(() =>
             {
