@@ -975,6 +975,7 @@ namespace ZenraNor
                 if (CV.ProjectVar.IsSlideShow)
                 {
                     pptPres = pptApp.ActivePresentation;
+                    PageCount = pptPres.Slides.Count;
                     PPT_Load();
                     PPT_Navigation();
                 }

@@ -5,8 +5,9 @@
 // CPPShape, frmImportPPT and frmDrawSurfaceBase call. Opening a file that exists gives a
 // blank document (one 720 x 540 point slide, one page, one worksheet); exports write blank
 // pictures, SaveAs copies the source file, clipboard copies and pastes do nothing, and a slide
-// show raises its begin and first-slide events when it is run and its end event when it is
-// exited.
+// show raises its begin and first-slide events when it is run, its next-slide event when it
+// moves and its end event when it is exited. In slide-show mode, when PowerPoint's running show
+// started the program, that show is a blank presentation like these, its show already begun.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -110,24 +111,39 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public event EApplication_SlideShowEndEventHandler SlideShowEnd;
 
+        private PptPresentation runningShow;
+
         public Presentations Presentations
         {
             get { return this; }
         }
 
         /// <summary>
-        /// The presentation of a slide show running in PowerPoint. No PowerPoint runs here, so
-        /// it fails as PowerPoint does without one, with a COM error.
+        /// The presentation of the slide show running in PowerPoint. In slide-show mode
+        /// PowerPoint's running show started the program, so that show is here: a blank
+        /// presentation whose show has begun. Otherwise no PowerPoint runs here, and it fails as
+        /// PowerPoint does without one, with a COM error.
         /// </summary>
         public Presentation ActivePresentation
         {
-            get { throw new COMException("PowerPoint has no active presentation.", unchecked((int)0x80004005)); }
+            get
+            {
+                if (!ZenraNor.CV.ProjectVar.IsSlideShow)
+                {
+                    throw new COMException("PowerPoint has no active presentation.", unchecked((int)0x80004005));
+                }
+                if (runningShow == null)
+                {
+                    runningShow = new PptPresentation(this, null, true);
+                }
+                return runningShow;
+            }
         }
 
         public Presentation Open(string fileName, MsoTriState readOnly, MsoTriState untitled, MsoTriState withWindow)
         {
             OfficeFiles.CheckExists(fileName, "PowerPoint");
-            return new PptPresentation(this, fileName);
+            return new PptPresentation(this, fileName, false);
         }
 
         public void Quit()
@@ -277,7 +293,8 @@ namespace Microsoft.Office.Interop.PowerPoint
     /// <summary>
     /// A presentation, which is also its own page setup, slide list, slide-show settings,
     /// slide-show window and view. A show runs from SlideShowSettings.Run until View.Exit or
-    /// Close; it stays on the one slide.
+    /// Close. It has only the one slide, so Next and Previous show that slide again, raising
+    /// SlideShowNextSlide as a move to a slide does.
     /// </summary>
     internal class PptPresentation : Presentation, PageSetup, Slides, SlideShowSettings, SlideShowWindow, SlideShowView
     {
@@ -286,10 +303,11 @@ namespace Microsoft.Office.Interop.PowerPoint
         private readonly List<_Slide> slides = new List<_Slide>();
         private bool showRunning;
 
-        internal PptPresentation(ApplicationClass application, string sourcePath)
+        internal PptPresentation(ApplicationClass application, string sourcePath, bool showRunning)
         {
             this.application = application;
             this.sourcePath = sourcePath;
+            this.showRunning = showRunning;
             // There is no PowerPoint parser here: every presentation is one blank slide.
             slides.Add(new PptSlide(1));
         }
@@ -388,10 +406,12 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void Next()
         {
+            application.OnSlideShowNextSlide(this);
         }
 
         public void Previous()
         {
+            application.OnSlideShowNextSlide(this);
         }
 
         public void Exit()

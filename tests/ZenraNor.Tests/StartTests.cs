@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 using ZenraNor;
 
@@ -26,6 +27,45 @@ namespace ZenraNor.Tests
             });
             Assert.Equal(1, program.PagesAtStart);
             Assert.Equal(DrawVariable.DrawingType.FreeHand, program.ToolAtStart);
+        }
+
+        /// <summary>
+        /// Started by PowerPoint's running slide show (Main's SlideShow argument), the start puts
+        /// the show's document on the first page and joins the show: its slide's note board shows
+        /// with the document's control bar, and a slide change brings that board back. The show is
+        /// ended with slide-show mode off again, which returns to the page instead of logging out.
+        /// </summary>
+        [Fact]
+        public void SlideShowStartJoinsTheRunningShowAndFollowsItsSlideChanges()
+        {
+            CDoc show = program.Run(() =>
+            {
+                CV.ProjectVar.IsSlideShow = true;
+                try
+                {
+                    CV.s_frmFishEyeMenu.InitPage(null);
+                }
+                finally
+                {
+                    CV.ProjectVar.IsSlideShow = false;
+                }
+                CBoard first = CV.DrawVar.BoardList.Single();
+                CDoc document = Assert.IsType<CDoc>(first.ShapeList.Single());
+                Assert.Same(document, CV.ProjectVar.DocumentObject);
+                Assert.Same(document.BoardList.Single(), CV.DrawVar.CurrentBoard);
+                Assert.Same(first, CV.DrawVar.CurrentBoard.ParentBoard);
+                Assert.True(document.ControlBar.Visible);
+                CV.DrawVar.GotoPage(first);
+                document.NextPage();
+                Assert.Same(document.BoardList[0], CV.DrawVar.CurrentBoard);
+                document.Stop();
+                return document;
+            });
+            for (int i = 0; i < 50 && program.Run(() => show.ControlBar != null); i++)
+            {
+                program.Settle(100);
+            }
+            program.Run(() => Assert.Null(CV.ProjectVar.DocumentObject));
         }
     }
 }
