@@ -1,4 +1,6 @@
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 using ZenraNor;
 
@@ -55,11 +57,24 @@ namespace ZenraNor.Tests
                 Assert.Same(document.BoardList.Single(), CV.DrawVar.CurrentBoard);
                 Assert.Same(first, CV.DrawVar.CurrentBoard.ParentBoard);
                 Assert.True(document.ControlBar.Visible);
-                CV.DrawVar.GotoPage(first);
-                document.NextPage();
-                Assert.Same(document.BoardList[0], CV.DrawVar.CurrentBoard);
-                document.Stop();
                 return document;
+            });
+            // The bar's first button, the plain grey of the placeholder art, is seen whole:
+            // drawing the others leaves it be.
+            Rectangle button = program.Run(() =>
+            {
+                Rectangle r = ((DrawButton)typeof(frmDoc).GetField("btn_monitor", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(show.ControlBar)).Bounds;
+                r.Offset(show.ControlBar.Location);
+                return r;
+            });
+            Bitmap shot = program.Look();
+            Assert.All(Enumerable.Range(button.Left + 3, button.Width - 6), x => Assert.Equal(Color.FromArgb(216, 216, 216), shot.GetPixel(x, button.Top + button.Height / 2)));
+            program.Run(() =>
+            {
+                CV.DrawVar.GotoPage(CV.DrawVar.BoardList.Single());
+                show.NextPage();
+                Assert.Same(show.BoardList[0], CV.DrawVar.CurrentBoard);
+                show.Stop();
             });
             for (int i = 0; i < 50 && program.Run(() => show.ControlBar != null); i++)
             {
