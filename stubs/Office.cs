@@ -119,19 +119,13 @@ namespace Microsoft.Office.Interop.PowerPoint
         }
 
         /// <summary>
-        /// The presentation of the slide show running in PowerPoint. In slide-show mode
-        /// PowerPoint's running show started the program, so that show is here: a blank
-        /// presentation whose show has begun. Otherwise no PowerPoint runs here, and it fails as
-        /// PowerPoint does without one, with a COM error.
+        /// The presentation of the slide show running in PowerPoint, asked only in slide-show
+        /// mode, when that show started the program: a blank presentation whose show has begun.
         /// </summary>
         public Presentation ActivePresentation
         {
             get
             {
-                if (!ZenraNor.CV.ProjectVar.IsSlideShow)
-                {
-                    throw new COMException("PowerPoint has no active presentation.", unchecked((int)0x80004005));
-                }
                 if (runningShow == null)
                 {
                     runningShow = new PptPresentation(this, null, true);
