@@ -249,8 +249,8 @@ namespace ZenraNor
         }
 
         /// <summary>
-        /// Runs Xlib calls on Mono's display under Mono's Xlib lock, then flushes; any failure
-        /// turns this class off.
+        /// Runs Xlib calls on Mono's display under Mono's Xlib lock, then waits until the server
+        /// has done them, so the Expose events they cause are queued; any failure turns this class off.
         /// </summary>
         private static void Run(Action<IntPtr> call)
         {
@@ -265,7 +265,7 @@ namespace ZenraNor
                 lock (x11.GetField("XlibLock", Any).GetValue(null))
                 {
                     call(display);
-                    XFlush(display);
+                    XSync(display, false);
                 }
             }
             catch (Exception)
@@ -284,7 +284,7 @@ namespace ZenraNor
         private static extern int XRestackWindows(IntPtr display, IntPtr[] windows, int count);
 
         [DllImport("libX11.so.6")]
-        private static extern int XFlush(IntPtr display);
+        private static extern int XSync(IntPtr display, bool discard);
 
         [DllImport("libX11.so.6")]
         private static extern int XReparentWindow(IntPtr display, IntPtr window, IntPtr parent, int x, int y);

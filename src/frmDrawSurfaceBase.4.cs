@@ -284,6 +284,8 @@ namespace ZenraNor
                     {
                         CV.DrawVar.CutPoints.Add(p);
                         CV.s_frmSelectionSurface.bz_drawingSurface.DrawLine(Pens.Lime, last, p);
+                        // Its repaint draws the outline, which alone is seen without layered windows.
+                        CV.s_frmSelectionSurface.Invalidate();
                     }
                     break;
                 case DrawVariable.DrawingType.ZoomMove:

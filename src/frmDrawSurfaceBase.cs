@@ -870,7 +870,10 @@ namespace ZenraNor
                         CV.s_frmSelectionSurface.InvalidateEx();
                         // The selection surface is made transparent before the capture so its
                         // outline is not copied into the cutout. Its opacity is restored at the
-                        // end of this branch.
+                        // end of this branch. Without layered windows Opacity hides nothing: the
+                        // band is taken off, and the windows under it paint again first.
+                        if (!PerPixelAlphaForm.Layered)
+                            Application.DoEvents();
                         CV.s_frmSelectionSurface.Opacity = 0;
                            
                             Bitmap bmp = Utilities.CaptureWindow(true, newRectangle);
@@ -883,6 +886,13 @@ namespace ZenraNor
                         try
                         {
                             Point[] points = CV.DrawVar.CutPoints.ToArray();
+                            // As above: without layered windows the outline is taken off first.
+                            if (!PerPixelAlphaForm.Layered)
+                            {
+                                CV.DrawVar.CutPoints.Clear();
+                                CV.s_frmSelectionSurface.InvalidateEx();
+                                Application.DoEvents();
+                            }
                             GraphicsPath TempShapePath = new GraphicsPath();
                             TempShapePath.AddPolygon(points);
                             TempShapePath.GetBounds();
@@ -908,6 +918,8 @@ namespace ZenraNor
                                 Graphics g = Graphics.FromImage(bmp);
 
                                 g.SmoothingMode = SmoothingMode.HighQuality;
+                                // libgdiplus cannot Xor with a bitmap's infinite clip.
+                                g.SetClip(new Rectangle(Point.Empty, bmp.Size));
                                 Region myRegion = new Region(TempShapePath);
                                 myRegion.Xor(g.Clip);
                                 g.FillRegion(CV.FontVar.TransBrush, myRegion);

@@ -273,14 +273,20 @@ namespace ZenraNor.Tests
         {
             string[] listed = null;
             string mode = CV.WebcamVar.ShowMode;
-            program.RunAnswering<frmWebcamDialog>(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Webcam"), dialog =>
+            // The camera list comes at an idle moment after the dialog shows: it is answered once the list is there.
+            program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Webcam"), form =>
             {
-                Application.DoEvents();
-                listed = Field<ComboBox>(dialog, "comboBox1").Items.Cast<object>().Select(o => o.ToString()).ToArray();
-                Field<RadioButton>(dialog, "rdo_vr").Checked = true;
-                Field<Button>(dialog, "btn_ok").PerformClick();
+                ComboBox cameras = form is frmWebcamDialog ? Field<ComboBox>(form, "comboBox1") : null;
+                if (cameras == null || cameras.Items.Count == 0)
+                {
+                    return false;
+                }
+                listed = cameras.Items.Cast<object>().Select(o => o.ToString()).ToArray();
+                Field<RadioButton>(form, "rdo_vr").Checked = true;
+                Field<Button>(form, "btn_ok").PerformClick();
                 // Left open only when OK could not be pressed.
-                dialog.Close();
+                form.Close();
+                return true;
             });
             Assert.Equal(new[] { "Stand-in camera (no device)" }, listed);
             program.Run(() =>

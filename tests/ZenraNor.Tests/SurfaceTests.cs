@@ -61,6 +61,12 @@ namespace ZenraNor.Tests
             return c.R < 40 && c.G < 40 && c.B < 40;
         }
 
+        /// <summary>The green of a cut's band or outline.</summary>
+        private static bool Green(Color c)
+        {
+            return c.G > 150 && c.R < 80 && c.B < 80;
+        }
+
         private static int Count(Bitmap shot, Rectangle area, Func<Color, bool> match)
         {
             int n = 0;
@@ -500,15 +506,52 @@ namespace ZenraNor.Tests
             });
             // The band's left edge, just outside the picture to be.
             Rectangle edge = new Rectangle(346, 255, 4, 90);
-            Func<Color, bool> green = c => c.G > 150 && c.R < 80 && c.B < 80;
-            Assert.True(Count(program.Look(), edge, green) > 20);
+            Assert.True(Count(program.Look(), edge, Green) > 20);
             program.Run(() =>
             {
                 m.frmMouseSurface_MouseUp(m, new MouseEventArgs(MouseButtons.Left, 1, 450, 350, 0));
-                Assert.Equal(new Rectangle(350, 250, 100, 100), board.ShapeList.OfType<CImage>().Single().Bound);
+                CImage cut = board.ShapeList.OfType<CImage>().Single();
+                Assert.Equal(new Rectangle(350, 250, 100, 100), cut.Bound);
+                Assert.Equal(0, Count(cut.Image, new Rectangle(Point.Empty, cut.Image.Size), Green));
                 Assert.Equal(DrawVariable.DrawingType.Selection, CV.DrawVar.MyDrawType);
             });
-            Assert.Equal(0, Count(program.Look(), edge, green));
+            Assert.Equal(0, Count(program.Look(), edge, Green));
+        }
+
+        [Fact]
+        public void APolygonCutTakesWhatLiesInsideItsOutline()
+        {
+            CBoard board = Board;
+            RedLine();
+            Command("Cut");
+            frmMouseSurface m = program.Run(() => CV.s_frmMouseSurface);
+            program.Run(() =>
+            {
+                CV.DrawVar.CutMode = DrawVariable.CutType.Polygon;
+                // A diamond around the middle of the stroke.
+                m.frmMouseSurface_MouseDown(m, new MouseEventArgs(MouseButtons.Left, 1, 400, 250, 0));
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 450, 300, 0));
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 400, 350, 0));
+                m.frmMouseSurface_MouseMove(m, new MouseEventArgs(MouseButtons.Left, 0, 350, 300, 0));
+            });
+            try
+            {
+                // The outline's upper right side is seen.
+                Assert.True(Count(program.Look(), new Rectangle(415, 265, 20, 20), Green) > 10);
+                program.Run(() =>
+                {
+                    m.frmMouseSurface_MouseUp(m, new MouseEventArgs(MouseButtons.Left, 1, 350, 300, 0));
+                    CImage cut = board.ShapeList.OfType<CImage>().Single();
+                    Assert.Equal(new Rectangle(350, 250, 100, 100), cut.Bound);
+                    Assert.Equal(0, cut.Image.GetPixel(10, 10).A);
+                    Assert.True(Red(cut.Image.GetPixel(50, 50)));
+                    Assert.Equal(0, Count(cut.Image, new Rectangle(Point.Empty, cut.Image.Size), Green));
+                });
+            }
+            finally
+            {
+                program.Run(() => CV.DrawVar.CutMode = DrawVariable.CutType.Rectangle);
+            }
         }
 
         /// <summary>
