@@ -102,7 +102,7 @@ namespace ZenraNor
             try
             {
                 Console.WriteLine("a");
-                string Ffmpeg = '"' + Application.StartupPath + "\\ffmpeg.exe" + '"';
+                string Ffmpeg = Application.StartupPath + "\\ffmpeg.exe";
 
                 StringBuilder arguments = new StringBuilder();
                 // -y overwrites the output without prompting, so ffmpeg never waits for an answer.

@@ -104,13 +104,9 @@ namespace ZenraNor.Tests
         [Fact]
         public void AboutAndRecordingSettingsShowAndTheFrameRateIsSavedForTheRecorder()
         {
-            // The recorder (ScreenRecord.exe, not part of this build) keeps its settings file
-            // beside the program; the test puts an empty one there and takes it away again.
-            string folder = Path.Combine(Application.StartupPath, "ScreenRecord");
-            string file = Path.Combine(folder, "ScreenRecord.xml");
-            bool made = !Directory.Exists(folder);
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(file, "<QuanoRex><Settings><FrameRate>3</FrameRate><VideoType>avi</VideoType></Settings></QuanoRex>");
+            // The recorder's settings file ships beside the program; its text is put back afterwards.
+            string file = Path.Combine(Application.StartupPath, "ScreenRecord", "ScreenRecord.xml");
+            string shipped = File.ReadAllText(file);
             try
             {
                 program.Run(() =>
@@ -136,10 +132,7 @@ namespace ZenraNor.Tests
             finally
             {
                 program.Run(() => CV.s_frmWizard.Close());
-                if (made)
-                {
-                    Directory.Delete(folder, true);
-                }
+                File.WriteAllText(file, shipped);
             }
         }
 

@@ -88,7 +88,6 @@ namespace ZenraNor.Tests
         public void ImportVideoPutsAnFlvInThePlayerAndSendsOtherVideosThroughTheConverter()
         {
             string flv = program.EmptyFile("clip.flv");
-            string avi = program.EmptyFile("clip.avi");
             uiNXTutor menu = OpenMenu(new Point(600, 400));
             program.RunAnswering(() => Choose(menu, "ImportVideo"), ProgramFixture.FileDialogAnswer(flv));
             program.Run(() =>
@@ -98,13 +97,17 @@ namespace ZenraNor.Tests
                 frmFlvPlayer player = Assert.IsAssignableFrom<frmFlvPlayer>(flash.FlashSurfaceForm);
                 Assert.True(player.Visible && flash.FlashSurfaceForm.IsPlaying);
             });
-            // ffmpeg.exe is not beside the program here, so the conversion ends with no FLV.
+            // A one-second AVI from ffmpeg's test source goes through the converter (stubs/ffmpeg.exe).
+            string avi = Path.Combine(program.Folder, "clip.avi");
+            System.Diagnostics.Process.Start("ffmpeg", "-v quiet -f lavfi -i testsrc=duration=1:size=64x48 -y \"" + avi + "\"").WaitForExit();
             menu = OpenMenu(new Point(600, 400));
             program.RunAnswering(() => Choose(menu, "ImportVideo"), ProgramFixture.FileDialogAnswer(avi));
             program.Run(() =>
             {
                 Assert.Null(CV.s_frmConvert);
-                Assert.Single(Shapes);
+                CFlash converted = Assert.Single(Shapes.OfType<CFlash>(), f => f.FlashPath != flv);
+                Assert.EndsWith(".flv", converted.FlashPath);
+                Assert.True(File.Exists(converted.FlashPath));
                 CV.s_frmFishEyeMenu.ButtonBaseClick("ClearAll");
             });
         }

@@ -333,6 +333,12 @@ namespace ZenraNor.Tests
             Assert.Null(program.Run(() => CV.s_frmPageScreen));
             // The save dialog is Mono's own form.
             Assert.True(Closes("btn_save", f => f.GetType().Name == "DialogForm"));
+            // The record item starts the recorder, a program of its own (stubs/ScreenRecord).
+            program.Run(Bar("btn_record1"));
+            System.Diagnostics.Process search = System.Diagnostics.Process.Start("timeout", "30 xdotool search --sync --name ^ScreenRecord$");
+            search.WaitForExit();
+            System.Diagnostics.Process.Start("pkill", "-f ScreenRecord.exe").WaitForExit();
+            Assert.Equal(0, search.ExitCode);
         }
 
         /// <summary>

@@ -46,8 +46,8 @@ namespace ZenraNor.Tests
             CV.RuntimeVar.ObneVexData = Path.Combine(Folder, "data");
             CV.RuntimeVar.ObneVexTemp = Path.Combine(Folder, "temp") + Path.DirectorySeparatorChar;
             CV.RuntimeVar.SystemTempPath = Path.Combine(Folder, "systemtemp");
-            // The settings file ships beside the program, where Application.StartupPath (here the
-            // test runner's folder) does not lead; the program gets a copy of it in the folder.
+            // The program gets a copy of the settings file that ships beside it, so the tests'
+            // writes leave the shipped one alone.
             string settings = Path.Combine(Folder, "Runtime.ini");
             File.Copy(Path.Combine(Path.GetDirectoryName(typeof(CV).Assembly.Location), "Runtime.ini"), settings);
             CV.RuntimeVar.RuntimeSetting = new CINI(settings);
