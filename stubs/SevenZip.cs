@@ -1,7 +1,7 @@
 // Stand-in for the SevenZipSharp archive library (namespace SevenZip). It is not the real
-// library and has no 7-Zip engine: the compressor and extractor below write and read plain
-// zip archives by handing the work to SharpZipLib (ICSharpCode.SharpZipLib.Zip). The event
-// argument types are the ones frmFishEyeMenu's progress handlers read.
+// library and has no 7-Zip engine: the compressor below writes plain zip archives by handing
+// the work to SharpZipLib (ICSharpCode.SharpZipLib.Zip). The event argument types are the ones
+// frmFishEyeMenu's progress handlers read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -101,44 +101,6 @@ namespace SevenZip
                 Compressing?.Invoke(this, new ProgressEventArgs((byte)percent));
             }
             return percent;
-        }
-    }
-
-    /// <summary>
-    /// Reads back a zip archive written by SevenZipCompressor. The program itself extracts
-    /// nothing (the player's loader does); only the tests read a package back.
-    /// </summary>
-    public class SevenZipExtractor
-    {
-        private readonly Stream archiveStream;
-
-        /// <summary>
-        /// Reads the archive from the stream's current position; the stream is left open.
-        /// </summary>
-        public SevenZipExtractor(Stream archiveStream)
-        {
-            this.archiveStream = archiveStream;
-        }
-
-        /// <summary>
-        /// Writes every file of the archive below directory, creating folders as needed.
-        /// </summary>
-        public void ExtractArchive(string directory)
-        {
-            using (ZipInputStream zip = new ZipInputStream(archiveStream))
-            {
-                zip.IsStreamOwner = false;
-                ZipEntry entry;
-                while ((entry = zip.GetNextEntry()) != null)
-                {
-                    string target = Path.Combine(directory, entry.Name);
-                    Directory.CreateDirectory(Path.GetDirectoryName(target));
-                    using (FileStream output = File.Create(target))
-                    {
-                        zip.CopyTo(output);
-                    }
-                }
-            }
         }
     }
 }

@@ -25,6 +25,11 @@ namespace ZenraNor.Tests
                 program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Logout"),
                     ProgramFixture.MessageBoxAnswer("Yes"), ProgramFixture.FileDialogAnswer(Path.Combine(args[1], "lesson.nxb")));
             }
+            if (args.Length == 2 && args[0] == "player")
+            {
+                OutsideCodeTests.SavePlayer(args[1]);
+                return 0;
+            }
             return 1;
         }
 

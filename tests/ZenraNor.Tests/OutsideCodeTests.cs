@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using ZenraNor;
 
@@ -48,33 +51,51 @@ namespace ZenraNor.Tests
             Assert.Contains(shape.MyShapeType, new[] { CShape.ShapeType.Circle, CShape.ShapeType.Ellipse });
         }
 
-        [Fact]
-        public void ThePlayerPackageHoldsTheLoaderAndAnArchiveThatReadsBack()
+        /// <summary>
+        /// Saves a page as the player folder/lesson.exe. The player takes in the program's folder,
+        /// Application.StartupPath, so this runs beside the program, in the test assembly started
+        /// again (LogoutTests.Main), not in the test runner.
+        /// </summary>
+        internal static void SavePlayer(string folder)
         {
-            string folder = Path.Combine(program.Folder, "package");
-            Directory.CreateDirectory(folder);
-            string loader = Path.Combine(folder, "loader.exe");
-            File.WriteAllBytes(loader, new byte[] { 77, 90, 1, 2, 3 });
-            string document = Path.Combine(folder, "lesson.nxb");
-            File.WriteAllText(document, "pages");
-            string package = Path.Combine(folder, "lesson.exe");
-
-            using (SFXWrapper sfx = new SFXWrapper(Path.Combine(folder, "SFXLib.dll")))
+            ProgramFixture program = new ProgramFixture(folder);
+            Func<Form, bool> name = ProgramFixture.FileDialogAnswer(Path.Combine(folder, "lesson.exe"));
+            program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), f =>
             {
-                sfx.SetOutputFile(package);
-                sfx.SetSFXLoader(loader);
-                sfx.AddFile(document, "", "");
-                sfx.DoZip();
-            }
+                ComboBox type = ProgramFixture.AllControls(f).OfType<ComboBox>().FirstOrDefault(c => c.Items.Contains("Project Player (*.exe)"));
+                if (type != null)
+                {
+                    type.SelectedIndex = 1;
+                }
+                return name(f);
+            });
+            program.Dispose();
+        }
 
-            byte[] written = File.ReadAllBytes(package);
-            Assert.Equal(new byte[] { 77, 90, 1, 2, 3 }, written.Take(5).ToArray());
-            using (FileStream stream = File.OpenRead(package))
+        [Fact]
+        public void SavingAsAPlayerWritesTheLoaderWithAnArchiveOfTheDocumentAndTheProgram()
+        {
+            string folder = Path.Combine(program.Folder, "player");
+            string tests = Assembly.GetExecutingAssembly().Location;
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + tests + "\" player \"" + folder + "\"");
+            start.UseShellExecute = false;
+            using (Process child = Process.Start(start))
             {
-                stream.Position = 5;
-                new SevenZip.SevenZipExtractor(stream).ExtractArchive(Path.Combine(folder, "out"));
+                Assert.True(child.WaitForExit(120000));
             }
-            Assert.Equal("pages", File.ReadAllText(Path.Combine(folder, "out", "lesson.nxb")));
+            byte[] loader = File.ReadAllBytes(Path.Combine(Path.GetDirectoryName(tests), "SFX", "SFXLoader.exe"));
+            byte[] player = File.ReadAllBytes(Path.Combine(folder, "lesson.exe"));
+            Assert.Equal(loader, player.Take(loader.Length));
+            List<string> names = new List<string>();
+            using (ZipInputStream archive = new ZipInputStream(new MemoryStream(player, loader.Length, player.Length - loader.Length)))
+            {
+                for (ZipEntry entry = archive.GetNextEntry(); entry != null; entry = archive.GetNextEntry())
+                {
+                    names.Add(entry.Name);
+                }
+            }
+            Assert.Contains("ZenraNor.exe", names);
+            Assert.Contains(names, n => n.EndsWith(".nxb"));
         }
 
         [Fact]
