@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using ZenraNor;
 
@@ -49,32 +50,32 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void ThePlayerPackageHoldsTheLoaderAndAnArchiveThatReadsBack()
+        public void SavingAsAPlayerWritesTheLoaderWithAnArchiveOfTheDocumentAndTheProgram()
         {
-            string folder = Path.Combine(program.Folder, "package");
-            Directory.CreateDirectory(folder);
-            string loader = Path.Combine(folder, "loader.exe");
-            File.WriteAllBytes(loader, new byte[] { 77, 90, 1, 2, 3 });
-            string document = Path.Combine(folder, "lesson.nxb");
-            File.WriteAllText(document, "pages");
-            string package = Path.Combine(folder, "lesson.exe");
-
-            using (SFXWrapper sfx = new SFXWrapper(Path.Combine(folder, "SFXLib.dll")))
+            string file = Path.Combine(program.Folder, "lesson.exe");
+            Func<Form, bool> name = ProgramFixture.FileDialogAnswer(file);
+            program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Save"), f =>
             {
-                sfx.SetOutputFile(package);
-                sfx.SetSFXLoader(loader);
-                sfx.AddFile(document, "", "");
-                sfx.DoZip();
-            }
-
-            byte[] written = File.ReadAllBytes(package);
-            Assert.Equal(new byte[] { 77, 90, 1, 2, 3 }, written.Take(5).ToArray());
-            using (FileStream stream = File.OpenRead(package))
+                ComboBox type = ProgramFixture.AllControls(f).OfType<ComboBox>().FirstOrDefault(c => c.Items.Contains("Project Player (*.exe)"));
+                if (type != null)
+                {
+                    type.SelectedIndex = 1;
+                }
+                return name(f);
+            });
+            byte[] loader = File.ReadAllBytes(Path.Combine(Application.StartupPath, "SFX", "SFXLoader.exe"));
+            byte[] player = File.ReadAllBytes(file);
+            Assert.Equal(loader, player.Take(loader.Length));
+            List<string> names = new List<string>();
+            using (ZipInputStream archive = new ZipInputStream(new MemoryStream(player, loader.Length, player.Length - loader.Length)))
             {
-                stream.Position = 5;
-                new SevenZip.SevenZipExtractor(stream).ExtractArchive(Path.Combine(folder, "out"));
+                for (ZipEntry entry = archive.GetNextEntry(); entry != null; entry = archive.GetNextEntry())
+                {
+                    names.Add(entry.Name);
+                }
             }
-            Assert.Equal("pages", File.ReadAllText(Path.Combine(folder, "out", "lesson.nxb")));
+            Assert.Contains("ZenraNor.exe", names);
+            Assert.Contains(names, n => n.EndsWith(".nxb"));
         }
 
         [Fact]
