@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 
 namespace ZenraNor
@@ -58,6 +59,7 @@ namespace ZenraNor
         private static IntPtr m_HookHandle = IntPtr.Zero;
         // Kept in a field so the garbage collector does not free the callback while it is hooked.
         private static HookProc m_HookProc = null;
+        private static Thread m_HookThread;
 
         public static void InstallHook()
         {
@@ -66,6 +68,7 @@ namespace ZenraNor
                 return;
             }
             m_HookProc = new HookProc(KeyboardHookProc);
+            m_HookThread = Thread.CurrentThread;
             IntPtr module = Marshal.GetHINSTANCE(typeof(GlobalKeyboardHook).Module);
             m_HookHandle = SetWindowsHookEx(WH_KEYBOARD_LL, m_HookProc, module, 0);
         }
@@ -81,6 +84,21 @@ namespace ZenraNor
 
         public static int KeyboardHookProc(int nCode, IntPtr wParam, IntPtr lParam)
         {
+            // The host's stand-in (stubs/winhost.c) calls from a thread of its own, Windows never
+            // does: the call runs on the menus' thread, which installed the hook, and a key pressed
+            // while the menus are not there (or close) is lost.
+            if (Thread.CurrentThread != m_HookThread)
+            {
+                frmFishEyeMenu menu = CV.s_frmFishEyeMenu;
+                try
+                {
+                    return menu == null ? 0 : (int)menu.Invoke(new HookProc(KeyboardHookProc), nCode, wParam, lParam);
+                }
+                catch (InvalidOperationException)
+                {
+                    return 0;
+                }
+            }
             if (nCode >= 0 && ((int)wParam == WM_KEYDOWN || (int)wParam == WM_SYSKEYDOWN))
             {
                 KeyboardHookStruct hookStruct = (KeyboardHookStruct)Marshal.PtrToStructure(lParam, typeof(KeyboardHookStruct));

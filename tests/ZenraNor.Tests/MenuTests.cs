@@ -5,7 +5,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.IO;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -458,21 +457,26 @@ namespace ZenraNor.Tests
         }
 
         /// <summary>
-        /// A key pressed (or let go) as the keyboard hook hands it on: vk with WM_KEYDOWN or
-        /// WM_KEYUP (the SYS ones while Alt is down), then 210 ms, past the hotkeys' repeat guard.
+        /// A key pressed (or let go) on the X keyboard, as the user does (xdotool), then the wait
+        /// until it has passed the keyboard hook: the key state follows what the hook lets through.
         /// </summary>
-        private void Key(int vk, bool down = true, bool alt = true)
+        private void Key(int vk, bool down = true)
         {
-            IntPtr data = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(GlobalKeyboardHook.KeyboardHookStruct)));
-            try
+            string name = new Dictionary<int, string> { { 0xA2, "Control_L" }, { 0xA4, "Alt_L" }, { 186, "semicolon" },
+                { 191, "slash" }, { 219, "bracketleft" }, { 220, "backslash" }, { 221, "bracketright" }, { 222, "apostrophe" } }[vk];
+            System.Diagnostics.Process.Start("xdotool", (down ? "keydown " : "keyup ") + name).WaitForExit();
+            for (int i = 0; i < 50 && program.Run(() => GlobalKeyboardHook.KeyboardInfo.GetKeyState((Keys)vk).IsPressed) != down; i++)
             {
-                Marshal.StructureToPtr(new GlobalKeyboardHook.KeyboardHookStruct { vkCode = vk }, data, false);
-                program.Run(() => GlobalKeyboardHook.KeyboardHookProc(0, (IntPtr)((down ? 0x100 : 0x101) | (alt ? 4 : 0)), data));
+                Thread.Sleep(100);
             }
-            finally
-            {
-                Marshal.FreeHGlobal(data);
-            }
+            Assert.Equal(down, program.Run(() => GlobalKeyboardHook.KeyboardInfo.GetKeyState((Keys)vk).IsPressed));
+        }
+
+        /// <summary>A key pressed and let go, then 210 ms, past the hotkeys' repeat guard.</summary>
+        private void Press(int vk)
+        {
+            Key(vk);
+            Key(vk, false);
             Thread.Sleep(210);
         }
 
@@ -481,48 +485,48 @@ namespace ZenraNor.Tests
         {
             Func<bool> wb = () => program.Run(() => CV.DrawVar.CurrentBoard.WBMode);
             bool before = wb();
-            Key(220, alt: false);
+            Press(220);
             Assert.Equal(before, wb());
-            Key(0xA2, alt: false);
+            Key(0xA2);
             Key(0xA4);
             try
             {
-                Key(220);
+                Press(220);
                 Assert.NotEqual(before, wb());
                 // Outside capture mode (the board put away) the hotkeys do nothing.
                 program.Run(() => CV.DrawVar.CaptureMode = false);
-                Key(220);
+                Press(220);
                 program.Run(() => CV.DrawVar.CaptureMode = true);
                 Assert.NotEqual(before, wb());
-                Key(220);
+                Press(220);
                 Assert.Equal(before, wb());
 
-                Key(186);
+                Press(186);
                 Assert.True(program.Run(() => CV.s_frmFishEyeMenu.IsDesktopMode));
-                Key(186);
+                Press(186);
                 Assert.False(program.Run(() => CV.s_frmFishEyeMenu.IsDesktopMode));
                 program.Run(() => Right("btn_pen2"));
-                Key(219);
+                Press(219);
                 Assert.Equal(DT.Selection, program.Run(() => CV.DrawVar.MyDrawType));
-                Key(221);
+                Press(221);
                 program.Run(() =>
                 {
                     Assert.Equal(DT.FreeHand, CV.DrawVar.MyDrawType);
                     Assert.Same(CV.DrawVar.PenList[1], CV.DrawVar.CurrentPen);
                 });
-                Key(191);
+                Press(191);
                 Assert.Equal(1.8f, program.Run(() => CV.DrawVar.CurrentBoard.Zoom.ZoomRate), 3);
-                Key(222);
+                Press(222);
                 Assert.Equal(1.6f, program.Run(() => CV.DrawVar.CurrentBoard.Zoom.ZoomRate), 3);
                 Assert.Equal(DT.ZoomMove, program.Run(() => CV.DrawVar.MyDrawType));
             }
             finally
             {
                 Key(0xA4, false);
-                Key(0xA2, false, false);
+                Key(0xA2, false);
                 program.Run(() => CV.s_frmBackgroundSurface.FreeEffect());
             }
-            Key(220, alt: false);
+            Press(220);
             Assert.Equal(before, wb());
         }
 
