@@ -1328,7 +1328,7 @@ namespace ZenraNor
             // A landscape screen fits the slide to full height and centres it horizontally. For
             // example, a 1920x1080 screen and a 960x540-point slide give scale 2.0 and left 0. A
             // 720-point-wide slide gives left (1920 - 1440) / 2 = 240.
-            if (ScreenArea.Width > ScreenArea.Height)
+            if (ScreenArea.Width > ScreenArea.Height && width * ScreenArea.Height / height <= ScreenArea.Width)
             {
                 ScalePosition = ScreenArea.Height * 1.0 / height;
                 top = 0;
@@ -2086,10 +2086,17 @@ namespace ZenraNor
                         {
                             // A page the polling loop has not loaded yet is retried from its file
                             // on every paint.
-                            if (File.Exists(FileList[PageIndex - 1]))
+                            try
                             {
-                                bitmap = new Bitmap(FileList[PageIndex - 1]);
-                                PageView[PageIndex - 1] = bitmap;
+                                if (File.Exists(FileList[PageIndex - 1]))
+                                {
+                                    bitmap = new Bitmap(FileList[PageIndex - 1]);
+                                    PageView[PageIndex - 1] = bitmap;
+                                }
+                            }
+                            catch
+                            {
+                                bitmap = null;
                             }
                         }
                     }
