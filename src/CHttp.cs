@@ -254,7 +254,7 @@ namespace ZenraNor
             sb.Append("</body>");
             sb.Append("</html>");
             string strHTML = sb.ToString();
-            strHTML = strHTML.Replace("$YoutubeID", YoutubeID);
+            strHTML = strHTML.Replace("$YoutubeID", YoutubeID == null ? null : Uri.EscapeDataString(YoutubeID));
             StreamWriter sw = new StreamWriter(path);
             sw.WriteLine(strHTML);
             sw.Close();
