@@ -734,6 +734,7 @@ namespace ZenraNor
                 {
                     return false;
                 }
+                this.IsRunning = true;
                 WaitCallback w = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(w, "Thread1");
             }
