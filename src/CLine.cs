@@ -804,6 +804,7 @@ namespace ZenraNor
                     return false;
                 }
                 // アクションコマンド実行処理
+                this.IsRunning = true;
                 WaitCallback callBackInstance = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(callBackInstance, "Thread1");
             }
