@@ -619,12 +619,12 @@ namespace ZenraNor
                     int widthHeightSub = realBound.Width - realBound.Height;
                     if (Math.Abs(widthHeightSub) > 30)
                     {
-                        this.MyShapeType = ShapeType.Square;
+                        this.MyShapeType = ShapeType.Rectangle;
                         this.Bound = realBound;
                     }
                     else
                     {
-                        this.MyShapeType = ShapeType.Rectangle;
+                        this.MyShapeType = ShapeType.Square;
                         int width = widthHeightSub > 0 ? realBound.Height : realBound.Width;
                         realBound.Width = width;
                         realBound.Height = width;
@@ -1485,7 +1485,11 @@ namespace ZenraNor
                                 PointF pt = new PointF(currRect.Left + (currRect.Width - sizeText.Width) / 2, currRect.Top + (currRect.Height - sizeText.Height) / 2);
                                 if (sc == Color.Empty)
                                     sc = Color.Black;
-                                g.DrawString(s, f, new SolidBrush(sc), pt);
+                                using (SolidBrush sb = new SolidBrush(sc))
+                                    g.DrawString(s, f, sb, pt);
+                                if (f != f1)
+                                    f.Dispose();
+                                f1.Dispose();
                             }
                         }
                     }

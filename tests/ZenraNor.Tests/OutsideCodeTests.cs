@@ -36,7 +36,7 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void RoughLinesAndCirclesAreRecognised()
+        public void RoughLinesCirclesSquaresAndRectanglesAreRecognised()
         {
             Random wobble = new Random(7);
             IObject line = DrawSmartShape(Enumerable.Range(0, 40).Select(i => new Point(200 + i * 10, 300 + i * 4 + wobble.Next(-2, 3))));
@@ -47,6 +47,29 @@ namespace ZenraNor.Tests
                 (int)(400 + 120 * Math.Sin(i * Math.PI / 36)) + wobble.Next(-2, 3))));
             CShape shape = Assert.IsType<CShape>(circle);
             Assert.Contains(shape.MyShapeType, new[] { CShape.ShapeType.Circle, CShape.ShapeType.Ellipse });
+
+            // A box whose sides differ by at most 30 px is a square cut to its shorter side; a
+            // longer one stays a rectangle.
+            shape = Assert.IsType<CShape>(DrawSmartShape(Box(300, 300, 200, 190, wobble)));
+            Assert.Equal(CShape.ShapeType.Square, shape.MyShapeType);
+            Assert.Equal(shape.Bound.Width, shape.Bound.Height);
+            shape = Assert.IsType<CShape>(DrawSmartShape(Box(300, 300, 400, 150, wobble)));
+            Assert.Equal(CShape.ShapeType.Rectangle, shape.MyShapeType);
+            Assert.True(shape.Bound.Width > shape.Bound.Height + 200);
+        }
+
+        private static IEnumerable<Point> Box(int x, int y, int w, int h, Random wobble)
+        {
+            Point[] corners = { new Point(x, y), new Point(x + w, y), new Point(x + w, y + h), new Point(x, y + h), new Point(x, y) };
+            for (int side = 0; side < 4; side++)
+            {
+                for (int i = 0; i < 20; i++)
+                {
+                    yield return new Point(corners[side].X + (corners[side + 1].X - corners[side].X) * i / 20 + wobble.Next(-2, 3),
+                        corners[side].Y + (corners[side + 1].Y - corners[side].Y) * i / 20 + wobble.Next(-2, 3));
+                }
+            }
+            yield return corners[4];
         }
 
         [Fact]
