@@ -536,7 +536,8 @@ namespace ZenraNor
                 Vector va = new Vector(x1, y1);
                 Vector vb = new Vector(x2, y2);
                 Vector vc = vb - va;
-                vc.Normalize();
+                if (vc.Length > 0)
+                    vc.Normalize();
 
                 vc = 2 * Radius * vc;
                 int number = (int)((vb - va).Length / (2 * Radius) + 1);
@@ -791,10 +792,10 @@ namespace ZenraNor
                             {
                                 // The window keeps values from earlier calls. The first three
                                 // passes only fill it, and drawing starts at i ≥ 3.
-                                ptBzArr[0].Point = ptBzArr[1].Point;
-                                ptBzArr[1].Point = ptBzArr[2].Point;
-                                ptBzArr[2].Point = ptBzArr[3].Point;
-                                ptBzArr[3].Point = Pts[i];
+                                ptBzArr[0] = ptBzArr[1];
+                                ptBzArr[1] = ptBzArr[2];
+                                ptBzArr[2] = ptBzArr[3];
+                                ptBzArr[3] = new CPoint(Pts[i]);
 
                                 pt1T = Point.Ceiling(ptBzArr[0].Point); //终点的默认点(4个中的第一个点)
                                 pt1T.X -= bounds.X;
@@ -889,14 +890,13 @@ namespace ZenraNor
                 {
                     GraphicsPath path = new GraphicsPath();
 
-                    Graphics g = CV.s_frmDrawSurface.CreateGraphics();
-
                     path.AddLines(this.PointArray);
                     path.Widen(this.StrokePen);
 
                     Region region = new Region(path);
 
-                    rect = region.GetBounds(g);
+                    using (Graphics g = CV.s_frmDrawSurface.CreateGraphics())
+                        rect = region.GetBounds(g);
 
                     rectInt = Rectangle.Empty;
 
