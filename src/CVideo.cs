@@ -394,6 +394,7 @@ namespace ZenraNor
                     return false;
                 }
 
+                IsRunning = true;
                 WaitCallback sleepCallBack = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(sleepCallBack, "Thread1");
             }
