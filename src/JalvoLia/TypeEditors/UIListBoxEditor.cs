@@ -73,6 +73,8 @@ namespace JalvoLia.TypeEditors
             // Throws InvalidCastException if the edited property is not a CustomItemList.
             _list = (JalvoLia.Shared.CustomItemList)value;
 
+            _control.SelectionMode = _list.EnableMultiSelect ? SelectionMode.MultiSimple : SelectionMode.One;
+
             _control.Width = _list.Width;
             _control.Height = _list.Height;
           
