@@ -25,6 +25,7 @@ namespace ZenraNor
 			base.OnDocumentCompleted(e);
 			for (int i = 0; i < Document.Links.Count; i++)
 			{
+                Document.Links[i].Drag -= new HtmlElementEventHandler(MyWebBrowser_Drag);
                 Document.Links[i].Drag += new HtmlElementEventHandler(MyWebBrowser_Drag);
 			}
 
@@ -57,7 +58,7 @@ namespace ZenraNor
                 int hrefStart = (html.IndexOf("\"", hrefPos) + 1);
                 int hrefEnd = html.IndexOf("\"", hrefStart);
                 string href = html.Substring(hrefStart, hrefEnd - hrefStart);
-                if (href.IndexOf("http://") != 0)
+                if (href.IndexOf("http://") != 0 && href.IndexOf("https://") != 0)
                 {
                     string prefix = "http://" + Document.Domain;
                     if (href.IndexOf("/") != 0)
