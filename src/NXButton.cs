@@ -129,7 +129,7 @@ namespace ZenraNor
 		{
 			set
 			{
-				if(m_ImageList != null)
+				if(m_ImageList != null && !object.ReferenceEquals(m_ImageList, value))
 				{
 					// The control disposes the bitmap it replaces, so a bitmap passed in must not
 					// be used elsewhere after another is set.
