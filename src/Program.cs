@@ -142,7 +142,7 @@ namespace ZenraNor
             CV.ProjectVar.IsStandlone = boardState == 1;
             if (boardState == -1)
             {
-                Application.Exit();
+                Environment.Exit(0);
                 return;
             }
 
@@ -151,7 +151,7 @@ namespace ZenraNor
                 // A standalone board needs command-line arguments.
                 if (args == null || args.Length <= 0)
                 {
-                    Application.Exit();
+                    Environment.Exit(0);
                 }
             }
         }
