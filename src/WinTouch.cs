@@ -80,24 +80,32 @@ namespace ZenraNor
   {
    TouchManager.MultiTouchOnOff = true;
    touchCount++;
-   int x = (int)ti.x / 100;
-   int y = (int)ti.y / 100;
+   System.Drawing.Point p = ToClient(ti);
+   int x = p.X;
+   int y = p.Y;
    CV.s_frmDrawSurface.OnTouchDownHandler(ti.hSource.ToString(), ti.dwID.ToString(), x, y);
+  }
+
+  private System.Drawing.Point ToClient(TOUCHINPUT ti)
+  {
+   return CV.s_frmDrawSurface.PointToClient(new System.Drawing.Point((int)ti.x / 100, (int)ti.y / 100));
   }
 
   private void OnTouchMoveHandler(IntPtr hWnd, TOUCHINPUT ti)
   {
    string s = "S" + ti.hSource + "D" + ti.dwID;
-   int x = (int)ti.x / 100;
-   int y = (int)ti.y / 100;
+   System.Drawing.Point p = ToClient(ti);
+   int x = p.X;
+   int y = p.Y;
    CV.s_frmDrawSurface.OnTouchMoveHandler(ti.hSource.ToString(), ti.dwID.ToString(), x, y);
   }
 
   private void OnTouchUpHandler(IntPtr hWnd, TOUCHINPUT ti)
   {
    string s = "S" + ti.hSource + "D" + ti.dwID;
-   int x = (int)ti.x / 100;
-   int y = (int)ti.y / 100;
+   System.Drawing.Point p = ToClient(ti);
+   int x = p.X;
+   int y = p.Y;
    CV.s_frmDrawSurface.OnTouchUpHandler(ti.hSource.ToString(), ti.dwID.ToString(), x, y);
    touchCount--;
    if (touchCount <= 0)
