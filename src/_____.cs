@@ -128,7 +128,7 @@ namespace ZenraNor
 
             if (destFileName != null && destFileName.Length > 0)
             {
-                // Any failure ends the loop silently; files saved before it remain on disk.
+                // Any failure ends the loop and is reported; files saved before it remain on disk.
                 try
                 {
                     // Images go into a folder named after the chosen file, beside it; the chosen
@@ -150,8 +150,9 @@ namespace ZenraNor
                         i++;
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message);
                 }
             }
         }
