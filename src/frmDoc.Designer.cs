@@ -623,7 +623,7 @@ namespace ZenraNor
                 refresh = true;
             }
         	
-			if (Screen.AllScreens.Length >= 2) {
+			if (btn_DSAdd != null) {
         		if (btn_DSAdd.Active)
 	            {
 	                btn_DSAdd.Active = false;
@@ -698,7 +698,7 @@ namespace ZenraNor
 				if (CV.s_frmFishEyeMenu != null) CV.s_frmFishEyeMenu.ButtonBaseClick("Redo");
 			}
 			
-			if (Screen.AllScreens.Length >= 2)
+			if (btn_DSAdd != null)
 			{
                 if (btn_DSAdd.HitTest(pt)) {
                     if (CV.s_frmFishEyeMenu != null) CV.s_frmFishEyeMenu.ButtonBaseClick("dualscreen_add");
@@ -731,7 +731,7 @@ namespace ZenraNor
 			btn_undo.HitTestButton(pt);
 			btn_redo.HitTestButton(pt);
 			
-			if (Screen.AllScreens.Length >= 2) {
+			if (btn_DSAdd != null) {
 				btn_DSAdd.HitTestButton(pt);
 				btn_DSPageUp.HitTestButton(pt);
 				btn_DSPageDown.HitTestButton(pt);
@@ -794,7 +794,7 @@ namespace ZenraNor
                 refresh = true;
 			}
 
-			if (Screen.AllScreens.Length >= 2) {
+			if (btn_DSAdd != null) {
                 if (btn_DSAdd.Status)
                 {
                     this.DrawButton(btn_DSAdd, false);
