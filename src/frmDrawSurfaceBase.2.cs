@@ -176,7 +176,7 @@ namespace ZenraNor
 					//Html
 					string htmlObj = txt.Substring(3, txt.IndexOf(@"</a>") - 3);
 					// Only links starting with "http:" become web shapes. For any other link,
-					// DropWaiting stays set, yet the cursor thread below still starts.
+					// DropWaiting is cleared, and the cursor thread below still starts.
 					if (htmlObj.IndexOf(@"http:") == 0)
 					{
 						
@@ -206,6 +206,10 @@ namespace ZenraNor
 							Console.WriteLine("frmSurface_DragDrop.Http.5");
 							DropWaiting = false;
 							this.ActionCommand(ActionType.AddShape, drag_Html, null);
+					}
+					else
+					{
+						DropWaiting = false;
 					}
 					
 					// Polls every 100 ms until DropWaiting is cleared, then nudges the cursor one
