@@ -1282,6 +1282,7 @@ namespace ZenraNor
             // FormClosing raised again by Application.Exit return at once instead of prompting a
             // second time.
             Logout(false);
+            e.Cancel = !logout;
         }
 
         //-------------------------------------------------------
@@ -2587,7 +2588,7 @@ namespace ZenraNor
 
                                 Point LOC = item.EndPoint;
                                 Size SZ = new Size(CV.FisheyeVar.ItemWidth, CV.FisheyeVar.ItemWidth);                             
-                                Point TrashPoint = new Point(LOC.X - SZ.Width / 2, LOC.Y - SZ.Height / 2);
+                                Point TrashPoint = LOC;
 
                                 iconfunc.SetFunc(item, SZ);
                                 iconfunc.Owner = CV.s_frmTrash;
@@ -2608,8 +2609,8 @@ namespace ZenraNor
         }
 
         /// <summary>
-        /// Positions are saved as each icon window's centre, where LoadIconFunc puts it back.
-        /// When no icons are floating, nothing is written and an earlier IconFunc.ini stays.
+        /// Positions are saved as each icon window's Left and Top. When no icons are floating,
+        /// nothing is written and an earlier IconFunc.ini stays.
         /// </summary>
         private void SaveIconFunc()
         {
@@ -2630,7 +2631,7 @@ namespace ZenraNor
                 {
                     frmIconFunc item = de.Value;
                     funcList += item.fItem.Name + ",";
-                    place += (item.Left + item.Width / 2) + "_" + (item.Top + item.Height / 2) + ",";
+                    place += item.Left + "_" + item.Top + ",";
                 }
 
                 if (funcList.Length > 0)

@@ -21,6 +21,12 @@ namespace ZenraNor.Tests
                 ProgramFixture program = new ProgramFixture(args[1]);
                 File.WriteAllText(Path.Combine(CV.RuntimeVar.ObneVexTemp, "left-over.tmp"), "");
                 program.Drag(new Point(300, 300), new Point(400, 340), new Point(500, 420));
+                // Closing the toolbar asks the same, and Cancel keeps the program open.
+                program.RunAnswering(() => CV.s_frmFishEyeMenu.Close(), ProgramFixture.MessageBoxAnswer("Cancel"));
+                if (program.Run(() => CV.s_frmFishEyeMenu.IsDisposed))
+                {
+                    return 1;
+                }
                 // Logout asks whether to save the changed board, and Save asks for the file.
                 program.RunAnswering(() => CV.s_frmFishEyeMenu.ButtonBaseClick("Logout"),
                     ProgramFixture.MessageBoxAnswer("Yes"), ProgramFixture.FileDialogAnswer(Path.Combine(args[1], "lesson.nxb")));
@@ -29,7 +35,7 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
-        public void LogoutAsksToSaveSavesCleansTheTempFolderAndEndsTheProgram()
+        public void ClosingAsksToSaveCancelKeepsTheProgramAndLogoutSavesCleansTheTempFolderAndEnds()
         {
             string folder = Path.Combine(Path.GetTempPath(), "zenranor-logout-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "temp"));

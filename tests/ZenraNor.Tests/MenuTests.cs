@@ -407,7 +407,7 @@ namespace ZenraNor.Tests
                     save.Invoke(bar, null);
                     icon.Close();
                     bar.IconFuncTable.Clear();
-                    Assert.Contains("btn_zoom,|400_400,", File.ReadAllText(Path.Combine(CV.RuntimeVar.IconFuncPath, "IconFunc.ini")));
+                    Assert.Contains("btn_zoom,|376_376,", File.ReadAllText(Path.Combine(CV.RuntimeVar.IconFuncPath, "IconFunc.ini")));
 
                     // The next start: the menus are built anew and take the saved layout and icons.
                     bar.InitMenu();
