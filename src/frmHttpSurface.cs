@@ -159,9 +159,9 @@ namespace ZenraNor
 
 			http.LoadingStart();
 
-			// Navigation runs on a lowest-priority thread, so the bounds below are set without
-			// waiting for the page to load.
-			new Thread(delegate()
+			// Navigation is started on the UI thread and loads asynchronously, so the bounds
+			// below are set without waiting for the page to load.
+			MethodInvoker navigate = delegate()
 			{
 				if (http.IsYoutube)
 				{
@@ -184,7 +184,11 @@ namespace ZenraNor
 					this.axWebBrowser1.Navigate(http.HttpPath);
 				}
 
-			}) { Priority = ThreadPriority.Lowest }.Start();
+			};
+			if (this.InvokeRequired)
+				this.Invoke(navigate);
+			else
+				navigate();
 
 			this.HttpSizeSetting(http);
 		}
