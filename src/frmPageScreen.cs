@@ -608,7 +608,11 @@ namespace ZenraNor
             // Redraws only the two changed items over the existing image, without a full rebuild.
             if (ScreenImage == null) return;
             Graphics clientDC = Graphics.FromImage(ScreenImage);
-            DrawImage(clientDC, olditem);
+            int oldindex = ItemList.IndexOf(olditem);
+            if (oldindex >= PageIndex && oldindex < PageIndex + PageSize)
+            {
+                DrawImage(clientDC, olditem);
+            }
             DrawImage(clientDC, newitem);
             SetBitmap(ScreenImage);
         }
@@ -869,6 +873,10 @@ namespace ZenraNor
                                     CV.DrawVar.CurrentBoard.TempScreenBitmap = CV.DrawVar.NoneBitmap.Clone() as Bitmap;
                                 }
                                 clearList();
+                                AllCount = CV.DrawVar.BoardList.Count;
+                                PageCount = (int)Math.Ceiling(1.0 * AllCount / PageSize);
+                                if (Page > PageCount) Page = PageCount;
+                                GotoPage();
                                 // With a single board left the overview closes.
                                 if (CV.DrawVar.BoardList.Count == 1)
                                 {
@@ -909,6 +917,7 @@ namespace ZenraNor
                 }
                 catch { }
                 CloneScreenImage = null;
+                IsMouseDown = false;
                 return;
             }
             else
@@ -925,7 +934,7 @@ namespace ZenraNor
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            HitTest(e);
+            if (e.Button != MouseButtons.Left) HitTest(e);
 
             if (e.Button == MouseButtons.Left)
             {
