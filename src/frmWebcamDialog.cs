@@ -170,6 +170,10 @@ namespace ZenraNor
 		}
 		private void btn_ok_Click(object sender, EventArgs e)
 		{
+			if (this.comboBox1.SelectedItem == null)
+			{
+				return;
+			}
 			this.CheckFlashSecurity();
 			CV.WebcamVar.CaptureDevice = this.comboBox1.SelectedItem.ToString();
 			// The index comes from the full CameraList, skipped entries included.
