@@ -199,7 +199,8 @@ namespace ZenraNor
 		protected override void WndProc(ref System.Windows.Forms.Message m)
 		{
 			// Lets the popup handle resize messages first.
-			if ((base.Parent as PopupControl.Popup).ProcessResizing(ref m))
+			PopupControl.Popup popup = base.Parent as PopupControl.Popup;
+			if (popup != null && popup.ProcessResizing(ref m))
 			{
 				return;
 			}
