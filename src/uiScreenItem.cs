@@ -51,13 +51,13 @@ namespace ZenraNor
             add
             {
                 this.Events.AddHandler(m_Key, value);
-                m_myevent = value;
+                m_myevent += value;
             }
 
             remove
             {
                 this.Events.RemoveHandler(m_Key, value);
-                m_myevent = null;
+                m_myevent -= value;
             }
         }
 
@@ -72,13 +72,13 @@ namespace ZenraNor
             add
             {
                 this.Events.AddHandler(m_Key2, value);
-                m_myevent2 = value;
+                m_myevent2 += value;
             }
 
             remove
             {
                 this.Events.RemoveHandler(m_Key2, value);
-                m_myevent2 = null;
+                m_myevent2 -= value;
             }
         }
 
