@@ -2385,6 +2385,7 @@ namespace ZenraNor
                     return false;
                 }
 
+                IsRunning = true;
                 WaitCallback wc = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(wc, "Thread1");
             }

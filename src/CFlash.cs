@@ -714,6 +714,7 @@ namespace ZenraNor
                 {
                     return false;
                 }
+                IsRunning = true;
                 WaitCallback task = new WaitCallback(ExecuteCommandThread);
                 System.Threading.ThreadPool.QueueUserWorkItem(task, "Thread1");
             }

@@ -419,6 +419,7 @@ namespace ZenraNor
                 {
                     return false;
                 }
+                IsRunning = true;
                 // Queue the task.
                 ThreadPool.QueueUserWorkItem(new WaitCallback(ExecuteCommandThread), "Thread1");
             }

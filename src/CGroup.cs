@@ -621,6 +621,7 @@ namespace ZenraNor
                     return false;
                 }
 
+                IsRunning = true;
                 WaitCallback w = new WaitCallback(ExecuteCommandThread);
 
                 // The following line of code calls a method to execute on 

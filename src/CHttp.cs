@@ -743,6 +743,7 @@ namespace ZenraNor
 
                 // The script runs on a thread-pool thread, so the caller returns before any action
                 // has been carried out.
+                IsRunning = true;
                 WaitCallback callBack = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(callBack, "Thread1");
             }

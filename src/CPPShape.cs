@@ -679,6 +679,7 @@ namespace ZenraNor {
                     }
                 }
 
+                IsRunning = true;
                 System.Threading.WaitCallback wcb = new WaitCallback(ExecuteCommandThread);
                 // The script runs on a thread-pool thread, so the parser and the shapes it touches
                 // are used off the UI thread.

@@ -2697,6 +2697,7 @@ namespace ZenraNor
             {
                 if (this.IsRunning == true && pv.staus != state.interrupted)
                     return false;
+                this.IsRunning = true;
                 WaitCallback workItemDelegate = new WaitCallback(this.ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(workItemDelegate, "Thread1");
             }

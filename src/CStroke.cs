@@ -1321,6 +1321,7 @@ namespace ZenraNor
                 if (this.IsRunning && pv.staus != state.interrupted)
                     return false;
 
+                this.IsRunning = true;
                 WaitCallback cb = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(cb, "Thread1");
             }

@@ -685,6 +685,7 @@ namespace ZenraNor
                 {
                     return false;
                 }
+                this.IsRunning = true;
                 WaitCallback callbackMessage = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(callbackMessage, "Thread1");
             }
