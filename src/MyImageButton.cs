@@ -105,20 +105,15 @@ namespace ZenraNor
         [System.ComponentModel.Description("Click事件")]
         public event EventHandler _doClick
         {
-            // Only the most recently added handler is kept in m_myevent, and a click invokes only
-            // that one. Handlers added earlier stay in Events but are never called from this
-            // control.
             add
             {
                 base.Events.AddHandler(m_Key, value);
-                m_myevent = value;
+                m_myevent += value;
             }
-            // Removing any handler clears m_myevent. After a remove, no click is raised until a
-            // handler is added again.
             remove
             {
                 base.Events.RemoveHandler(m_Key, value);
-                m_myevent = null;
+                m_myevent -= value;
             }
         }
 

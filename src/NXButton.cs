@@ -165,14 +165,12 @@ namespace ZenraNor
 			add 
 			{
 				this.Events.AddHandler(m_Key, value);
-				// Only this last added handler is called on release; removing any handler clears
-				// it.
-				m_myevent = value;
+				m_myevent += value;
 			}
 			remove 
 			{
 				this.Events.RemoveHandler(m_Key, value);
-				m_myevent = null;
+				m_myevent -= value;
 			}
 		}
 
