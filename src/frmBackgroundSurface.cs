@@ -138,15 +138,15 @@ namespace ZenraNor
                 // This is the largest pan in unscaled pixels. For width 1920 at rate 2: 1920*1/2 =
                 // 960, and 960*2 = 1920 screen px, so the right edge meets the view. The offset is
                 // clamped to -959.
-                int num = (int)((float)width * (CV.DrawVar.CurrentBoard.Zoom.ZoomRate - 1f) / CV.DrawVar.CurrentBoard.Zoom.ZoomRate);
-                int num2 = (int)((float)height * (CV.DrawVar.CurrentBoard.Zoom.ZoomRate - 1f) / CV.DrawVar.CurrentBoard.Zoom.ZoomRate);
-				if (-this.currentPoint.X > num)
+                int maxPanX = (int)((float)width * (CV.DrawVar.CurrentBoard.Zoom.ZoomRate - 1f) / CV.DrawVar.CurrentBoard.Zoom.ZoomRate);
+                int maxPanY = (int)((float)height * (CV.DrawVar.CurrentBoard.Zoom.ZoomRate - 1f) / CV.DrawVar.CurrentBoard.Zoom.ZoomRate);
+				if (-this.currentPoint.X > maxPanX)
 				{
-					this.currentPoint.X = -num + 1;
+					this.currentPoint.X = -maxPanX + 1;
 				}
-				if (-this.currentPoint.Y > num2)
+				if (-this.currentPoint.Y > maxPanY)
 				{
-                    this.currentPoint.Y = -num2 + 1;
+                    this.currentPoint.Y = -maxPanY + 1;
 				}
                 graphics.DrawImage(CV.DrawVar.CurrentBoard.Zoom.EffectBitmap, this.currentPoint);
 				graphics.EndContainer(state);
@@ -178,16 +178,15 @@ namespace ZenraNor
                  Bitmap currentBitmap = CV.ProjectVar.DocumentObject.CurrentBitmap;
 				float width2 = (float)currentBitmap.Width;
 				float height2 = (float)currentBitmap.Height;
-                 float num3 = (float)this.ScreenRectangle.Width;
-				float num2 = (float)this.ScreenRectangle.Height;
+                 float screenWidth = (float)this.ScreenRectangle.Width;
 
-                 float scale = width2 / (1f*num3);
-				num2 = height2 / scale;
+                 float scale = width2 / (1f*screenWidth);
+				float pageHeight = height2 / scale;
 
                  RectangleF rect_s = new RectangleF(0f, 0f, width2, height2);
                  // The page is drawn at screen width, with its top taken from the document scroll
                  // bar.
-                 RectangleF rect_d = new RectangleF(0f, CV.ProjectVar.DocumentObject.ScrollBar.Value, num3, num2);
+                 RectangleF rect_d = new RectangleF(0f, CV.ProjectVar.DocumentObject.ScrollBar.Value, screenWidth, pageHeight);
 				graphics2.DrawImage(currentBitmap, rect_d, rect_s, GraphicsUnit.Pixel);
 				graphics2.EndContainer(state2);
 				graphics2.Dispose();
