@@ -180,14 +180,12 @@ namespace ZenraNor
 					if (htmlObj.IndexOf(@"http:") == 0)
 					{
 						
-						string ZZfilename = "";
-						ZZfilename = htmlObj;
 
 							Console.WriteLine("frmSurface_DragDrop.Http.2");
 							Point httpStart = StartPoistion;
 							int dWidth = 320;
 							int dHeight = 240;
-							CHttp drag_Html = new CHttp(ZZfilename, httpStart, new Point(httpStart.X + dWidth, httpStart.Y + dHeight));
+							CHttp drag_Html = new CHttp(htmlObj, httpStart, new Point(httpStart.X + dWidth, httpStart.Y + dHeight));
 							CV.DrawVar.CurrentBoard.ShapeList.Add(drag_Html);
 							drag_Html.InitObject();
 							drag_Html.Selected = false;
