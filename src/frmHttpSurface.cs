@@ -114,15 +114,15 @@ namespace ZenraNor
 			}
 		}
 
-		public void SetMouseOver(MouseEventArgs eeee)
+		public void SetMouseOver(MouseEventArgs surfaceArgs)
 		{
 
 		}
-		public void SetMouseDown(MouseEventArgs eeee)
+		public void SetMouseDown(MouseEventArgs surfaceArgs)
 		{
 			int tickCount = Environment.TickCount;
-			int X = eeee.X + CV.s_frmDrawSurface.Left;
-			int Y  = eeee.Y + CV.s_frmDrawSurface.Top;
+			int X = surfaceArgs.X + CV.s_frmDrawSurface.Left;
+			int Y  = surfaceArgs.Y + CV.s_frmDrawSurface.Top;
 			if (m_Http != null && this.m_Http.IsYoutube)
 			{
 				// YouTube clicks within 1000 ms of the last accepted one are dropped. LastTick
@@ -143,7 +143,7 @@ namespace ZenraNor
 					// TakeOver is bound to the first handle found and is never rebuilt.
 					this.to = new TakeOver(this.FlashHandle.ToInt32());
 				}
-				MouseEventArgs mouseEventArgs = new MouseEventArgs(MouseButtons.Left, eeee.Clicks, X - this.Left, Y - Top, eeee.Delta);
+				MouseEventArgs mouseEventArgs = new MouseEventArgs(MouseButtons.Left, surfaceArgs.Clicks, X - this.Left, Y - Top, surfaceArgs.Delta);
 				// Move comes first so the player sees the pointer at the spot before the press.
 				// The left button is always sent, whatever button was used.
 				this.to.SendMouseMove(mouseEventArgs.X, mouseEventArgs.Y);

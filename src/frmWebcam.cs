@@ -108,7 +108,7 @@ namespace ZenraNor
                 isplay = true;
             }
         }
-        public void SetMouseDown(MouseEventArgs eeee)
+        public void SetMouseDown(MouseEventArgs surfaceArgs)
         {
             if (isplay) return;
 
@@ -120,10 +120,10 @@ namespace ZenraNor
             // The tap is in draw-surface coordinates; adding the surface origin and subtracting
             // this form's origin makes it form-relative. Example: surface at (100,50), tap
             // (30,40), form at (120,60) gives (10,30).
-            int xx = eeee.X + CV.s_frmDrawSurface.Left;
-            int yy = eeee.Y + CV.s_frmDrawSurface.Top;
+            int xx = surfaceArgs.X + CV.s_frmDrawSurface.Left;
+            int yy = surfaceArgs.Y + CV.s_frmDrawSurface.Top;
 
-            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, eeee.Clicks, xx - Left, yy - Top, eeee.Delta);
+            MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, surfaceArgs.Clicks, xx - Left, yy - Top, surfaceArgs.Delta);
 
             to.SendMouseMove(e.X, e.Y);
             to.SendLeftButtonDown(e.X, e.Y);
