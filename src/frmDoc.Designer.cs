@@ -13,8 +13,8 @@ namespace ZenraNor
 		DrawButton btn_screenshade, btn_spotlight, btn_monitor;
 		DrawButton btn_undo, btn_redo;
 		DrawButton btn_DSAdd, btn_DSPageDown, btn_DSPageUp;
-		int _30_ = 30;
-		int _5_ = 5;		
+		int groupGap = 30;
+		int buttonGap = 5;		
 		Font font_arial_18d5 = new Font("Arial", 18.5f);        
 		public frmDoc()
 		{
@@ -77,11 +77,11 @@ namespace ZenraNor
         	int add_base = 0;
         	
         	if (Screen.AllScreens.Length >= 2) {
-        		add_base = (40 + _5_) * 3;
+        		add_base = (40 + buttonGap) * 3;
         	}
         	
-        	int bmp_w = ((40 + _5_) + (40 + _5_) + (40 + _5_) + 40) + (_30_ + 160 + _30_ + 160 + _30_) + 
-        			    (40 + _5_ + 40) + add_base;
+        	int bmp_w = ((40 + buttonGap) + (40 + buttonGap) + (40 + buttonGap) + 40) + (groupGap + 160 + groupGap + 160 + groupGap) + 
+        			    (40 + buttonGap + 40) + add_base;
         	int bmp_h = 100;
         			
         	FaceBitmap = new Bitmap(bmp_w, bmp_h);
@@ -173,7 +173,7 @@ namespace ZenraNor
             gp.Dispose();
             
             btn_screenshade = new DrawButton(ScrnshdBitmap, ScrnshdBitmapS);
-			btn_screenshade.X = btn_monitor.X + btn_monitor.Width + _5_;
+			btn_screenshade.X = btn_monitor.X + btn_monitor.Width + buttonGap;
 			btn_screenshade.Y = 0;
 			
 			//Spotlight
@@ -209,7 +209,7 @@ namespace ZenraNor
             gp.Dispose();
             
             btn_spotlight = new DrawButton(spotlightBitmap, spotlightBitmapS);
-			btn_spotlight.X = btn_screenshade.X + btn_screenshade.Width + _5_;
+			btn_spotlight.X = btn_screenshade.X + btn_screenshade.Width + buttonGap;
 			btn_spotlight.Y = 0; 
 			
             //stop
@@ -232,7 +232,7 @@ namespace ZenraNor
             gp.Dispose();
             
 			btn_stop = new DrawButton(stopBitmap, stopBitmapS);
-			btn_stop.X = btn_spotlight.X + btn_spotlight.Width + _5_;
+			btn_stop.X = btn_spotlight.X + btn_spotlight.Width + buttonGap;
 			btn_stop.Y = 0;
 			
 			//Button Prev
@@ -300,7 +300,7 @@ namespace ZenraNor
 			gp.Dispose();
 			
 			btn_prev = new DrawButton(btn_prevBitmap, btn_prevBitmapS);
-			btn_prev.X = btn_stop.X + btn_stop.Width + _30_;
+			btn_prev.X = btn_stop.X + btn_stop.Width + groupGap;
 			btn_prev.Y = 0;
 			
 			//Button Next
@@ -360,7 +360,7 @@ namespace ZenraNor
 			gp.Dispose();
 			
 			btn_next = new DrawButton(btn_nextBitmap, btn_nextBitmapS);
-			btn_next.X = btn_prev.X + btn_prev.Width + _30_;
+			btn_next.X = btn_prev.X + btn_prev.Width + groupGap;
 			btn_next.Y = 0;
 			
 			/////////// Undo & Redo
@@ -393,7 +393,7 @@ namespace ZenraNor
             gp.Dispose();
             
 			btn_undo = new DrawButton(UndoButtonBitmap, UndoButtonBitmapS);
-			btn_undo.X = btn_next.X + btn_next.Width + _30_;
+			btn_undo.X = btn_next.X + btn_next.Width + groupGap;
 			btn_undo.Y = 0;
 			
 			//Redo button
@@ -424,7 +424,7 @@ namespace ZenraNor
             gp.Dispose();
             
 			btn_redo = new DrawButton(RedoButtonBitmap, RedoButtonBitmapS);
-			btn_redo.X = btn_undo.X + btn_undo.Width + _5_;
+			btn_redo.X = btn_undo.X + btn_undo.Width + buttonGap;
 			btn_redo.Y = 0;
 			
             if (Screen.AllScreens.Length >= 2) {
@@ -456,7 +456,7 @@ namespace ZenraNor
                 gp.Dispose();
 
 				btn_DSAdd = new DrawButton(DSAddBitmap, DSAddBitmapS);
-			    btn_DSAdd.X = btn_redo.X + btn_redo.Width + _5_;
+			    btn_DSAdd.X = btn_redo.X + btn_redo.Width + buttonGap;
 			    btn_DSAdd.Y = 0;
 			
             	//Dual Screen PageUp
@@ -487,7 +487,7 @@ namespace ZenraNor
                 gp.Dispose();
 
 				btn_DSPageUp = new DrawButton(DSPageUpBitmap, DSPageUpBitmapS);
-			    btn_DSPageUp.X = btn_DSAdd.X + btn_DSAdd.Width + _5_;
+			    btn_DSPageUp.X = btn_DSAdd.X + btn_DSAdd.Width + buttonGap;
 			    btn_DSPageUp.Y = 0;
 
             	//Dual Screen PageDown
@@ -518,7 +518,7 @@ namespace ZenraNor
                 gp.Dispose();
 
 				btn_DSPageDown = new DrawButton(DSPageDownBitmap, DSPageDownBitmapS);
-			    btn_DSPageDown.X = btn_DSPageUp.X + btn_DSPageUp.Width + _5_;
+			    btn_DSPageDown.X = btn_DSPageUp.X + btn_DSPageUp.Width + buttonGap;
 			    btn_DSPageDown.Y = 0;
 			}
         	//draw all button faceimage 
@@ -827,7 +827,7 @@ namespace ZenraNor
 			Graphics gp = Graphics.FromImage(FaceBitmap);
 			SizeF sz = gp.MeasureString(title, font_arial_18d5);
             PointF br = new PointF();
-            br.X = ((FaceBitmap.Width - (sz.Width - btn_stop.Width - _30_))/2f);
+            br.X = ((FaceBitmap.Width - (sz.Width - btn_stop.Width - groupGap))/2f);
 			br.Y = FaceBitmap.Height - sz.Height - 5f;
             
 			RectangleF bf = RectangleF.Empty;
