@@ -254,7 +254,7 @@ namespace ZenraNor
             sb.Append("</body>");
             sb.Append("</html>");
             string strHTML = sb.ToString();
-            strHTML = strHTML.Replace("$YoutubeID", YoutubeID);
+            strHTML = strHTML.Replace("$YoutubeID", YoutubeID == null ? null : Uri.EscapeDataString(YoutubeID));
             StreamWriter sw = new StreamWriter(path);
             sw.WriteLine(strHTML);
             sw.Close();
@@ -743,6 +743,7 @@ namespace ZenraNor
 
                 // The script runs on a thread-pool thread, so the caller returns before any action
                 // has been carried out.
+                IsRunning = true;
                 WaitCallback callBack = new WaitCallback(ExecuteCommandThread);
                 ThreadPool.QueueUserWorkItem(callBack, "Thread1");
             }

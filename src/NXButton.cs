@@ -129,7 +129,7 @@ namespace ZenraNor
 		{
 			set
 			{
-				if(m_ImageList != null)
+				if(m_ImageList != null && !object.ReferenceEquals(m_ImageList, value))
 				{
 					// The control disposes the bitmap it replaces, so a bitmap passed in must not
 					// be used elsewhere after another is set.
@@ -165,14 +165,12 @@ namespace ZenraNor
 			add 
 			{
 				this.Events.AddHandler(m_Key, value);
-				// Only this last added handler is called on release; removing any handler clears
-				// it.
-				m_myevent = value;
+				m_myevent += value;
 			}
 			remove 
 			{
 				this.Events.RemoveHandler(m_Key, value);
-				m_myevent = null;
+				m_myevent -= value;
 			}
 		}
 

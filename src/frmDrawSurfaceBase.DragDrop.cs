@@ -176,18 +176,16 @@ namespace ZenraNor
 					//Html
 					string htmlObj = txt.Substring(3, txt.IndexOf(@"</a>") - 3);
 					// Only links starting with "http:" become web shapes. For any other link,
-					// DropWaiting stays set, yet the cursor thread below still starts.
+					// DropWaiting is cleared, and the cursor thread below still starts.
 					if (htmlObj.IndexOf(@"http:") == 0)
 					{
 						
-						string ZZfilename = "";
-						ZZfilename = htmlObj;
 
 							Console.WriteLine("frmSurface_DragDrop.Http.2");
 							Point httpStart = StartPoistion;
 							int dWidth = 320;
 							int dHeight = 240;
-							CHttp drag_Html = new CHttp(ZZfilename, httpStart, new Point(httpStart.X + dWidth, httpStart.Y + dHeight));
+							CHttp drag_Html = new CHttp(htmlObj, httpStart, new Point(httpStart.X + dWidth, httpStart.Y + dHeight));
 							CV.DrawVar.CurrentBoard.ShapeList.Add(drag_Html);
 							drag_Html.InitObject();
 							drag_Html.Selected = false;
@@ -206,6 +204,10 @@ namespace ZenraNor
 							Console.WriteLine("frmSurface_DragDrop.Http.5");
 							DropWaiting = false;
 							this.ActionCommand(ActionType.AddShape, drag_Html, null);
+					}
+					else
+					{
+						DropWaiting = false;
 					}
 					
 					// Polls every 100 ms until DropWaiting is cleared, then nudges the cursor one
