@@ -2401,7 +2401,7 @@ namespace ZenraNor
             pv.StrArray.Clear();
             pv.MyShapes.Clear();
 
-            foreach (IObject o in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject o in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (!o.Deleted)
                 {

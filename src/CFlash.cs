@@ -736,7 +736,7 @@ namespace ZenraNor
             pv.MyShapes.Clear();
 
             // objects
-            foreach (IObject o in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject o in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (o.Deleted == false)
                 {

@@ -438,7 +438,7 @@ namespace ZenraNor
             pv.StrArray.Clear();
             pv.MyShapes.Clear();
 
-            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (!io.Deleted && io.Name != null)
                 {

@@ -647,7 +647,7 @@ namespace ZenraNor
 
             pv.MyShapes.Clear();
 
-            foreach (IObject obj in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject obj in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 // Every live named shape on the board is registered by name, so that the script
                 // can address it. A duplicate name is made unique by appending a new GUID and a

@@ -759,7 +759,7 @@ namespace ZenraNor
             pv.IntArray.Clear();
             pv.StrArray.Clear();
             pv.MyShapes.Clear();
-            foreach (IObject ci in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject ci in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
 
                 if (!ci.Deleted && ci.Name != null)

@@ -751,7 +751,7 @@ namespace ZenraNor
             pv.StrArray.Clear();
 
             pv.MyShapes.Clear();
-            foreach (IObject io_temp in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject io_temp in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (io_temp.Deleted == false && io_temp.Name != null)
                 {

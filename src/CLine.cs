@@ -819,7 +819,7 @@ namespace ZenraNor
             pv.IntArray.Clear();
             pv.StrArray.Clear();
             pv.MyShapes.Clear();
-            foreach(IObject obj in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach(IObject obj in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (!obj.Deleted)
                 {

@@ -700,7 +700,7 @@ namespace ZenraNor {
             pv.StrArray.Clear();
             pv.MyShapes.Clear();
 
-            foreach (IObject obj in CV.DrawVar.CurrentBoard.ShapeList) {
+            foreach (IObject obj in CV.DrawVar.CurrentBoard.ShapeList.ToArray()) {
                 if (!obj.Deleted && obj.Name != null) {
                     // Names must be unique keys. A duplicate gets a GUID and a random number
                     // appended, and that rename stays on the shape itself.

@@ -2713,7 +2713,7 @@ namespace ZenraNor
             // Deleted and unnamed shapes are skipped. A duplicate name is renamed on the board
             // object itself by appending a GUID and a random number, so afterwards only the first
             // shape answers to the old name.
-            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (io.Deleted || io.Name == null)
                     continue;

@@ -1337,7 +1337,7 @@ namespace ZenraNor
             // Maps every live, named shape by name for the script. A duplicate name is changed on
             // the shape itself by appending a new id and a number from a Random seeded from the
             // clock.
-            foreach (IObject item in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject item in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (item.Deleted || item.Name == null) continue;
                 if (pv.MyShapes.ContainsKey(item.Name))

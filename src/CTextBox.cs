@@ -707,7 +707,7 @@ namespace ZenraNor
             // Builds the name-to-shape map scripts use to address shapes. The first shape with a
             // name keeps it. Later duplicates are renamed in place with a GUID and random suffix,
             // and that change stays on those objects.
-            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject io in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if (io.Deleted == false && io.Name != null)
                 {

@@ -418,7 +418,7 @@ namespace ZenraNor
 
             // Scripts look shapes up by name, so each live, named shape is registered once.
             // Deleted shapes and null names are skipped.
-            foreach (IObject shape in CV.DrawVar.CurrentBoard.ShapeList)
+            foreach (IObject shape in CV.DrawVar.CurrentBoard.ShapeList.ToArray())
             {
                 if ((!shape.Deleted) && (shape.Name != null))
                 {

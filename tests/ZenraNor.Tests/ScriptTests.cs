@@ -152,6 +152,25 @@ namespace ZenraNor.Tests
         }
 
         [Fact]
+        public void ObjectsAddedWhileAScriptGathersTheNamesOnTheBoardLeaveTheRunAndTheProgramWhole()
+        {
+            // Each repeated name makes the worker pause while it walks the board's objects.
+            for (int i = 0; i < 5; i++)
+                Place(new CShape(CShape.ShapeType.Rectangle, new Point(100 + i * 70, 500), new Point(150 + i * 70, 550)), "twin", null);
+            CTextBox text = Place(new CTextBox(new Bitmap(40, 40), new Point(700, 200), new Point(740, 240)), "text", "move box, 10, 10");
+            text.pv.staus = state.ready;
+            Assert.True(program.Run(() => text.ExecuteCommand()));
+            for (int i = 0; i < 10; i++)
+            {
+                Place(new CShape(CShape.ShapeType.Ellipse, new Point(100 + i * 40, 650), new Point(130 + i * 40, 680)), null, null);
+                Thread.Sleep(20);
+            }
+            WaitForRun(text);
+            Assert.Equal(-1, text.ExecScriptLine);
+            AssertBox(10, 10, 0);
+        }
+
+        [Fact]
         public void ABadLineStopsTheRunAtThatLineAndTheNextRunStartsAfresh()
         {
             CImage picture = Place(new CImage(new Bitmap(40, 40), new Point(700, 100), new Point(740, 140)), "picture",
